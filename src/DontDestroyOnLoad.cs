@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+public class DontDestroyOnLoad : MonoBehaviour {
+
+    void Awake()
+    {
+        DontDestroyOnLoad(transform.gameObject);                       
+    }
+    void Start () {
+        
+	}
+	
+	void Update () {
+	
+	}
+}

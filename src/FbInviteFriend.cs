@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+public class FbInviteFriend : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

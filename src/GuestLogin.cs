@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Facebook.Unity;
+using System.Security.Cryptography;
+using UnityEngine.EventSystems;
+
+
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class GuestLogin : MonoBehaviour{
+	
+}

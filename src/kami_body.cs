@@ -1,0 +1,95 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Networking;
+
+/// <summary>
+/// Server-side beam clash handling; it decides whether this beam stops growing while it touches
+/// another beam.
+/// </summary>
+public class kami_body : NetworkBehaviour
+{
+
+    private bool FakeColEffectActivate;
+
+    //inheritance ===========
+    private int MyPower;
+    private int RivalPower;
+    private int MySuper;
+    private int MyExtended;
+    // ======================
+
+    
+
+
+
+
+
+
+
+    
+   
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    private void OnCollisionStay2D(Collision2D col)
+    {
+        
+        
+        
+
+        // Only the server writes NetworkStopgrowing, and clients receive the value through the
+        // SyncVar.
+        if (transform.parent.transform.parent.GetComponent<NetworkIdentity>().isServer == true)
+        {
+            if (col.gameObject.name.Contains("kami_body"))
+            {
+                //kami colding
+                MyPower = transform.parent.transform.parent.GetComponent<kamiha>().kamiha_power;
+                RivalPower = col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().kamiha_power;
+
+                MySuper = transform.parent.transform.parent.GetComponent<kamiha>().SuPer;
+                MyExtended = transform.parent.transform.parent.GetComponent<kamiha>().Extended;
+
+                //for fake val
+                if (transform.parent.transform.parent.GetComponent<kamiha>().ReleaseTime > col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().ReleaseTime)
+                {
+                    FakeColEffectActivate = true;
+                }
+
+                if (RivalPower >= MyPower)
+                {
+                    //stop kami when power lower than rival
+                    transform.parent.transform.parent.GetComponent<kamiha>().NetworkStopgrowing = true;
+                }
+                else
+                {
+                    if(FakeColEffectActivate == true)
+                    {
+                        // Random.Range(int,int) excludes the maximum, so the roll is -5 to
+                        // 4+MySuper+MyExtended, and the beam stalls whenever the roll is at least
+                        // 0.
+                        if ((MyPower + Random.Range(-5, 5 + MySuper + MyExtended)) >= MyPower)
+                        {
+                            transform.parent.transform.parent.GetComponent<kamiha>().NetworkStopgrowing = true;
+                        }
+                    }
+
+                }
+            }
+        }
+    }
+
+    private void OnCollisionExit2D(Collision2D col)
+    {
+        if (transform.parent.transform.parent.GetComponent<NetworkIdentity>().isServer == true)
+        {
+            //start kami should be auto
+            transform.parent.transform.parent.GetComponent<kamiha>().NetworkStopgrowing = false;
+            
+        }
+
+    }
+}
