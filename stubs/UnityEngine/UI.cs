@@ -1,0 +1,47 @@
+// Stand-in for Unity's uGUI components (UnityEngine.UI), headless: a Text that changes is printed on the host's screen.
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        [SerializeField] Color graphicColor = Color.white;
+        public virtual Color color { get { return graphicColor; } set { graphicColor = value; } }
+    }
+
+    public class Text : Graphic
+    {
+        [SerializeField] string content = "";
+        public virtual string text
+        {
+            get { return content; }
+            set
+            {
+                if (content == value) return;
+                content = value;
+                Engine.Print("[text] " + gameObject.path + " = " + value);
+            }
+        }
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1;
+    }
+
+    public class InputField : Behaviour
+    {
+        public string text = "";
+    }
+
+    public class Toggle : Behaviour
+    {
+        public bool isOn;
+    }
+
+    public class Button : Behaviour { }
+
+    public class Scrollbar : Behaviour
+    {
+        public float value;
+    }
+}
