@@ -22,7 +22,7 @@ public static class StaticFunctions
         return value.ToString("0.#", CultureInfo.InvariantCulture);
     }
 
-    // part as a percent of all : (25 , 200) => 12.5 ; nothing of nothing is 0
+    // part as a percent of all : (25 , 200) => 12.5 ; a part of nothing is 0 : (5 , 0) => 0
     public static float PercentageCalculatorFromTwoValues(float part, float all)
     {
         if (all == 0)
@@ -46,19 +46,14 @@ public static class StaticFunctions
         GameObject.Find("Canvas/StopPlaying").transform.localScale = new Vector3(0, 0, 0);
     }
 
-    // back button ( Escape / F11 ) : close the alert , the player info panel and the menu
+    // back button ( Escape / F11 ) : close the alert and the stop playing menu
     public static void CloseOpenedDialogs()
     {
+        // not every scene has the alert canvas
         GameObject ShowAlertOb = GameObject.Find("Canvas_3/ShowAlert");
         if (ShowAlertOb != null)
         {
             ShowAlertOb.GetComponent<ShowAlert>().CloseAlert();
-        }
-
-        GameObject ShowPlayerInfo = GameObject.Find("Canvas_2/ShowPlayerInfo");
-        if (ShowPlayerInfo != null)
-        {
-            ShowPlayerInfo.transform.localScale = new Vector3(0, 0, 0);
         }
 
         CloseMenu();

@@ -1,0 +1,25 @@
+// Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): BannerView. A load
+// succeeds on the next frame (not while MobileAds.FailLoads is set); Show shows a loaded banner.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public class BannerView
+    {
+        bool loaded;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
+
+        public void LoadAd(AdRequest request)
+        {
+            MobileAds.NextFrame(() => { loaded = !MobileAds.FailLoads; });
+        }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            Debug.Log("GoogleMobileAds: banner shown");
+        }
+    }
+}
