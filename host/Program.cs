@@ -85,7 +85,7 @@ public static class Program
     {
         var words = new List<string>();
         foreach (string part in line.Trim().Split('"').Select((p, i) => i % 2 == 1 ? "\u0001" + p : p))
-            if (part.StartsWith("\u0001")) words.Add(part.Substring(1));
+            if (part.StartsWith('\u0001')) words.Add(part.Substring(1));
             else words.AddRange(part.Split(' ', StringSplitOptions.RemoveEmptyEntries));
         return words.ToArray();
     }

@@ -74,6 +74,7 @@ public static class World
     static void Canvas3()
     {
         Make("Canvas_3/LoadingPanel", scale: 0);
+        Make("Canvas_3/ShowAlert/Panel", scale: 0);
         Make("Canvas_3/ShowAlert").AddComponent<ShowAlert>();
     }
 

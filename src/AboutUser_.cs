@@ -3,14 +3,10 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using communication;
 using UnityEngine.Networking;
-using Facebook.Unity;
 using System.Linq;
 using System.Security.Cryptography;
-using Soomla;
 using System.IO;
-using Soomla.Store;
 
 
 /// <summary>

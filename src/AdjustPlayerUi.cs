@@ -1,11 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using communication;
 using UnityEngine.Networking;
-using Facebook.Unity;
 using System.Security.Cryptography;
-using Soomla;
-using Soomla.Store;
 
 
 

@@ -4,7 +4,6 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System;
-using Facebook.Unity;
 using System.Collections.Generic;
 
 

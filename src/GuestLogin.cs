@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Facebook.Unity;
 using System.Security.Cryptography;
 using UnityEngine.EventSystems;
 

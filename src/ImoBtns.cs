@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Facebook.Unity;
 
 /// <summary>
 /// Switches between the nickname, win message and lose message inputs; the button's own object name

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using Facebook.Unity;
 
 public class Player_Contoller : NetworkBehaviour {
     public GameObject Main_Camera;
@@ -1508,5 +1507,53 @@ public class Player_Contoller : NetworkBehaviour {
         }
 
         return IntDirection;
+    }
+
+    public bool Networkplayer_is_hit_now
+    {
+        get
+        {
+            return player_is_hit_now;
+        }
+        set
+        {
+            uint dirtyBit = 4u;
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                player_is_hit_now_change(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar<bool>(value, ref player_is_hit_now, dirtyBit);
+        }
+    }
+
+    public bool Networkcan_player_move
+    {
+        get
+        {
+            return can_player_move;
+        }
+        set
+        {
+            uint dirtyBit = 8u;
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                can_player_move_Onchange(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar<bool>(value, ref can_player_move, dirtyBit);
+        }
+    }
+
+    public void CallRpc_ForceClientTakeServerPos(float SyncServerPosX, float SyncServerPosY, bool LocalToo, float speed)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function Rpc_ForceClientTakeServerPos called on client.");
+            return;
+        }
+        Rpc_ForceClientTakeServerPos(SyncServerPosX, SyncServerPosY, LocalToo, speed);
     }
 }

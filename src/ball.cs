@@ -287,4 +287,36 @@ public class ball : NetworkBehaviour
         ballrandomtargPos = ServerPos;
         ForceBallsTakeServerPos = true;
     }
+
+    public int Networkball_owner_id
+    {
+        get
+        {
+            return ball_owner_id;
+        }
+        set
+        {
+            uint dirtyBit = 1u;
+            SetSyncVar<int>(value, ref ball_owner_id, dirtyBit);
+        }
+    }
+
+    public int Networkball_name_id
+    {
+        get
+        {
+            return ball_name_id;
+        }
+        set
+        {
+            uint dirtyBit = 2u;
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                on_change_ball_name(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar<int>(value, ref ball_name_id, dirtyBit);
+        }
+    }
 }

@@ -883,4 +883,17 @@ public class bigpank : NetworkBehaviour {
         // Played on every client through RPC to show smoke after an equal-power or beam clash.
         transform.Find("Canvas/fume").GetComponent<Animator>().Play("fumeAnim");
     }
+
+    public bool Networkis_bigpank_fail
+    {
+        get
+        {
+            return is_bigpank_fail;
+        }
+        set
+        {
+            uint dirtyBit = 8u;
+            SetSyncVar<bool>(value, ref is_bigpank_fail, dirtyBit);
+        }
+    }
 }

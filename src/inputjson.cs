@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Facebook.Unity;
 using UnityEngine.EventSystems;
 /// <summary>
 /// Every field is a string, so each value needs parsing before it can go into the typed fields of

@@ -789,4 +789,16 @@ public class plasma : NetworkBehaviour {
 		}
 	}
 
+	public bool Networkis_plasma_fail
+	{
+		get
+		{
+			return is_plasma_fail;
+		}
+		set
+		{
+			uint dirtyBit = 8u;
+			SetSyncVar<bool>(value, ref is_plasma_fail, dirtyBit);
+		}
+	}
 }

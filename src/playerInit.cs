@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using Facebook.Unity;
 using System.Runtime.InteropServices;
 
 

@@ -65,7 +65,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Resetting?.Invoke();
-            foreach (GameObject go in objects) go.destroyed = true;
+            foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             objects.Clear(); scenes.Clear(); destroys.Clear(); invokes.Clear(); coroutines.Clear(); Errors.Clear();
             pendingScene = null; activeScene = new Scene("", -1);
             Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1; Time.frameCount = 0;

@@ -245,4 +245,7 @@ namespace UnityEngine.SceneManagement
     }
 }
 
-namespace UnityEngine.EventSystems { }
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : Behaviour { }
+}
