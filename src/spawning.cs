@@ -108,7 +108,6 @@ bool[] AttackBtnDown = new bool[6];
 	}
 
 	void Update(){
-		if (isLocalPlayer && Time.frameCount % 50 == 0) Debug.Log("DBG update ready=" + PlayerIsReady + " ca=" + can_attack + " cf=" + charged_for + " down=" + AttackBtnDown[1]);
 		if (isClient && isLocalPlayer) {
 			ReadAttackButtons ();
 			SetCanUseSuper ();
@@ -224,7 +223,6 @@ bool[] AttackBtnDown = new bool[6];
 	/// </summary>
 	[Command]
 	void Cmd_StartCharging(int ChargeFor, int PlayerId){
-		Debug.Log("DBG start " + ChargeFor + " " + PlayerId + " name=" + gameObject.name + " r=" + PlayerIsReady + " ca=" + can_attack + " cf=" + charged_for + " die=" + Player_Cs.is_playerdie + " hit=" + Player_Contoller_Cs.player_is_hit_now + " b=" + (GameObject.Find ("b_" + PlayerId) != null) + (GameObject.Find ("b_" + PlayerId + "_charging") != null));
 		if (this.gameObject.name != "S_" + PlayerId) return;
 		if (ChargeFor < 1 || ChargeFor > 5) return;
 		if (!PlayerIsReady || !can_attack || charged_for != 0) return;
@@ -235,7 +233,6 @@ bool[] AttackBtnDown = new bool[6];
 		if (ChargeFor == 2 && (GameObject.Find ("p_" + PlayerId) != null || GameObject.Find ("p_" + PlayerId + "_charging") != null)) return;
 		if (ChargeFor == 3 && GameObject.Find ("k_" + PlayerId) != null) return;
 
-		Debug.Log("DBG passed guards");
 		NetworkPower_Charge = 0;
 		AttackReleased = false;
 
@@ -444,7 +441,7 @@ bool[] AttackBtnDown = new bool[6];
 		}
 
 		kamiha kamiha_cs = CurrentKamiha.GetComponent<kamiha> ();
-		if (kamiha_cs.ForceDestroyMe_By != string.Empty) {
+		if (!string.IsNullOrEmpty (kamiha_cs.ForceDestroyMe_By)) {
 			NetworkPower_Charge = 0;
 			return;
 		}

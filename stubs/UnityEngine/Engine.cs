@@ -162,8 +162,8 @@ namespace UnityEngine
         {
             string line = where + ": " + e.GetType().Name + ": " + e.Message;
             string frame = (e.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Contains(" in ")) ?? "";
+            if (!Errors.Contains(line)) Print("[error] " + line + " " + frame.Trim());
             Errors.Add(line);
-            Print("[error] " + line + " " + frame.Trim());
         }
 
         internal static void Awaken(Component c)
