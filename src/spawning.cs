@@ -224,7 +224,6 @@ bool[] AttackBtnDown = new bool[6];
 	[Command]
 	void Cmd_StartCharging(int ChargeFor, int PlayerId){
 		if (this.gameObject.name != "S_" + PlayerId) return;
-		if (ChargeFor < 1 || ChargeFor > 5) return;
 		if (!PlayerIsReady || !can_attack || charged_for != 0) return;
 		if (Player_Cs.is_playerdie || Player_Contoller_Cs.player_is_hit_now) return;
 
@@ -353,8 +352,6 @@ bool[] AttackBtnDown = new bool[6];
 		bigpank_cs.my_player = gameObject;
 		bigpank_cs.My_id = PlayerId;
 		bigpank_cs.SuPer = SuPer;
-		bigpank_cs.Extended = Extended;
-		bigpank_cs.bigpank_power = 0;
 		IgnoreOwnerCollision (bp.GetComponent<Collider2D> ());
 		NetworkServer.Spawn (bp);
 		return bp;
@@ -368,7 +365,6 @@ bool[] AttackBtnDown = new bool[6];
 		plasma_cs.my_player = gameObject;
 		plasma_cs.My_id = PlayerId;
 		plasma_cs.SuPer = SuPer;
-		plasma_cs.plasma_power = 0;
 		plasma_cs.PlasmaScale = PlasmaScaleFor (0);
 		IgnoreOwnerCollision (p.GetComponent<Collider2D> ());
 		NetworkServer.Spawn (p);

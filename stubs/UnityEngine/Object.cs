@@ -96,11 +96,28 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type);
+            Serialized(c);
             c.gameObject = this;
             components.Add(c);
             if (activeInHierarchy) Engine.Awaken(c);
             return c;
         }
+
+        /// <summary>As Unity's serializer does, a serialized string, array or list field is never null.</summary>
+        static void Serialized(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                    else if (f.FieldType.IsArray && Serializable(f.FieldType.GetElementType())) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && Serializable(f.FieldType.GetGenericArguments()[0]))
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
+        }
+
+        static bool Serializable(Type t) { return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsSerializable; }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
