@@ -43,9 +43,8 @@ public class Feed : MonoBehaviour
         if(currentFeed >= FeedLengh) {
             currentFeed = 0;
         }
-        // The loop bound is the character length of the current entry's string, not the entry
-        // count, so its body runs once per character while the entry is not empty.
-        for(int i = 0;i < StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed].Length;i++) {
+        // Shows the current entry when it is not empty and schedules the next one.
+        if(StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed].Length > 0) {
             if(StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed] != string.Empty) {
                 FeedInfo = JsonUtility.FromJson<FeedData>(StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed]);
                 FeedType.text = string.Empty + FeedInfo.type;
@@ -57,7 +56,7 @@ public class Feed : MonoBehaviour
         }
         // Skips empty entries, capped at 50 steps; currentFeed is not wrapped here, so it can
         // reach FeedLengh before the next call wraps it.
-        while (StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed] == string.Empty && WhileCounter < 50) {
+        while (currentFeed < FeedLengh && StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed] == string.Empty && WhileCounter < 50) {
             WhileCounter ++;
             currentFeed ++;
         }

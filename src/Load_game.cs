@@ -475,7 +475,7 @@ public class Load_game : MonoBehaviour {
 
 	public void GetNewVersion()
 	{
-		Application.OpenURL(AppLinkOnStore);
+		Application.OpenURL(GameSettings_Cs.AppLinkOnStore);
 	}
 
 	/// <summary>

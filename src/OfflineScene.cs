@@ -394,6 +394,7 @@ public class OfflineScene : MonoBehaviour
         TopEnemiesInfoPanel.transform.Find("Pos_4").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         TopEnemiesInfoPanel.transform.Find("Pos_4").Find("IsOnline/Image").GetComponent<Image>().transform.localScale = new Vector3(0f, 0f, 0f);
         TopEnemiesInfoPanel.transform.Find("Pos_4").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(0f, 0f, 0f);
+        for (int i = 1; i <= 4; i++) TopEnemiesInfoPanel.transform.Find("Pos_" + i).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         WWW www = new WWW(url);
         yield return www;  //Wait till we done get the result
 
@@ -481,6 +482,7 @@ public class OfflineScene : MonoBehaviour
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_4").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_4").Find("Balls").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_4").Find("Balls/Image").transform.localScale = new Vector3(0f, 0f, 0f);
+        for (int i = 1; i <= 4; i++) StrongestInTheUniverseInfoPanel.transform.Find("Pos_" + i).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
 
         // j counts only the rows shown, so the Pos_1, Pos_2 and later slots fill in order with no
         // gaps.

@@ -8,9 +8,9 @@ namespace GoogleMobileAds.Api
 {
     internal class AdsFrameRunner : MonoBehaviour
     {
-        internal IEnumerator After(int frame, Action done)
+        internal IEnumerator After(int frame, float time, Action done)
         {
-            while (Time.frameCount <= frame)
+            while (Time.frameCount <= frame || Time.time < time)
             {
                 yield return null;
             }

@@ -9,6 +9,8 @@ namespace GoogleMobileAds.Api
     {
         /// <summary>Stand-in only: while true, every load raises OnAdFailedToLoad instead of OnAdLoaded (no fill).</summary>
         public static bool FailLoads;
+        /// <summary>Stand-in only: seconds before a load answers (0: on the next frame), as a slow ad network would.</summary>
+        public static float LoadSeconds;
 
         static AdsFrameRunner runner;
 
@@ -22,7 +24,7 @@ namespace GoogleMobileAds.Api
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 runner = go.AddComponent<AdsFrameRunner>();
             }
-            runner.StartCoroutine(runner.After(Time.frameCount, done));
+            runner.StartCoroutine(runner.After(Time.frameCount, Time.time + LoadSeconds, done));
         }
     }
 }

@@ -27,7 +27,8 @@ namespace UnityEngine
         public static bool runInBackground;
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
         public static void OpenURL(string url) { Engine.Print("[open url] " + url); }
-        public static void Quit() { Engine.Print("[quit]"); Engine.QuitRequested = true; }
+        // Unity writes the preferences to disk when the application quits.
+        public static void Quit() { Engine.Print("[quit]"); PlayerPrefs.Save(); Engine.QuitRequested = true; }
     }
 
     public enum KeyCode { None, Escape, F1, F2, F11 }

@@ -30,7 +30,19 @@ namespace UnityEngine.UI
 
     public class InputField : Behaviour
     {
-        public string text = "";
+        [SerializeField] string content = "";
+        /// <summary>As in uGUI, the value is shown in the field's child "Text" (its textComponent).</summary>
+        public string text
+        {
+            get { return content; }
+            set
+            {
+                content = value ?? "";
+                Transform child = transform.Find("Text");
+                Text view = child == null ? null : child.GetComponent<Text>();
+                if (view != null) view.text = content;
+            }
+        }
     }
 
     public class Toggle : Behaviour
