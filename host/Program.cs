@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 public static class Program
@@ -55,6 +56,7 @@ public static class Program
     /// <summary>Builds the world and opens the first scene of the build list.</summary>
     public static void Start()
     {
+        Devices.Clear();
         World.Build();
         Engine.LoadSceneNow("Boot");
     }
@@ -73,12 +75,51 @@ public static class Program
                 case "call": Call(words[1], words[2], words.Skip(3).ToArray()); break;
                 case "show": Show(words[1]); break;
                 case "pause": Engine.SendToAll("OnApplicationPause", true); break;
+                case "join": Join(words[1], words[2]); break;
+                case "leave": Leave(); break;
                 case "quit": Application.Quit(); break;
-                default: Engine.Print("[console] commands: key F1 | call PATH Component.Method [args] | wait SECONDS | show PATH | pause | quit"); break;
+                default: Engine.Print("[console] commands: key F1 | call PATH Component.Method [args] | wait SECONDS | show PATH | pause | join ACCOUNTID SERIAL | leave | quit"); break;
             }
         }
         catch (Exception e) { Engine.Print("[console] " + line + ": " + e.Message); }
         return 0;
+    }
+
+    /// <summary>The devices that joined from the console, newest last.</summary>
+    public static readonly List<ExternalConnection> Devices = new List<ExternalConnection>();
+
+    /// <summary>
+    /// Another device joins this process's server with its account: once its player is named S_id, the device's
+    /// client asks for ping testing and sends its authentication (what playerInit's FixedUpdate sends there).
+    /// </summary>
+    public static ExternalConnection Join(string accountId, string serial)
+    {
+        ExternalConnection dev = NetworkServer.ConnectDevice();
+        if (dev == null) return null;
+        Devices.Add(dev);
+        Action send = null;
+        send = () =>
+        {
+            playerInit init = dev.player == null ? null : dev.player.GetComponent<playerInit>();
+            if (!NetworkServer.connections.Contains(dev)) Engine.FrameStarting -= send;
+            else if (init != null && init.MyPlayerId > 0 && init.name == "S_" + init.MyPlayerId && GameObject.Find("networkmanager").GetComponent<net_ma_custom>().PlanetID > 0)
+            {
+                Engine.FrameStarting -= send;
+                dev.SendCommand(init, "Cmd_AskServerStartPingTesting", init.MyPlayerId);
+                dev.SendCommand(init, "Cmd_TakeAuthenticationAndLoadMyInfo", init.MyPlayerId, accountId, serial, 0, 0);
+            }
+        };
+        Engine.FrameStarting += send;
+        return dev;
+    }
+
+    /// <summary>The last device that joined from the console leaves (closes the game).</summary>
+    public static void Leave()
+    {
+        ExternalConnection dev = Devices.LastOrDefault(d => d.isConnected);
+        if (dev == null) { Engine.Print("[console] no device to leave"); return; }
+        Devices.Remove(dev);
+        dev.Leave();
     }
 
     static string[] Split(string line)

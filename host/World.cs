@@ -16,6 +16,8 @@ public static partial class World
     public static void Build()
     {
         MakePrefabs();
+        // Layer 17 (hit, dead, failed or spent attacks) hits nothing.
+        for (int layer = 0; layer < 32; layer++) Physics2D.IgnoreLayerCollision(17, layer);
         Engine.AddScene("Boot", Boot);
         Engine.AddScene("Offline", Offline);
         Engine.AddScene(OnlineScene, Online);
@@ -74,6 +76,7 @@ public static partial class World
     static void Canvas3()
     {
         Make("Canvas_3/LoadingPanel", scale: 0);
+        Make("Canvas_3/LoadingPanel/Text").AddComponent<Text>().text = "Please Wait...";
         Make("Canvas_3/ShowAlert/Panel", scale: 0);
         Make("Canvas_3/ShowAlert").AddComponent<ShowAlert>();
     }

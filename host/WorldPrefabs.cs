@@ -32,8 +32,10 @@ public static partial class World
         body.placeholder = false;
         body.AddComponent<Image>();
         body.AddComponent<Rigidbody2D>().gravityScale = 0;
-        body.AddComponent<BoxCollider2D>().size = new Vector2(100, 40);
-        Make("kami_head_pos_pointer", root: body);
+        var beam = body.AddComponent<BoxCollider2D>();
+        beam.size = new Vector2(30, 5);
+        beam.offset = new Vector2(15, 0);
+        Make("kami_head_pos_pointer", root: body).transform.localPosition = new Vector3(30, 0, 0);
         body.AddComponent<kami_body>();
         Make("Canvas/kami_head", root: KamihaPrefab).AddComponent<Animator>();
         KamihaPrefab.AddComponent<kamiha>();
@@ -42,7 +44,8 @@ public static partial class World
         BigpankPrefab.AddComponent<NetworkIdentity>();
         BigpankPrefab.AddComponent<Animator>();
         BigpankPrefab.AddComponent<Rigidbody2D>().gravityScale = 0;
-        BigpankPrefab.AddComponent<CircleCollider2D>().radius = 30;
+        BigpankPrefab.transform.localScale = new Vector3(10, 10, 11);
+        BigpankPrefab.AddComponent<CircleCollider2D>().radius = 1;
         BigpankPrefab.AddComponent<AudioSource>();
         Make("Canvas/power", root: BigpankPrefab);
         Make("Canvas/fume", root: BigpankPrefab).AddComponent<Animator>();
@@ -52,7 +55,8 @@ public static partial class World
         PlasmaPrefab.AddComponent<NetworkIdentity>();
         PlasmaPrefab.AddComponent<Animator>();
         PlasmaPrefab.AddComponent<Rigidbody2D>().gravityScale = 0;
-        PlasmaPrefab.AddComponent<BoxCollider2D>().size = new Vector2(60, 60);
+        PlasmaPrefab.transform.localScale = new Vector3(10, 10, 11);
+        PlasmaPrefab.AddComponent<BoxCollider2D>();
         PlasmaPrefab.AddComponent<AudioSource>();
         Make("Canvas/power", root: PlasmaPrefab);
         PlasmaPrefab.AddComponent<plasma>();
@@ -64,7 +68,8 @@ public static partial class World
         PlayerPrefab.AddComponent<Animator>();
         PlayerPrefab.AddComponent<SpriteRenderer>();
         PlayerPrefab.AddComponent<Rigidbody2D>().gravityScale = 0;
-        PlayerPrefab.AddComponent<BoxCollider2D>().size = new Vector2(60, 120);
+        PlayerPrefab.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 1.2f);
+        Make("Canvas", scale: 0.01f, root: PlayerPrefab);
         GameObject front = Make("Canvas/front", root: PlayerPrefab);
         front.placeholder = false;
         front.AddComponent<BoxCollider2D>().size = new Vector2(40, 120);

@@ -370,8 +370,9 @@ void checkIfplayeralreadyaddedtoplayers_score(){
 			}
 		}
 
-		// Skips everything below for objects whose name does not yet match the parsed id.
-		if(gameObject.name!="S_"+player_id)return;
+		// Skips everything below for objects whose name does not yet match the parsed id. On a host
+		// the server's rename of a defeated player ("S_<id>_Disconnecting..") still matches.
+		if(!gameObject.name.StartsWith("S_"+player_id))return;
 
 
 		// On the defeated owner's screen, the white overlay fades in, then out. When it has fully
@@ -854,9 +855,8 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		// the excess.
 		Networkcurent_health= curent_health + AfterCollectBallAddToHealth;
 
-		// This checks this component's index but writes at the playerInit index, so the two
-		// indices must agree.
-		if(myIndexinuserslist >-1)Sd_script.users[playerInit_Cs.myIndexinuserslist].balls=myballs;
+		// The ball count is kept in the server user list at playerInit's index.
+		if(playerInit_Cs.myIndexinuserslist >-1)Sd_script.users[playerInit_Cs.myIndexinuserslist].balls=myballs;
 
 
 	}

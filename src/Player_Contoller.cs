@@ -388,7 +388,7 @@ public class Player_Contoller : NetworkBehaviour {
 
             if (direction.Contains("UPLEFT"))
             {
-                player_localScale = -player_scal_size;
+                Networkplayer_localScale = -player_scal_size;
                 this.gameObject.transform.localScale = new Vector3(player_localScale, 100, 1);
                 player_float = "left";
 
@@ -401,7 +401,7 @@ public class Player_Contoller : NetworkBehaviour {
 				}
 			} else if (direction.Contains("UPRIGHT"))
             {
-                player_localScale = player_scal_size;
+                Networkplayer_localScale = player_scal_size;
                 this.gameObject.transform.localScale = new Vector3(player_localScale , 100, 1);
                 player_float = "right";
 
@@ -414,7 +414,7 @@ public class Player_Contoller : NetworkBehaviour {
 				}
 			} else if (direction.Contains("BOTTOMRIGHT"))
             {
-                player_localScale = player_scal_size;
+                Networkplayer_localScale = player_scal_size;
                 this.gameObject.transform.localScale = new Vector3(player_localScale, 100, 1);
                 player_float = "right";
 
@@ -427,7 +427,7 @@ public class Player_Contoller : NetworkBehaviour {
 				}
 			} else if (direction.Contains("BOTTOMLEFT"))
             {
-                player_localScale = -player_scal_size;
+                Networkplayer_localScale = -player_scal_size;
                 this.gameObject.transform.localScale = new Vector3(player_localScale, 100, 1);
                 player_float = "left";
 
@@ -458,7 +458,7 @@ public class Player_Contoller : NetworkBehaviour {
 				}
 			} else if (direction.Contains("right"))
             {
-				player_localScale = player_scal_size;
+				Networkplayer_localScale = player_scal_size;
 				this.gameObject.transform.localScale = new Vector3(player_localScale, 100 , 1);
 				player_float = "right";
 				this.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, 0);
@@ -471,7 +471,7 @@ public class Player_Contoller : NetworkBehaviour {
 			}
             else if (direction.Contains("left"))
             {
-				player_localScale = -player_scal_size;
+				Networkplayer_localScale = -player_scal_size;
 				this.gameObject.transform.localScale = new Vector3(player_localScale , 100 , 1);
 				player_float = "left";
 				this.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, 0);
@@ -1509,6 +1509,24 @@ public class Player_Contoller : NetworkBehaviour {
         return IntDirection;
     }
 
+    public int Networkplayer_localScale
+    {
+        get
+        {
+            return player_localScale;
+        }
+        set
+        {
+            uint dirtyBit = 1u;
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                change_scal(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar<int>(value, ref player_localScale, dirtyBit);
+        }
+    }
     public bool Networkplayer_is_hit_now
     {
         get

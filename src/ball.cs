@@ -217,8 +217,9 @@ public class ball : NetworkBehaviour
             return;
         }
 
-        // A ball never collides with the player whose id is in its name.
-        if(col.gameObject.name == this.gameObject.name.Replace("B_", "S_"))
+        // A ball never collides with the player whose id is in its name, also once the server has
+        // renamed that defeated player "S_<id>_Disconnecting..".
+        if((col.gameObject.name + "_").StartsWith(this.gameObject.name.Replace("B_", "S_") + "_"))
         {
             return;
         }

@@ -289,7 +289,9 @@ public class bigpank : NetworkBehaviour {
         }
 
         // The prefix of the destroyer's name picks the code passed on: p_ = 1, b_ = 2, k_ = 3, S_
-        // = 4. The text after the prefix is parsed as its id. Any other name explodes with code 0.
+        // = 4. The text after the prefix (a charging rival's "_charging" dropped) is parsed as its id.
+        // Any other name explodes with code 0.
+        ForceDestroyMe_By = ForceDestroyMe_By.Replace("_charging", string.Empty);
         if (ForceDestroyMe_By != string.Empty && ForceDestroyMe_alreadyDone == false)
         if (!Rpc_DestroyBigpankEffect_AlreadyCalled) {
             if (ForceDestroyMe_By.Contains ("p_")) {
@@ -874,7 +876,7 @@ public class bigpank : NetworkBehaviour {
     }
 
     private void DestroyFailerbigPank(){
-        if (isServer == false)
+        if (isServer)
             Call_DestroyBigpankEffect(0, 0, true);
     }
 

@@ -102,9 +102,9 @@ public class camerafollow : MonoBehaviour
 		}
 		if (!stopcam && player!=null) {
 			Vector3 target = player.transform.position;
-			// The followed object must carry Player_. When the player is dead, the camera aims 500
-			// units above them.
-			if (player.GetComponent<Player_> ().is_playerdie) {
+			// When the followed player is dead, the camera aims 500 units above them (a followed
+			// bigpank or kamiha head has no Player_).
+			if (player.GetComponent<Player_> () != null && player.GetComponent<Player_> ().is_playerdie) {
 					targetPosition = new Vector3 (target.x, target.y + 500, 0f);
 			} else {
 				targetPosition = new Vector3 (target.x, target.y, 0f);

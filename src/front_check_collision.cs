@@ -322,7 +322,7 @@ public class front_check_collision : NetworkBehaviour
 
                 //1-to
                 int intTestedPlasmaName = -1;
-                int.TryParse(col.gameObject.name.Replace("p_", string.Empty), out intTestedPlasmaName);
+                int.TryParse(col.gameObject.name.Replace("p_", string.Empty).Replace("_charging", string.Empty), out intTestedPlasmaName);
                 if (intTestedPlasmaName < 0)
                 {
                     intTestedPlasmaName = 0;
@@ -384,7 +384,7 @@ public class front_check_collision : NetworkBehaviour
 
                 //1-to
                 int intTestedPlayerName2 = -1;
-                int.TryParse(col.gameObject.name.Replace("b_", string.Empty).Replace("_Destroyed", string.Empty), out intTestedPlayerName2);
+                int.TryParse(col.gameObject.name.Replace("b_", string.Empty).Replace("_Destroyed", string.Empty).Replace("_charging", string.Empty), out intTestedPlayerName2);
                 // This check clamps 0 as well as negatives, unlike the other id checks.
                 if (intTestedPlayerName2 <= 0)
                 {

@@ -184,8 +184,8 @@ public class playerInit : NetworkBehaviour
 
         if (isServer)
         {
-            // Every server-side instance registers these ids. The handlers filter by MyPlayerId
-            // where the message carries one.
+            // Every server-side instance registers these ids, and the last one registered
+            // receives them all. The handlers pass each message to the sender's own player.
             UnityEngine.Networking.NetworkServer.RegisterHandler(AskServerDisconMeMsg, OnReceiveAskServerDisconMeMsg);
             UnityEngine.Networking.NetworkServer.RegisterHandler(ResponseServertestPingMsg, OnReceiveResponseServertestPing);
            
@@ -244,13 +244,14 @@ public class playerInit : NetworkBehaviour
      private void OnReceiveResponseServertestPing(NetworkMessage ResponseServertestPing_)
      {
          var SMMsg = ResponseServertestPing_.ReadMessage<ResponseServertestPing>();
-         if (this.MyPlayerId != SMMsg.MyId)
+         playerInit Sender = ResponseServertestPing_.conn.playerControllers[0].gameObject.GetComponent<playerInit>();
+         if (Sender.MyPlayerId != SMMsg.MyId)
              return;
 
          // The arrival time minus the send time gives the round trip in seconds. For example,
          // 7.310 - 7.250 = 0.060.
-         ClientResposePingArriveAt = float.Parse(System.DateTime.Now.ToString("ss.fff"));
-         NetworkPingCalculate(ClientResposePingArriveAt - LastPingSentAt);
+         Sender.ClientResposePingArriveAt = float.Parse(System.DateTime.Now.ToString("ss.fff"));
+         Sender.NetworkPingCalculate(Sender.ClientResposePingArriveAt - Sender.LastPingSentAt);
      }
     
 
@@ -308,8 +309,8 @@ public class playerInit : NetworkBehaviour
             }
         }
 
-       // This replies with this player's id. The server's handler ignores replies whose id is not
-       // its own MyPlayerId, because every playerInit on the server receives the message.
+       // This replies with this player's id. The server's handler ignores a reply whose id is not
+       // the sending connection's player's MyPlayerId.
        UnityEngine.Networking.NetworkManager.singleton.client.Send(ResponseServertestPingMsg, SMMsg);
     }
 
@@ -329,7 +330,7 @@ public class playerInit : NetworkBehaviour
     private void OnReceiveAskServerDisconMeMsg(NetworkMessage InitMsgFromClient)
     {
         var SMMsg = InitMsgFromClient.ReadMessage<AskServerDisconnectMe>();
-        net_ma_custom_Cs.ProcessPlayerInfoBeforeHisDisconnect(MyPlayerId);
+        net_ma_custom_Cs.ProcessPlayerInfoBeforeHisDisconnect(InitMsgFromClient.conn.playerControllers[0].gameObject.GetComponent<playerInit>().MyPlayerId);
     }
 
     void FixedUpdate()
@@ -661,7 +662,7 @@ public class playerInit : NetworkBehaviour
             return ;
       
         // The server sends this player's ping every TestPingEach seconds, starting 4 s after the
-        // request. Each time SetPlayerObjName runs on a client with a valid id, it asks for this
+        // request. Each time SetPlayerObjName runs for the local player with a valid id, it asks for this
         // again.
         InvokeRepeating("Call__SendInfoToSpecificClient", 4f, TestPingEach);
 
@@ -679,7 +680,7 @@ public class playerInit : NetworkBehaviour
         transform.transform.Find("Canvas/front").name = "front_" + P_id;
         transform.transform.Find("Canvas/back").name = "back_" + P_id;
         transform.transform.Find("Canvas/listning").name = "listning_" + P_id;
-        if (isClient) {
+        if (isLocalPlayer) {
             CallCmd_AskServerStartPingTesting(P_id);
             GameObject.Find("data_provider").GetComponent<StoreDataForLocalPlayer>().LocalPlayerId = P_id;
         }

@@ -71,12 +71,13 @@ public class rank_panel : MonoBehaviour
         netMsg.MsgTopRanknames = new string[show_rank_max + 1];
         netMsg.MsgTopRankballs = new int[show_rank_max + 1];
         // The id array is replaced by the component's TopRankIds field, so that field is written
-        // on each send.
+        // on each send. It is cleared first, so the id of a user who left does not stay listed.
+        System.Array.Clear(TopRankIds, 0, TopRankIds.Length);
         netMsg.MsgTopRankIds = TopRankIds;
         netMsg.MsgTopRankIds[0] = all_players;
 
-        // Users with a negative id are skipped, leaving their slots at the previous or default
-        // values; clients skip ids of zero or below.
+        // Users with a negative id are skipped, leaving their slots at the default values;
+        // clients skip ids of zero or below.
         for (int k = 0; k < rank_values.OfType<User>().LongCount(); k++)
         {
             if (rank_values.OfType<User>().ElementAt(k).UserGamePlay_Id < 0)

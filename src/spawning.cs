@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.UI;
 using System.Runtime.InteropServices;
 
 
@@ -70,6 +71,7 @@ playerInit playerInit_Cs;
 X_Attack X_Attack_Cs;
 buttonevents btn_Script;
 TransformationsController TransformationsController_Cs;
+Text PowerText;
 
 // Server side state of the attack in progress.
 bool AttackReleased;
@@ -100,6 +102,7 @@ bool[] AttackBtnDown = new bool[6];
 		Player_Contoller_Cs = gameObject.GetComponent<Player_Contoller> ();
 		playerInit_Cs = gameObject.GetComponent<playerInit> ();
 		X_Attack_Cs = transform.Find ("Canvas/X_Attack").GetComponent<X_Attack> ();
+		PowerText = transform.Find ("Canvas/Ui/plasma_charge_left/plasma_charge_txt").GetComponent<Text> ();
 	}
 
 	void Start(){
@@ -108,6 +111,10 @@ bool[] AttackBtnDown = new bool[6];
 	}
 
 	void Update(){
+		// Every peer shows the fighter's power bar value over its head.
+		if (PowerText.text != string.Empty + LoadedPower) {
+			PowerText.text = string.Empty + LoadedPower;
+		}
 		if (isClient && isLocalPlayer) {
 			ReadAttackButtons ();
 			SetCanUseSuper ();
