@@ -57,7 +57,7 @@ public static partial class World
     {
         Make("CallLoadingGame").AddComponent<CallLoadingGame>();
         GameObject data = Engine.Create("data_provider");
-        data.AddComponent<GameSettings>().InitBalls = 0;
+        data.AddComponent<GameSettings>().InitBalls = 10;
         data.AddComponent<ConnectionInfo>();
         data.AddComponent<StoreDataForLocalPlayer>();
         data.AddComponent<StoreDataServerSide>();

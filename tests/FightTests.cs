@@ -162,9 +162,6 @@ public class FightTests
         using (var game = new Game(withSecret: true))
         {
             Assert.True(game.RunUntil(() => game.Scene == "Offline", 20));
-            // The stand-in's settings fill and drain the hidden-attack gauge (0 to 1) in one step; these take a few.
-            var gs = Game.Get<GameSettings>("data_provider");
-            gs.HideAttackPowerChargeHalfAddVal = gs.HideAttackPowerChargingEach = gs.HideAttackPowerForceChargingEach = 0.05f;
             GameObject me = Host(game);
             GameObject other = Join(game, 60);
             var health = other.GetComponent<Player_>();
@@ -190,7 +187,7 @@ public class FightTests
         }
     }
 
-    // Before host mode starts, every fighter brings this many balls (the host leaves GameSettings.InitBalls at 0).
+    // Before host mode starts, every fighter brings this many balls (instead of the host's GameSettings.InitBalls).
     static void Balls(Game game, int balls)
     {
         Assert.True(game.RunUntil(() => game.Scene == "Offline", 20));

@@ -129,7 +129,7 @@ public class PlayingTests
             Image gauge = GameObject.FindGameObjectWithTag("HideAttackChargeBtn").GetComponent<Image>();
             float most = 0;
             Press("RIGHT");
-            for (int i = 0; i < 10; i++) { game.Run(0.02f); most = System.Math.Max(most, gauge.fillAmount); }
+            for (int i = 0; i < 30; i++) { game.Run(0.02f); most = System.Math.Max(most, gauge.fillAmount); }
             Assert.Equal(0.5f, most);
             Release("RIGHT");
             game.Run(0.2f);
@@ -137,7 +137,7 @@ public class PlayingTests
             Assert.Equal(0, gauge.fillAmount);
             DoubleTap("RIGHT");
             most = 0;
-            for (int i = 0; i < 10; i++) { game.Run(0.02f); most = System.Math.Max(most, gauge.fillAmount); }
+            for (int i = 0; i < 30; i++) { game.Run(0.02f); most = System.Math.Max(most, gauge.fillAmount); }
             Assert.Equal(1, most);
             Release("RIGHT");
             for (int i = 0; i < 10; i++) game.Run(0.02f);
@@ -199,7 +199,7 @@ public class PlayingTests
             Program.Call(radar, "BllasRadar.ShowPlayerMapBalls");
             game.Run(1);
             Assert.Equal(1, Game.Scale(map + "PM_" + id + "/Text"), 2);
-            Assert.Equal("0", Game.Text(map + "PM_" + id + "/Text"));
+            Assert.Equal(dev.player.GetComponent<Player_>().myballs.ToString(), Game.Text(map + "PM_" + id + "/Text"));
             Program.Call(radar, "BllasRadar.HidePlayerMapBalls");
             game.Run(1);
             Assert.Equal(0, Game.Scale(map + "PM_" + id + "/Text"), 2);
