@@ -391,6 +391,9 @@ public class net_ma_custom : NetworkManager
         PlayerPrefs.SetInt("LOGIN", 0);
         PlayerPrefs.DeleteKey("AccountID");
         PlayerPrefs.DeleteKey("DeviceSerial");
+        PlayerPrefs.DeleteKey("NickName");
+        PlayerPrefs.DeleteKey("WinMsg");
+        PlayerPrefs.DeleteKey("LoseMsg");
         PlayerPrefs.Save();
 
         SceneManager.LoadScene("Load_Scene");

@@ -303,8 +303,10 @@ public class MenuTests
         using (var game = Menu())
         {
             string old = Store.global_id;
+            PlayerPrefs.SetString("NickName", "Goku");
             Press("networkmanager", "net_ma_custom.LogOutAndDeleteCookies");
             Assert.False(PlayerPrefs.HasKey("AccountID"));
+            Assert.False(PlayerPrefs.HasKey("NickName"));
             game.Run(0.1f);
             Assert.Equal("Load_Scene", game.Scene);
             Assert.True(game.RunUntil(() => game.Scene == "Offline"));
