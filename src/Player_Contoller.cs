@@ -1527,6 +1527,7 @@ public class Player_Contoller : NetworkBehaviour {
             SetSyncVar<int>(value, ref player_localScale, dirtyBit);
         }
     }
+
     public bool Networkplayer_is_hit_now
     {
         get
