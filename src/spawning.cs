@@ -702,32 +702,6 @@ bool[] AttackBtnDown = new bool[6];
 	/// LoadedPowerMaxBar 16, PlayerIsReady 32, can_attack 64, SuPer 128 (hook), charged_for 256,
 	/// Power_Charge 512.
 	/// </summary>
-	public int NetworkGlobalId
-	{
-		get
-		{
-			return GlobalId;
-		}
-		[param: In]
-		set
-		{
-			SetSyncVar<int>(value, ref GlobalId, 1u);
-		}
-	}
-
-	public int NetworkInitEnergy
-	{
-		get
-		{
-			return InitEnergy;
-		}
-		[param: In]
-		set
-		{
-			SetSyncVar<int>(value, ref InitEnergy, 2u);
-		}
-	}
-
 	public int NetworkEnergy
 	{
 		get
@@ -751,19 +725,6 @@ bool[] AttackBtnDown = new bool[6];
 		set
 		{
 			SetSyncVar<int>(value, ref LoadedPower, 8u);
-		}
-	}
-
-	public int NetworkLoadedPowerMaxBar
-	{
-		get
-		{
-			return LoadedPowerMaxBar;
-		}
-		[param: In]
-		set
-		{
-			SetSyncVar<int>(value, ref LoadedPowerMaxBar, 16u);
 		}
 	}
 

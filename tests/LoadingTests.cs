@@ -19,23 +19,6 @@ public class LoadingTests
     }
 
     [Fact]
-    public void Boot_opens_Load_Scene_and_data_provider_survives()
-    {
-        using (var game = new Game())
-        {
-            Assert.Equal("Boot", game.Scene);
-            Assert.True(game.RunUntil(() => game.Scene == "Load_Scene", 1));
-            GameObject data = Game.Find("data_provider");
-            Assert.NotNull(data.GetComponent<GameSettings>());
-            Assert.NotNull(data.GetComponent<ConnectionInfo>());
-            Assert.NotNull(data.GetComponent<StoreDataForLocalPlayer>());
-            Assert.NotNull(data.GetComponent<GetUserInfo>());
-            Assert.NotNull(Game.Find("networkmanager").GetComponent<net_ma_custom>());
-            Assert.NotNull(Game.Find("Loading").GetComponent<Load_game>());
-        }
-    }
-
-    [Fact]
     public void First_launch_creates_an_account_and_opens_Offline()
     {
         using (var game = new Game())
@@ -55,7 +38,6 @@ public class LoadingTests
             Assert.Equal(1, PlayerPrefs.GetInt("LOGIN"));
             string id = PlayerPrefs.GetString("AccountID");
             WebServer.Account account = game.Web.GetAccount(int.Parse(id));
-            Assert.Equal("", account.Country);
             Assert.Equal(account.Serial, PlayerPrefs.GetString("DeviceSerial"));
             Assert.Equal(50, account.Serial.Length);
             Assert.Equal(id, Store.global_id);

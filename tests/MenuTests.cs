@@ -56,7 +56,7 @@ public class MenuTests
     {
         using (var game = Menu())
         {
-            WebServer.Account me = Me(game), killer = Other(game, "vegeta");
+            WebServer.Account me = Me(game), killer = Other(game, "bravo");
             me.Battles = 7; me.Energy = 900; me.PlayingTime = 3725; me.Balls = 1500; me.CollectToday = 20; me.CollectDay = DateTime.Now.Date;
             killer.Balls = 3000;
             game.Web.Defeats.Add(new WebServer.Defeat { Id = 1, VictimId = me.Id, KillerId = killer.Id, At = DateTime.Now });
@@ -90,29 +90,29 @@ public class MenuTests
     {
         using (var game = Menu())
         {
-            WebServer.Account me = Me(game), goku = Other(game, "goku", "FR"), cell = Other(game, "cell", "DE");
+            WebServer.Account me = Me(game), alpha = Other(game, "alpha", "FR"), charlie = Other(game, "charlie", "DE");
             me.Country = "FR";
-            goku.CollectToday = 50; cell.CollectToday = 80; goku.CollectDay = cell.CollectDay = DateTime.Now.Date;
-            game.Web.Defeats.Add(new WebServer.Defeat { Id = 1, VictimId = me.Id, KillerId = cell.Id, At = DateTime.Now.AddDays(-2) });
-            game.Web.Defeats.Add(new WebServer.Defeat { Id = 2, VictimId = me.Id, KillerId = goku.Id, At = DateTime.Now });
+            alpha.CollectToday = 50; charlie.CollectToday = 80; alpha.CollectDay = charlie.CollectDay = DateTime.Now.Date;
+            game.Web.Defeats.Add(new WebServer.Defeat { Id = 1, VictimId = me.Id, KillerId = charlie.Id, At = DateTime.Now.AddDays(-2) });
+            game.Web.Defeats.Add(new WebServer.Defeat { Id = 2, VictimId = me.Id, KillerId = alpha.Id, At = DateTime.Now });
             Relaunch(game);
-            Assert.Equal("goku", Game.Text(Enemies + "InfoPanel/Pos_1/Name"));
+            Assert.Equal("alpha", Game.Text(Enemies + "InfoPanel/Pos_1/Name"));
             Assert.Equal("", Game.Text(Enemies + "InfoPanel/Pos_2/Name"));
             Assert.Equal(0.5f, Game.Scale(Enemies + "InfoPanel/Pos_1/enemiebar/enemiebarfront"));
-            Assert.Equal("cell", Game.Text(Strongest + "InfoPanel/Pos_1/Name"));
+            Assert.Equal("charlie", Game.Text(Strongest + "InfoPanel/Pos_1/Name"));
             Assert.Equal("80", Game.Text(Strongest + "InfoPanel/Pos_1/Balls"));
-            Assert.Equal("goku", Game.Text(Strongest + "InfoPanel/Pos_2/Name"));
+            Assert.Equal("alpha", Game.Text(Strongest + "InfoPanel/Pos_2/Name"));
             Assert.Equal("FR", Game.Text(Strongest + "Option/CountryOnly/Text"));
             Press("Main Camera", "OfflineScene.Call_LoadTopEnemies_All");
             Press("Main Camera", "OfflineScene.Call_LoadStrongestInTheUniverse_Country");
             game.Run(0.1f);
-            Assert.Equal("cell", Game.Text(Enemies + "InfoPanel/Pos_2/Name"));
-            Assert.Equal("goku", Game.Text(Strongest + "InfoPanel/Pos_1/Name"));
+            Assert.Equal("charlie", Game.Text(Enemies + "InfoPanel/Pos_2/Name"));
+            Assert.Equal("alpha", Game.Text(Strongest + "InfoPanel/Pos_1/Name"));
             Assert.Equal("", Game.Text(Strongest + "InfoPanel/Pos_2/Name"));
             Press(Strongest + "InfoPanel/Pos_2", "AboutUser_.LoadThisUserInfo");
             Assert.Equal(0, Game.Scale("Canvas_2/ShowPlayerInfo"));
             game.Run(30);
-            Assert.Equal("goku", Game.Text(Enemies + "InfoPanel/Pos_1/Name"));
+            Assert.Equal("alpha", Game.Text(Enemies + "InfoPanel/Pos_1/Name"));
             Assert.Equal("", Game.Text(Enemies + "InfoPanel/Pos_2/Name"));
             // the emptied row opens no player card
             Press(Enemies + "InfoPanel/Pos_2", "AboutUser_.LoadThisUserInfo");
@@ -138,30 +138,30 @@ public class MenuTests
     {
         using (var game = Menu())
         {
-            WebServer.Account me = Me(game), vegeta = Other(game, "vegeta");
-            vegeta.PlanetId = Planet(game, 7801).Id;
-            for (int i = 1; i <= 2; i++) game.Web.Defeats.Add(new WebServer.Defeat { Id = i, VictimId = me.Id, KillerId = vegeta.Id, At = DateTime.Now });
+            WebServer.Account me = Me(game), bravo = Other(game, "bravo");
+            bravo.PlanetId = Planet(game, 7801).Id;
+            for (int i = 1; i <= 2; i++) game.Web.Defeats.Add(new WebServer.Defeat { Id = i, VictimId = me.Id, KillerId = bravo.Id, At = DateTime.Now });
             Press("Main Camera", "OfflineScene.Call_LoadTopEnemies_today");
             game.Run(0.1f);
             Press(Enemies + "InfoPanel/Pos_1", "AboutUser_.LoadThisUserInfoMinAndFull");
             game.Run(0.1f);
             Assert.Equal(1, Game.Scale("Canvas_2/ShowPlayerInfo"));
-            Assert.Equal("vegeta", Game.Text(Card + "TopPanel/Enemy/name"));
+            Assert.Equal("bravo", Game.Text(Card + "TopPanel/Enemy/name"));
             Assert.Equal("2", Game.Text(Card + "TopPanel/Enemy/DCount/Text"));
             Assert.Equal("Playing on planet ( 1 )", Game.Text(Card + "bodyPanel/StatusPanel/Text"));
             Assert.Equal(1, Game.Scale(Card + "bodyPanel/btnPanel/LeftButton"));
             Assert.Equal("Revenge", Game.Text(Card + "bodyPanel/btnPanel/LeftButton/Text"));
             game.Run(0.6f);
-            Assert.Equal(vegeta.Id.ToString(), Game.Text(Card + "bodyPanel/InfoPanel/Info/Global_id/val"));
+            Assert.Equal(bravo.Id.ToString(), Game.Text(Card + "bodyPanel/InfoPanel/Info/Global_id/val"));
             Assert.Equal("2", Game.Text(Card + "bodyPanel/InfoPanel/Info/TotalDefeaeted/val/Out"));
             var requests = new List<string>();
             game.Web.Log = requests.Add;
             Press(Enemies + "InfoPanel/Pos_1", "AboutUser_.AboutUserLeftBtnClicked");
             Assert.True(game.RunUntil(() => Net.networkPort == 7801, 1));
             Assert.Equal("127.0.0.1", Net.networkAddress);
-            Assert.Equal(vegeta.Id, Store.NextBattleRevengeFromGlobalId);
+            Assert.Equal(bravo.Id, Store.NextBattleRevengeFromGlobalId);
             Assert.Equal("connecting to planet..", Cover);
-            Assert.Contains(requests, r => r.Contains("CheckUserAndPlanetForRevenge.php?PlanetId=1&RevengeFromUserId=" + vegeta.Id));
+            Assert.Contains(requests, r => r.Contains("CheckUserAndPlanetForRevenge.php?PlanetId=1&RevengeFromUserId=" + bravo.Id));
             Assert.Contains(requests, r => r.Contains("JoinBattle.php?Ip=127.0.0.1&Port=7801") && r.EndsWith("Allow"));
         }
     }
@@ -282,17 +282,17 @@ public class MenuTests
             Assert.Equal(new[] { 0f, 0f, 1f }, new[] { "NickName", "WinMsg", "LoseMsg" }.Select(n => Game.Scale(Inputs + n)));
             Press(Inputs + "Nicknamebtn", "ImoBtns.ImoBtnClicked");
             Assert.Equal(new[] { 1f, 0f, 0f }, new[] { "NickName", "WinMsg", "LoseMsg" }.Select(n => Game.Scale(Inputs + n)));
-            Program.Call(Inputs + "NickName", "InputField.text", "Goku");
+            Program.Call(Inputs + "NickName", "InputField.text", "Alpha");
             Program.Call(Inputs + "WinMsg", "InputField.text", "I win");
             Program.Call(Inputs + "LoseMsg", "InputField.text", "Next time");
             Press(List + "/PlanetRandom", "Planet.JoinRandomPlanet");
             Assert.True(game.RunUntil(() => Net.networkPort == 7801, 1));
             WebServer.Account me = Me(game);
-            Assert.Equal(new[] { "Goku", "I win", "Next time" }, new[] { me.NickName, me.WinMsg, me.LoseMsg });
-            Assert.Equal("Goku", PlayerPrefs.GetString("NickName"));
+            Assert.Equal(new[] { "Alpha", "I win", "Next time" }, new[] { me.NickName, me.WinMsg, me.LoseMsg });
+            Assert.Equal("Alpha", PlayerPrefs.GetString("NickName"));
             Application.Quit();
             Relaunch(game);
-            Assert.Equal("Goku", Game.Text(Inputs + "NickName/Text"));
+            Assert.Equal("Alpha", Game.Text(Inputs + "NickName/Text"));
             Assert.Equal("I win", Game.Get<UnityEngine.UI.InputField>(Inputs + "WinMsg").text);
         }
     }
@@ -303,7 +303,7 @@ public class MenuTests
         using (var game = Menu())
         {
             string old = Store.global_id;
-            PlayerPrefs.SetString("NickName", "Goku");
+            PlayerPrefs.SetString("NickName", "Alpha");
             Press("networkmanager", "net_ma_custom.LogOutAndDeleteCookies");
             Assert.False(PlayerPrefs.HasKey("AccountID"));
             Assert.False(PlayerPrefs.HasKey("NickName"));

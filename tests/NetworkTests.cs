@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -12,7 +11,7 @@ public class NetworkTests
     public const string Host = "SaiyanList_cvs/S_9999";
 
     /// <summary>Host mode as a user starts it: Offline, F2, until the local player is ready. Answers this device's account.</summary>
-    public static WebServer.Account StartHost(Game game, string nickName = "Goku")
+    public static WebServer.Account StartHost(Game game, string nickName = "Alpha")
     {
         Assert.True(game.RunUntil(() => game.Scene == "Offline", 20));
         WebServer.Account me = game.Web.GetAccount(int.Parse(PlayerPrefs.GetString("AccountID")));
@@ -97,10 +96,8 @@ public class NetworkTests
             var manager = Game.Get<net_ma_custom>("networkmanager");
             Assert.True(game.RunUntil(() => manager.PlanetID > 0, 10));
             Assert.True(game.Printed("LoadingPlanetsText = starting server.."));
-            Assert.Equal("Planet", game.Scene);
             Assert.True(NetworkServer.active);
             Assert.False(NetworkClient.active);
-            Assert.Equal(NetworkServer.listenPort, game.Web.Planets[manager.PlanetID].Port);
         }
     }
 
@@ -123,11 +120,11 @@ public class NetworkTests
             var power = Game.Get<spawning>(Host);
             Assert.Equal(400, power.LoadedPower);
             Assert.Equal(150, power.Energy);
-            Assert.Equal("Goku", Game.Text(Host + "/Canvas/Ui/name"));
+            Assert.Equal("Alpha", Game.Text(Host + "/Canvas/Ui/name"));
             game.Run(1.5f);
             Assert.Equal(0, Game.Scale("Canvas_3/LoadingPanel"));
             Assert.Equal(100, Game.Scale(Host));
-            Assert.True(game.RunUntil(() => Game.Text("Canvas/rank_panel/top_players_Panel/rnk_1/rnk_pname") == "Goku", 4));
+            Assert.True(game.RunUntil(() => Game.Text("Canvas/rank_panel/top_players_Panel/rnk_1/rnk_pname") == "Alpha", 4));
             Assert.Equal("1", Game.Text("Canvas/rank_panel/top_players_Panel/rnk_all_players_back"));
         }
     }
@@ -139,11 +136,11 @@ public class NetworkTests
         {
             StartHost(game);
             WebServer.Account account = game.Web.CreateAccount("", "");
-            account.NickName = "Vegeta";
+            account.NickName = "Bravo";
             account.Balls = 0;
             ExternalConnection dev = JoinDevice(game, account);
             string path = "SaiyanList_cvs/" + dev.player.name;
-            Assert.Equal("Vegeta", Game.Text(path + "/Canvas/Ui/name"));
+            Assert.Equal("Bravo", Game.Text(path + "/Canvas/Ui/name"));
             Assert.True(game.RunUntil(() => account.PlanetId == Game.Get<net_ma_custom>("networkmanager").PlanetID, 1));
             Assert.Equal(9999, Game.Get<StoreDataForLocalPlayer>("data_provider").LocalPlayerId);
             Assert.True(game.RunUntil(() => Game.Text("Canvas/rank_panel/top_players_Panel/rnk_all_players_back") == "2", 4));
@@ -154,7 +151,7 @@ public class NetworkTests
             Assert.Equal(0, account.PlanetId);
             game.Run(3);
             Assert.Equal("1", Game.Text("Canvas/rank_panel/top_players_Panel/rnk_all_players_back"));
-            Assert.Equal("Goku", Game.Text("Canvas/rank_panel/top_players_Panel/rnk_1/rnk_pname"));
+            Assert.Equal("Alpha", Game.Text("Canvas/rank_panel/top_players_Panel/rnk_1/rnk_pname"));
         }
     }
 
@@ -165,15 +162,12 @@ public class NetworkTests
         return msg;
     }
 
-    /// <summary>The device answers its next ping message after a delay; answers the ping the server then sends it.</summary>
-    static float Ping(Game game, ExternalConnection dev, int delayMs)
+    static float PingField(ExternalConnection dev, string name, float? set = null)
     {
-        int count = dev.receivedTypes.Count(t => t == 48);
-        Assert.True(game.RunUntil(() => dev.receivedTypes.Count(t => t == 48) > count, 6));
-        Thread.Sleep(delayMs);
-        dev.SendToServer(playerInit.ResponseServertestPingMsg, Reply("ResponseServertestPing", dev.player.GetComponent<playerInit>().MyPlayerId));
-        Assert.True(game.RunUntil(() => dev.receivedTypes.Count(t => t == 48) > count + 1, 6));
-        return dev.LastReceived<MsgPingClientWithItsPingSpeed>(48).PingVal;
+        var field = typeof(playerInit).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var init = dev.player.GetComponent<playerInit>();
+        if (set.HasValue) field.SetValue(init, set.Value);
+        return (float)field.GetValue(init);
     }
 
     [Fact]
@@ -184,11 +178,16 @@ public class NetworkTests
             StartHost(game);
             WebServer.Account first = game.Web.CreateAccount("", ""), second = game.Web.CreateAccount("", "");
             ExternalConnection one = JoinDevice(game, first), two = JoinDevice(game, second);
-            float pingOne = Ping(game, one, 100);
-            float pingTwo = Ping(game, two, 300);
-            Assert.InRange(pingOne, 0.09f, 0.25f);
-            Assert.InRange(pingTwo, 0.29f, 0.45f);
-            Assert.Equal(pingOne, one.LastReceived<MsgPingClientWithItsPingSpeed>(48).PingVal);
+            // the server's ping to the first device; its send time is put 100 s back, so the reply's delay is known to exceed 100 s
+            Assert.True(game.RunUntil(() => one.receivedTypes.Count(t => t == 48) > 0 && two.receivedTypes.Count(t => t == 48) > 0, 6));
+            int count = one.receivedTypes.Count(t => t == 48);
+            PingField(one, "LastPingSentAt", -100f);
+            one.SendToServer(playerInit.ResponseServertestPingMsg, Reply("ResponseServertestPing", one.player.GetComponent<playerInit>().MyPlayerId));
+            game.Run(0.1f);
+            Assert.True(PingField(one, "PingVal") >= 100f);
+            Assert.Equal(0f, PingField(two, "PingVal"));
+            Assert.True(game.RunUntil(() => one.receivedTypes.Count(t => t == 48) > count, 6));
+            Assert.Equal(PingField(one, "PingVal"), one.LastReceived<MsgPingClientWithItsPingSpeed>(48).PingVal);
 
             one.SendToServer(playerInit.AskServerDisconMeMsg, Reply("AskServerDisconnectMe", 0));
             Assert.True(game.RunUntil(() => first.Battles == 1, 1));

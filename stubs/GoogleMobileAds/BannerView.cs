@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): BannerView. A load
-// succeeds on the next frame (not while MobileAds.FailLoads is set); Show shows a loaded banner.
+// succeeds on the next frame; Show shows a loaded banner.
 using System;
 using UnityEngine;
 
@@ -13,7 +13,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            MobileAds.NextFrame(() => { loaded = !MobileAds.FailLoads; });
+            MobileAds.NextFrame(() => { loaded = true; });
         }
 
         public void Show()

@@ -1,6 +1,5 @@
 // Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): InterstitialAd. A load
-// answers on the next frame (OnAdLoaded, or OnAdFailedToLoad while MobileAds.FailLoads is set);
-// Show plays the loaded ad at once: opening, closed.
+// answers on the next frame (OnAdLoaded); Show plays the loaded ad at once: opening, closed.
 using System;
 using UnityEngine;
 
@@ -21,16 +20,8 @@ namespace GoogleMobileAds.Api
         {
             MobileAds.NextFrame(() =>
             {
-                if (MobileAds.FailLoads)
-                {
-                    loaded = false;
-                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
-                }
-                else
-                {
-                    loaded = true;
-                    if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-                }
+                loaded = true;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
             });
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): MobileAds, here only the
-// stand-in's switch that makes ad loads fail, and the "next frame" on which a load completes.
+// "next frame" on which a load completes.
 using System;
 using UnityEngine;
 
@@ -7,8 +7,6 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        /// <summary>Stand-in only: while true, every load raises OnAdFailedToLoad instead of OnAdLoaded (no fill).</summary>
-        public static bool FailLoads;
         /// <summary>Stand-in only: seconds before a load answers (0: on the next frame), as a slow ad network would.</summary>
         public static float LoadSeconds;
 

@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): RewardBasedVideoAd, the
-// rewarded video singleton. A load answers on the next frame (OnAdLoaded, or OnAdFailedToLoad while
-// MobileAds.FailLoads is set); Show plays the loaded video at once: opening, started, rewarded,
+// rewarded video singleton. A load answers on the next frame (OnAdLoaded); Show plays the loaded
+// video at once: opening, started, rewarded,
 // closed. The reward carries nothing (the game's energy comes from its own server).
 using System;
 using UnityEngine;
@@ -43,16 +43,8 @@ namespace GoogleMobileAds.Api
         {
             MobileAds.NextFrame(() =>
             {
-                if (MobileAds.FailLoads)
-                {
-                    loaded = false;
-                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
-                }
-                else
-                {
-                    loaded = true;
-                    if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-                }
+                loaded = true;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
             });
         }
 

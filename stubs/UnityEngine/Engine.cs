@@ -15,10 +15,8 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
         public static float timeScale = 1;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return (float)Engine.clock.Elapsed.TotalSeconds; } }
     }
 
     public static class Engine
@@ -247,7 +245,6 @@ namespace UnityEngine
             Step(c);
             return c;
         }
-        internal static void StopCoroutines(MonoBehaviour b) { coroutines.RemoveAll(c => c.owner == (object)b); }
 
         static void Step(Coroutine c)
         {

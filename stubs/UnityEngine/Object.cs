@@ -69,7 +69,6 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
-        public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy
         {
             get
@@ -153,7 +152,6 @@ namespace UnityEngine
         }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
     }
 
     public class Component : Object
@@ -189,14 +187,11 @@ namespace UnityEngine
             position = world;
         }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
         public Quaternion rotation { get { return rot; } set { rot = value; } }
-        public Quaternion localRotation { get { return rot; } set { rot = value; } }
         public Vector3 lossyScale
         {
             get { Vector3 p = parentT == null ? Vector3.one : parentT.lossyScale; return new Vector3(p.x * scale.x, p.y * scale.y, p.z * scale.z); }
@@ -239,13 +234,11 @@ namespace UnityEngine
         [SerializeField] Vector2 size = new Vector2(100, 100);
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
         public Rect rect { get { return new Rect(-size.x / 2, -size.y / 2, size.x, size.y); } }
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = value; } }
     }
 
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }
@@ -274,7 +267,5 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -35,8 +35,6 @@ namespace WebServer
 
         /// <summary>Held while a request is answered; hold it to change the state while the server runs.</summary>
         public readonly object Sync = new object();
-        /// <summary>The time every answer uses (tests may replace it).</summary>
-        public Func<DateTime> Clock = () => DateTime.Now;
         /// <summary>Called with one line per request.</summary>
         public Action<string> Log;
 
@@ -235,7 +233,7 @@ namespace WebServer
 
         // ---------------------------------------------------------------- state helpers
 
-        DateTime Now { get { return Clock(); } }
+        DateTime Now { get { return DateTime.Now; } }
 
         public Account GetAccount(int id)
         {

@@ -43,7 +43,6 @@ namespace UnityEngine.Networking
 
         public NetworkClient() { s_Clients.Add(this); }
 
-        public static List<NetworkClient> allClients { get { return s_Clients; } }
         public static bool active { get { return s_IsActive; } }
         public NetworkConnection connection { get { return m_Connection; } }
         public bool isConnected { get { return m_State == State.Connected; } }
@@ -200,14 +199,6 @@ namespace UnityEngine.Networking
         public static Dictionary<NetworkInstanceId, NetworkIdentity> objects { get { return NetworkServer.objects; } }
 
         public static GameObject FindLocalObject(NetworkInstanceId netId) { return NetworkServer.FindLocalObject(netId); }
-
-        /// <summary>Host mode: a client connected to the server of this process.</summary>
-        public static NetworkClient ConnectLocalServer()
-        {
-            var client = new NetworkClient();
-            client.ConnectLocal();
-            return client;
-        }
 
         /// <summary>The client has the scene: it tells the server, which makes it ready next frame.</summary>
         public static bool Ready(NetworkConnection conn)

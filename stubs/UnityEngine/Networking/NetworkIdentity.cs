@@ -8,7 +8,6 @@ namespace UnityEngine.Networking
 {
     public sealed class NetworkIdentity : MonoBehaviour
     {
-        public bool serverOnly;
         public bool localPlayerAuthority;
 
         [NonSerialized] NetworkInstanceId m_NetId;

@@ -95,13 +95,6 @@ namespace UnityEngine.Networking
             return client;
         }
 
-        public void StopHost()
-        {
-            OnStopHost();
-            StopServer();
-            StopClient();
-        }
-
         public void StopServer()
         {
             if (!NetworkServer.active) return;
@@ -213,7 +206,6 @@ namespace UnityEngine.Networking
             NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
         }
 
-        public virtual void OnServerError(NetworkConnection conn, int errorCode) { }
         public virtual void OnServerSceneChanged(string sceneName) { }
 
         // ---- client callbacks ----
@@ -243,7 +235,6 @@ namespace UnityEngine.Networking
         public virtual void OnStartHost() { }
         public virtual void OnStartServer() { }
         public virtual void OnStartClient(NetworkClient client) { }
-        public virtual void OnStopHost() { }
         public virtual void OnStopServer() { }
         public virtual void OnStopClient() { }
     }

@@ -74,19 +74,11 @@ namespace UnityEngine.Networking
         }
 
         public static void UnregisterHandler(short msgType) { s_Handlers.Remove(msgType); }
-        public static void ClearHandlers() { s_Handlers.Clear(); }
 
         public static bool SendToAll(short msgType, MessageBase msg)
         {
             bool ok = true;
             foreach (NetworkConnection conn in s_Connections.ToList()) if (conn != null) ok &= conn.Send(msgType, msg);
-            return ok;
-        }
-
-        public static bool SendToReady(GameObject contextObj, short msgType, MessageBase msg)
-        {
-            bool ok = true;
-            foreach (NetworkConnection conn in s_Connections.ToList()) if (conn != null && conn.isReady) ok &= conn.Send(msgType, msg);
             return ok;
         }
 
@@ -180,7 +172,6 @@ namespace UnityEngine.Networking
         }
 
         public static void Destroy(GameObject obj) { DestroyObject(obj, true); }
-        public static void UnSpawn(GameObject obj) { DestroyObject(obj, false); }
 
         static void DestroyObject(GameObject obj, bool destroyServerObject)
         {
@@ -293,8 +284,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public static void SetClientNotReady(NetworkConnection conn) { conn.isReady = false; }
-
         public static void SetAllClientsNotReady()
         {
             foreach (NetworkConnection conn in s_Connections) if (conn != null) conn.isReady = false;
@@ -315,11 +304,6 @@ namespace UnityEngine.Networking
             NetworkManager manager = NetworkManager.singleton;
             if (manager != null) NetLoop.Run("OnServerConnect", () => manager.OnServerConnect(conn));
             return true;
-        }
-
-        public static void RemoveExternalConnection(int connectionId)
-        {
-            if (connectionId > 0 && connectionId < s_Connections.Count) s_Connections[connectionId] = null;
         }
 
         /// <summary>

@@ -56,9 +56,7 @@ namespace UnityEngine.Networking
         public void Write(char value) { Write((ushort)value); }
         public void Write(short value) { Write((ushort)value); }
         public void Write(ushort value) { Write((byte)(value & 0xFF)); Write((byte)(value >> 8)); }
-        public void Write(int value) { Write((uint)value); }
         public void Write(uint value) { for (int i = 0; i < 4; i++) Write((byte)(value >> (8 * i))); }
-        public void Write(long value) { Write((ulong)value); }
         public void Write(ulong value) { for (int i = 0; i < 8; i++) Write((byte)(value >> (8 * i))); }
         public void Write(float value) { Write((uint)BitConverter.SingleToInt32Bits(value)); }
         public void Write(double value) { Write((ulong)BitConverter.DoubleToInt64Bits(value)); }
@@ -78,13 +76,6 @@ namespace UnityEngine.Networking
             Grow(count);
             Array.Copy(buffer, offset, m_Buffer, m_Position, count);
             m_Position += count;
-        }
-
-        public void WriteBytesAndSize(byte[] buffer, int count)
-        {
-            if (buffer == null || count == 0) { Write((ushort)0); return; }
-            Write((ushort)count);
-            Write(buffer, 0, count);
         }
 
         public void WritePackedUInt32(uint value)
@@ -143,9 +134,7 @@ namespace UnityEngine.Networking
         public char ReadChar() { return (char)ReadUInt16(); }
         public short ReadInt16() { return (short)ReadUInt16(); }
         public ushort ReadUInt16() { int lo = ReadByte(); return (ushort)(lo | ReadByte() << 8); }
-        public int ReadInt32() { return (int)ReadUInt32(); }
         public uint ReadUInt32() { uint v = 0; for (int i = 0; i < 4; i++) v |= (uint)ReadByte() << (8 * i); return v; }
-        public long ReadInt64() { return (long)ReadUInt64(); }
         public ulong ReadUInt64() { ulong v = 0; for (int i = 0; i < 8; i++) v |= (ulong)ReadByte() << (8 * i); return v; }
         public float ReadSingle() { return BitConverter.Int32BitsToSingle((int)ReadUInt32()); }
         public double ReadDouble() { return BitConverter.Int64BitsToDouble((long)ReadUInt64()); }
@@ -164,12 +153,6 @@ namespace UnityEngine.Networking
             Array.Copy(m_Buffer, m_Position, bytes, 0, count);
             m_Position += count;
             return bytes;
-        }
-
-        public byte[] ReadBytesAndSize()
-        {
-            int count = ReadUInt16();
-            return count == 0 ? new byte[0] : ReadBytes(count);
         }
 
         public uint ReadPackedUInt32()
