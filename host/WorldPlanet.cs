@@ -26,13 +26,30 @@ public static partial class World
         GameObject radar = Make("Canvas/Controllers/controle_left/ChargePowerpanel/bllasRadar");
         radar.AddComponent<BllasRadar>();
         Make("Menu").AddComponent<menu>();
-        foreach (string border in new[] { "BorderTop", "BorderLeft", "BorderRight", "BorderBottom" }) Make(border).placeholder = false;
+        // Walls around the planet, along camera_zoom's default (mode 2) limits, outside where players spawn.
+        const float left = -4661, right = 4335, bottom = -1114, top = 1058, wall = 200;
+        foreach (var border in new[] {
+            ("BorderTop", new Vector2((left + right) / 2, top + wall / 2), new Vector2(right - left + 2 * wall, wall)),
+            ("BorderBottom", new Vector2((left + right) / 2, bottom - wall / 2), new Vector2(right - left + 2 * wall, wall)),
+            ("BorderLeft", new Vector2(left - wall / 2, (bottom + top) / 2), new Vector2(wall, top - bottom + 2 * wall)),
+            ("BorderRight", new Vector2(right + wall / 2, (bottom + top) / 2), new Vector2(wall, top - bottom + 2 * wall)) })
+        {
+            GameObject go = Make(border.Item1);
+            go.placeholder = false;
+            go.layer = 8;
+            go.transform.position = border.Item2;
+            go.AddComponent<BoxCollider2D>().size = border.Item3;
+        }
         GameObject camera = Make("Main Camera", "MainCamera");
         camera.placeholder = false;
         camera.AddComponent<Camera>();
         camera.AddComponent<BoxCollider2D>().isTrigger = true;
-        Make("Main Camera/limit", root: null).placeholder = false;
-        camera.transform.Find("limit").gameObject.AddComponent<cam_limit>();
+        GameObject limit = Make("Main Camera/limit", root: null);
+        limit.placeholder = false;
+        limit.layer = 9;
+        limit.AddComponent<BoxCollider2D>();
+        limit.AddComponent<Rigidbody2D>().gravityScale = 0;
+        limit.AddComponent<cam_limit>();
         camera.AddComponent<Detect_devices>();
         camera.AddComponent<camera_zoom>();
         camera.AddComponent<camerafollow>();

@@ -20,6 +20,7 @@ public static partial class World
         CloudMsgPrefab.AddComponent<CloudLoseMSg>();
 
         BallPrefab = Prefab("ball_pref");
+        BallPrefab.layer = 17;
         BallPrefab.AddComponent<NetworkIdentity>();
         BallPrefab.AddComponent<Rigidbody2D>().gravityScale = 0;
         BallPrefab.AddComponent<CircleCollider2D>().radius = 10;

@@ -289,9 +289,9 @@ public class bigpank : NetworkBehaviour {
         }
 
         // The prefix of the destroyer's name picks the code passed on: p_ = 1, b_ = 2, k_ = 3, S_
-        // = 4. The text after the prefix (a charging rival's "_charging" dropped) is parsed as its id.
-        // Any other name explodes with code 0.
-        ForceDestroyMe_By = ForceDestroyMe_By.Replace("_charging", string.Empty);
+        // = 4. The text after the prefix (a charging rival's "_charging" and a knocked-out player's
+        // "_Disconnecting.." dropped) is parsed as its id. Any other name explodes with code 0.
+        ForceDestroyMe_By = ForceDestroyMe_By.Replace("_charging", string.Empty).Replace("_Disconnecting..", string.Empty);
         if (ForceDestroyMe_By != string.Empty && ForceDestroyMe_alreadyDone == false)
         if (!Rpc_DestroyBigpankEffect_AlreadyCalled) {
             if (ForceDestroyMe_By.Contains ("p_")) {

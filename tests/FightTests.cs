@@ -228,27 +228,32 @@ public class FightTests
     }
 
     [Fact]
-    public void Touching_balls_collects_them_with_power_health_combo_and_rank()
+    public void Owed_balls_fly_to_the_killer_with_power_health_and_rank()
     {
         using (var game = new Game(withSecret: true))
         {
-            Balls(game, 3);
+            Balls(game, 1);
             GameObject me = Host(game);
-            GameObject other = Join(game, 60);
+            GameObject other = Join(game, 300);
             var player = me.GetComponent<Player_>();
             var sp = me.GetComponent<spawning>();
             other.GetComponent<Player_>().Networkcurent_health = 1;
-            Press("X_btn");
-            Release("X_btn");
-            Assert.True(game.RunUntil(() => other.GetComponent<Player_>().is_playerdie, 1), other.GetComponent<Player_>().curent_health + string.Join("\n", Engine.Errors));
+            Press("A_btn");
+            game.Run(0.5f);
+            Release("A_btn");
+            Assert.True(game.RunUntil(() => other.GetComponent<Player_>().is_playerdie, 1));
             int power = sp.LoadedPower, health = player.curent_health;
-            me.transform.position = other.transform.position;
-            Assert.True(game.RunUntil(() => player.myballs == 6, 5));
-            Assert.Equal(power + 30, sp.LoadedPower);
+            Assert.True(game.RunUntil(() => player.myballs == 2, 2));
+            Assert.Equal(power + 10, sp.LoadedPower);
             Assert.True(player.curent_health > health);
-            Assert.True(game.Printed("Canvas/BallsCounter/Text = 6"));
+            Assert.True(game.Printed("Canvas/BallsCounter/Text = 2"));
             Assert.True(game.Printed("ball_added_counter"));
-            Assert.True(game.RunUntil(() => game.Printed("rnk_1/rnk_pball = 6"), 5));
+            Assert.True(game.RunUntil(() => game.Printed("rnk_1/rnk_pball = 2"), 5));
+            // a bigpank that reaches the knocked-out player, now "S_<id>_Disconnecting..", explodes without an error
+            Press("A_btn");
+            game.Run(0.5f);
+            Release("A_btn");
+            game.Run(1);
             Assert.Empty(Engine.Errors);
         }
     }

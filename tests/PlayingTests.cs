@@ -174,6 +174,16 @@ public class PlayingTests
             game.Run(3);
             Assert.True(UnityEngine.Camera.main.orthographicSize < size * 0.6f);
             Assert.True(label.localScale.x < labelScale * 0.6f);
+
+            // walking to the right edge brings the camera's limit onto BorderRight, and the camera stops there
+            player.position = new Vector3(4000, 0, player.position.z);
+            Press("RIGHT");
+            game.Run(2);
+            Release("RIGHT");
+            game.Run(1);
+            Assert.True(Game.Get<camerafollow>(Camera).stopcam);
+            Assert.InRange(camera.position.x, 4235, 4435);
+            Assert.True(player.position.x > camera.position.x + 500);
         }
     }
 
