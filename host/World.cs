@@ -16,10 +16,12 @@ public static partial class World
     public static void Build()
     {
         MakePrefabs();
-        // Layer 17 (hit, dead, failed or spent attacks) hits nothing.
-        for (int layer = 0; layer < 32; layer++) Physics2D.IgnoreLayerCollision(17, layer);
-        // Layer 9 (the camera's limit) meets only layer 8 (the borders).
-        for (int layer = 0; layer < 32; layer++) if (layer != 8) Physics2D.IgnoreLayerCollision(9, layer);
+        // Layer 17 (hit, dead, failed or spent attacks) hits nothing; layer 9 (the camera's limit) meets only layer 8 (the borders).
+        for (int layer = 0; layer < 32; layer++)
+        {
+            Physics2D.IgnoreLayerCollision(17, layer);
+            if (layer != 8) Physics2D.IgnoreLayerCollision(9, layer);
+        }
         Engine.AddScene("Boot", Boot);
         Engine.AddScene("Offline", Offline);
         Engine.AddScene(OnlineScene, Online);
