@@ -82,7 +82,9 @@ public static partial class World
         back.AddComponent<back_check_collision>();
         GameObject listen = Make("Canvas/listning", root: PlayerPrefab);
         listen.placeholder = false;
-        listen.AddComponent<BoxCollider2D>().size = new Vector2(60, 120);
+        var heard = listen.AddComponent<BoxCollider2D>();
+        heard.isTrigger = true;
+        heard.size = new Vector2(60, 120);
         for (int i = 1; i <= 4; i++)
         {
             GameObject range = Make("listningClose_" + i, root: listen);

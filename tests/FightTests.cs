@@ -233,6 +233,9 @@ public class FightTests
         using (var game = new Game(withSecret: true))
         {
             Balls(game, 1);
+            // the knocked-out body stays on the layer that hits nothing while the ball flies back
+            // (reActivePlayerActions puts it back on 14 after the hit), so the ball can't stall on it
+            Game.Get<GameSettings>("data_provider").playerDomageduration = 3;
             GameObject me = Host(game);
             GameObject other = Join(game, 300);
             var player = me.GetComponent<Player_>();
