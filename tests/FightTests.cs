@@ -21,9 +21,7 @@ public class FightTests
     // A second device joins with a new account; then the host's fighter stands at 0 and the device's at (dx, dy).
     static GameObject Join(Game game, float dx, float dy = 0)
     {
-        var acc = game.Web.CreateAccount("", "");
-        var dev = Program.Join(acc.Id.ToString(), acc.Serial);
-        Assert.True(game.RunUntil(() => dev.player != null && dev.player.GetComponent<spawning>().PlayerIsReady, 10));
+        var dev = NetworkTests.JoinDevice(game, game.Web.CreateAccount("", ""));
         game.Run(2.5f);
         Game.Find(Me).transform.position = new Vector3(0, 0, 11);
         dev.player.transform.position = new Vector3(dx, dy, 11);
@@ -187,7 +185,7 @@ public class FightTests
         }
     }
 
-    // Before host mode starts, every fighter brings this many balls (instead of the host's GameSettings.InitBalls).
+    // Before host mode starts: every fighter brings this many balls (GameSettings.InitBalls).
     static void Balls(Game game, int balls)
     {
         Assert.True(game.RunUntil(() => game.Scene == "Offline", 20));
@@ -233,8 +231,7 @@ public class FightTests
         using (var game = new Game(withSecret: true))
         {
             Balls(game, 1);
-            // the knocked-out body stays on the layer that hits nothing while the ball flies back
-            // (reActivePlayerActions puts it back on 14 after the hit), so the ball can't stall on it
+            // the body stays on layer 17 (reActivePlayerActions resets it) while the ball flies back
             Game.Get<GameSettings>("data_provider").playerDomageduration = 3;
             GameObject me = Host(game);
             GameObject other = Join(game, 300);
@@ -252,7 +249,7 @@ public class FightTests
             Assert.True(game.Printed("Canvas/BallsCounter/Text = 2"));
             Assert.True(game.Printed("ball_added_counter"));
             Assert.True(game.RunUntil(() => game.Printed("rnk_1/rnk_pball = 2"), 5));
-            // a bigpank that reaches the knocked-out player, now "S_<id>_Disconnecting..", explodes without an error
+            // a bigpank at the body, now "S_<id>_Disconnecting..", explodes without an error
             Press("A_btn");
             game.Run(0.5f);
             Release("A_btn");

@@ -178,7 +178,7 @@ public class NetworkTests
             StartHost(game);
             WebServer.Account first = game.Web.CreateAccount("", ""), second = game.Web.CreateAccount("", "");
             ExternalConnection one = JoinDevice(game, first), two = JoinDevice(game, second);
-            // the server's ping to the first device; its send time is put 100 s back, so the reply's delay is known to exceed 100 s
+            // the first device's ping is dated 100 s back, so its reply's delay exceeds 100 s
             Assert.True(game.RunUntil(() => one.receivedTypes.Count(t => t == 48) > 0 && two.receivedTypes.Count(t => t == 48) > 0, 6));
             int count = one.receivedTypes.Count(t => t == 48);
             PingField(one, "LastPingSentAt", -100f);
