@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>The fighting jobs, run from the host (host mode) with a second device.</summary>
 public class FightTests
 {
-    const string Me = "SaiyanList_cvs/S_9999";
+    const string Me = NetworkTests.Host;
 
     // Host mode (F2) from the offline scene; every account gets this energy first.
     static GameObject Host(Game game, int energy = 400)
