@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -159,58 +160,58 @@ public class Load_game : MonoBehaviour {
 
 				// Every field comes from the server as a string. A missing or malformed field
 				// makes float.Parse, int.Parse or bool.Parse throw, which stops this coroutine
-				// with no alert shown. float.Parse also follows the device culture, so a decimal
-				// point may be read differently on some devices.
-				GameSettings_Cs.kamihamihaLenght = float.Parse (G.kamihamihaLenght);
-				GameSettings_Cs.kamihamihaLenghtDeferVal = float.Parse (G.kamihamihaLenghtDeferVal);
+				// with no alert shown. Decimals come with a point whatever the device culture, so
+				// float.Parse reads them with the invariant culture.
+				GameSettings_Cs.kamihamihaLenght = float.Parse (G.kamihamihaLenght, CultureInfo.InvariantCulture);
+				GameSettings_Cs.kamihamihaLenghtDeferVal = float.Parse (G.kamihamihaLenghtDeferVal, CultureInfo.InvariantCulture);
 				GameSettings_Cs.kamiha_y_scale = int.Parse (G.kamiha_y_scale);
 				GameSettings_Cs.kamiha_y_scaleDeferVal = int.Parse (G.kamiha_y_scaleDeferVal);
-				GameSettings_Cs.kamiha_x_scale_speed = float.Parse (G.kamiha_x_scale_speed);
-				GameSettings_Cs.kamiha_x_scale_speedDeferVal = float.Parse (G.kamiha_x_scale_speedDeferVal);
-				GameSettings_Cs.CountkimhaDomageEach = float.Parse (G.CountkimhaDomageEach);
-				GameSettings_Cs.ShowInterAdsAfterMaxDelay = float.Parse (G.ShowInterAdsAfterMaxDelay);
+				GameSettings_Cs.kamiha_x_scale_speed = float.Parse (G.kamiha_x_scale_speed, CultureInfo.InvariantCulture);
+				GameSettings_Cs.kamiha_x_scale_speedDeferVal = float.Parse (G.kamiha_x_scale_speedDeferVal, CultureInfo.InvariantCulture);
+				GameSettings_Cs.CountkimhaDomageEach = float.Parse (G.CountkimhaDomageEach, CultureInfo.InvariantCulture);
+				GameSettings_Cs.ShowInterAdsAfterMaxDelay = float.Parse (G.ShowInterAdsAfterMaxDelay, CultureInfo.InvariantCulture);
 				GameSettings_Cs.Allow_BasedVideo = bool.Parse (G.Allow_BasedVideo);
 				GameSettings_Cs.RewadedVideoEnergyVal = int.Parse (G.RewadedVideoEnergyVal);
 				GameSettings_Cs.RewadedFbLinkEnergyVal = int.Parse (G.RewadedFbLinkEnergyVal);
-				GameSettings_Cs.LeaveSomeDelayBeforeForceBallsTakeserverPos = float.Parse (G.LeaveSomeDelayBeforeForceBallsTakeserverPos);
-				GameSettings_Cs.ForceBallsTakeserverPosEach = float.Parse (G.ForceBallsTakeserverPosEach);
-				GameSettings_Cs.Call_LoadStrongestInTheUniverse_All_each = float.Parse (G.Call_LoadStrongestInTheUniverse_All_each);
-				GameSettings_Cs.Call_LoadTopEnemies_today_each = float.Parse (G.Call_LoadTopEnemies_today_each);
+				GameSettings_Cs.LeaveSomeDelayBeforeForceBallsTakeserverPos = float.Parse (G.LeaveSomeDelayBeforeForceBallsTakeserverPos, CultureInfo.InvariantCulture);
+				GameSettings_Cs.ForceBallsTakeserverPosEach = float.Parse (G.ForceBallsTakeserverPosEach, CultureInfo.InvariantCulture);
+				GameSettings_Cs.Call_LoadStrongestInTheUniverse_All_each = float.Parse (G.Call_LoadStrongestInTheUniverse_All_each, CultureInfo.InvariantCulture);
+				GameSettings_Cs.Call_LoadTopEnemies_today_each = float.Parse (G.Call_LoadTopEnemies_today_each, CultureInfo.InvariantCulture);
 				GameSettings_Cs.StopRewardingEnergyAfter = int.Parse (G.StopRewardingEnergyAfter);
-				GameSettings_Cs.ShowSlowConAnimLayerAfterDelay = float.Parse (G.ShowSlowConAnimLayerAfterDelay);
+				GameSettings_Cs.ShowSlowConAnimLayerAfterDelay = float.Parse (G.ShowSlowConAnimLayerAfterDelay, CultureInfo.InvariantCulture);
 				GameSettings_Cs.HiddenAttackActivated = bool.Parse (G.HiddenAttackActivated);
 				GameSettings_Cs.ShowInterAds = bool.Parse (G.ShowInterAds);
 				GameSettings_Cs.ForceRewardUserAfterDelay = int.Parse (G.ForceRewardUserAfterDelay);
 				GameSettings_Cs.ExtendedBigPankEachBall = int.Parse (G.ExtendedBigPankEachBall);
 				GameSettings_Cs.MaxExtendedBigPank = int.Parse (G.MaxExtendedBigPank);
 				GameSettings_Cs.AllowHiddenAttackHits = bool.Parse (G.AllowHiddenAttackHits);
-				GameSettings_Cs.CallSlowConectionAfter = float.Parse (G.CallSlowConectionAfter);
+				GameSettings_Cs.CallSlowConectionAfter = float.Parse (G.CallSlowConectionAfter, CultureInfo.InvariantCulture);
 
 				GameSettings_Cs.CurrentMaxSuper = int.Parse (G.CurrentMaxSuper);
 				GameSettings_Cs.maxhealth = int.Parse (G.maxhealth);
 				GameSettings_Cs.default_Max_Charge = int.Parse (G.default_Max_Charge);
 				GameSettings_Cs.AfterCollectBallAddToLoadedPower = int.Parse (G.AfterCollectBallAddToLoadedPower);
-				GameSettings_Cs.DeathFellDown = float.Parse(G.DeathFellDown);
-				GameSettings_Cs.RemoveNewPlayerAfterDelayVal = float.Parse (G.RemoveNewPlayerAfterDelayVal);
+				GameSettings_Cs.DeathFellDown = float.Parse(G.DeathFellDown, CultureInfo.InvariantCulture);
+				GameSettings_Cs.RemoveNewPlayerAfterDelayVal = float.Parse (G.RemoveNewPlayerAfterDelayVal, CultureInfo.InvariantCulture);
 				GameSettings_Cs.S1_RequiredPower = int.Parse (G.S1_RequiredPower);
 				GameSettings_Cs.S2_RequiredPower = int.Parse (G.S2_RequiredPower);
 				GameSettings_Cs.S3_RequiredPower = int.Parse (G.S3_RequiredPower);
 				GameSettings_Cs.S4_RequiredPower = int.Parse (G.S4_RequiredPower);
-				GameSettings_Cs.MinVelocityToExecuteHiddenAttack = float.Parse (G.MinVelocityToExecuteHiddenAttack);
-				GameSettings_Cs.HiddenAttackCkikDelay = float.Parse (G.HiddenAttackCkikDelay);
-				GameSettings_Cs.HideAttackPowerChargingEach = float.Parse (G.HideAttackPowerChargingEach);
-				GameSettings_Cs.HideAttackPowerForceChargingEach = float.Parse (G.HideAttackPowerForceChargingEach);
-				GameSettings_Cs.HideAttackPowerChargeFullAddVal = float.Parse (G.HideAttackPowerChargeFullAddVal);				
-				GameSettings_Cs.HideAttackPowerChargeHalfAddVal = float.Parse (G.HideAttackPowerChargeHalfAddVal);
-				GameSettings_Cs.AddSomeDistance = float.Parse (G.AddSomeDistance);
-				GameSettings_Cs.playerDomageduration = float.Parse (G.playerDomageduration);
-				GameSettings_Cs.TestPingEach = float.Parse (G.TestPingEach);
-				GameSettings_Cs.CallExitgameAfterDelay = float.Parse (G.CallExitgameAfterDelay);
-				GameSettings_Cs.PlayerWalkSpeed = float.Parse (G.PlayerWalkSpeed);
-				GameSettings_Cs.WhenBpexplosedCanHitDelay = float.Parse (G.WhenBpexplosedCanHitDelay);
-				GameSettings_Cs.LeaveDelayToMakePosMatching = float.Parse (G.LeaveDelayToMakePosMatching);
-				GameSettings_Cs.DestroyBigpankEmptyAfterDelay = float.Parse (G.DestroyBigpankEmptyAfterDelay);
-				GameSettings_Cs.DestroyPlasmaEmptyAfterDelay = float.Parse (G.DestroyPlasmaEmptyAfterDelay);
+				GameSettings_Cs.MinVelocityToExecuteHiddenAttack = float.Parse (G.MinVelocityToExecuteHiddenAttack, CultureInfo.InvariantCulture);
+				GameSettings_Cs.HiddenAttackCkikDelay = float.Parse (G.HiddenAttackCkikDelay, CultureInfo.InvariantCulture);
+				GameSettings_Cs.HideAttackPowerChargingEach = float.Parse (G.HideAttackPowerChargingEach, CultureInfo.InvariantCulture);
+				GameSettings_Cs.HideAttackPowerForceChargingEach = float.Parse (G.HideAttackPowerForceChargingEach, CultureInfo.InvariantCulture);
+				GameSettings_Cs.HideAttackPowerChargeFullAddVal = float.Parse (G.HideAttackPowerChargeFullAddVal, CultureInfo.InvariantCulture);				
+				GameSettings_Cs.HideAttackPowerChargeHalfAddVal = float.Parse (G.HideAttackPowerChargeHalfAddVal, CultureInfo.InvariantCulture);
+				GameSettings_Cs.AddSomeDistance = float.Parse (G.AddSomeDistance, CultureInfo.InvariantCulture);
+				GameSettings_Cs.playerDomageduration = float.Parse (G.playerDomageduration, CultureInfo.InvariantCulture);
+				GameSettings_Cs.TestPingEach = float.Parse (G.TestPingEach, CultureInfo.InvariantCulture);
+				GameSettings_Cs.CallExitgameAfterDelay = float.Parse (G.CallExitgameAfterDelay, CultureInfo.InvariantCulture);
+				GameSettings_Cs.PlayerWalkSpeed = float.Parse (G.PlayerWalkSpeed, CultureInfo.InvariantCulture);
+				GameSettings_Cs.WhenBpexplosedCanHitDelay = float.Parse (G.WhenBpexplosedCanHitDelay, CultureInfo.InvariantCulture);
+				GameSettings_Cs.LeaveDelayToMakePosMatching = float.Parse (G.LeaveDelayToMakePosMatching, CultureInfo.InvariantCulture);
+				GameSettings_Cs.DestroyBigpankEmptyAfterDelay = float.Parse (G.DestroyBigpankEmptyAfterDelay, CultureInfo.InvariantCulture);
+				GameSettings_Cs.DestroyPlasmaEmptyAfterDelay = float.Parse (G.DestroyPlasmaEmptyAfterDelay, CultureInfo.InvariantCulture);
 				GameSettings_Cs.CameraZoomDefaultMode = int.Parse (G.CameraZoomDefaultMode);
 				GameSettings_Cs.ForceCameraFollowBPWhenSeeIt = bool.Parse (G.ForceCameraFollowBPWhenSeeIt);
 				GameSettings_Cs.ForceCameraFollowKamihaWhenSeeIt = bool.Parse (G.ForceCameraFollowKamihaWhenSeeIt);
@@ -219,13 +220,13 @@ public class Load_game : MonoBehaviour {
 				GameSettings_Cs.MinChargeToReleasePlasma = int.Parse (G.MinChargeToReleasePlasma);
 				GameSettings_Cs.MinChargeToReleaseKamiha = int.Parse (G.MinChargeToReleaseKamiha);
 				GameSettings_Cs.LimitChargeValueWhenPowerAndEnergyEmpty = int.Parse (G.LimitChargeValueWhenPowerAndEnergyEmpty);
-				GameSettings_Cs.SpawnPlayerAtRandomPos = float.Parse (G.SpawnPlayerAtRandomPos);
+				GameSettings_Cs.SpawnPlayerAtRandomPos = float.Parse (G.SpawnPlayerAtRandomPos, CultureInfo.InvariantCulture);
 
 				GameSettings_Cs.LoadAvailablePlanetsEach = int.Parse (G.LoadAvailablePlanetsEach);
 
-				GameSettings_Cs.X_AttackMovePosSpeed = float.Parse (G.X_AttackMovePosSpeed);
-				GameSettings_Cs.ForceClientTakeServerPosTargetPValDefault = float.Parse (G.ForceClientTakeServerPosTargetPValDefault);
-				GameSettings_Cs.Ballspeed = float.Parse (G.Ballspeed);
+				GameSettings_Cs.X_AttackMovePosSpeed = float.Parse (G.X_AttackMovePosSpeed, CultureInfo.InvariantCulture);
+				GameSettings_Cs.ForceClientTakeServerPosTargetPValDefault = float.Parse (G.ForceClientTakeServerPosTargetPValDefault, CultureInfo.InvariantCulture);
+				GameSettings_Cs.Ballspeed = float.Parse (G.Ballspeed, CultureInfo.InvariantCulture);
 				GameSettings_Cs.Allow_ShowAdmobInterstitial = bool.Parse (G.Allow_ShowAdmobInterstitial);
 
 				GameSettings_Cs.ServerFreeRamEachPlayers = int.Parse (G.ServerFreeRamEachPlayers);

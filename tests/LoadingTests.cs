@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -48,6 +49,21 @@ public class LoadingTests
             // the bar moves up stage by stage (each answer comes within a frame here), then Offline opens
             Assert.Equal(new[] { 0f, 0.2f, 0.3f }, bar.Distinct());
         }
+    }
+
+    [Theory]
+    [InlineData("de-DE")]
+    [InlineData("fr-FR")]
+    public void Settings_with_point_decimals_load_on_a_comma_decimal_device(string culture)
+    {
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
+        try
+        {
+            using (var game = Started())
+                Assert.Equal(0.025f, Game.Get<GameSettings>("data_provider").HideAttackPowerChargeHalfAddVal);
+        }
+        finally { CultureInfo.CurrentCulture = before; }
     }
 
     [Fact]
