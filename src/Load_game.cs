@@ -153,9 +153,9 @@ public class Load_game : MonoBehaviour {
 		Debug.Log ("cu_get.data = " + cu_get.data);
 		if (string.IsNullOrEmpty (cu_get.error)) {
 
-			// A body counts as valid settings only if its text contains "id" somewhere. Everything
-			// else is shown as incorrect settings.
-			if (cu_get.data.Contains ("id")) {
+			// A body counts as valid settings only if it holds the "id" key. Everything else, such
+			// as a plain error text, is shown as incorrect settings.
+			if (cu_get.data.Contains ("\"id\"")) {
 				GameSettingsFromServer G = JsonUtility.FromJson<GameSettingsFromServer> (cu_get.data);
 
 				// Every field comes from the server as a string. A missing or malformed field
@@ -426,7 +426,7 @@ public class Load_game : MonoBehaviour {
 		StoreDataForLocalPlayerCs.BestRank = Guestinfo.BestRank;
 		// PlayingTime
 		TimeSpan time = TimeSpan.FromSeconds(double.Parse(Guestinfo.PlayingTime ));
-		string str = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
+		string str = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
 		StoreDataForLocalPlayerCs.PlayingTime = str;
 		StoreDataForLocalPlayerCs.defeated = Guestinfo.defeated;
 		StoreDataForLocalPlayerCs.defeat = Guestinfo.defeat;
