@@ -136,6 +136,9 @@ public class AdmobRewardVideo : MonoBehaviour
 
         rewardBasedVideo.LoadAd(request, adUnitId);
 
+        // The ad is shared by every scene: a request adds this component's handlers once (OnDestroy
+        // removes them), whatever the number of requests and scene loads.
+        OnDestroy();
         rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
         rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
         rewardBasedVideo.OnAdOpening += HandleRewardBasedVideoOpened;
@@ -144,6 +147,18 @@ public class AdmobRewardVideo : MonoBehaviour
         rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
 
     }// load video {load auto } 
+    void OnDestroy()
+    {
+        if (rewardBasedVideo == null)
+            return;
+
+        rewardBasedVideo.OnAdLoaded -= HandleRewardBasedVideoLoaded;
+        rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
+        rewardBasedVideo.OnAdOpening -= HandleRewardBasedVideoOpened;
+        rewardBasedVideo.OnAdStarted -= HandleRewardBasedVideoStarted;
+        rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+        rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
+    }
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         CancelInvoke("TryShowingVideo");

@@ -218,6 +218,14 @@ public class MenuTests
             Press("Store", "GetEnergyStore.CloseGetEnergyScene");
             game.Run(0.1f);
             Assert.Equal("Offline", game.Scene);
+            // the ad's handlers are this scene's component's alone, added once (the second show loads the ad again)
+            foreach (int energy in new[] { 600, 700 })
+            {
+                game.Screen.Clear();
+                Press("Main Camera", "AdmobRewardVideo.ShowRewardBasedVideo");
+                Assert.True(game.RunUntil(() => Me(game).Energy == energy, 2));
+                Assert.Single(game.Screen, l => l.EndsWith("HandleRewardBasedVideoClosed..."));
+            }
         }
     }
 
