@@ -100,6 +100,8 @@ public class rank_panel : MonoBehaviour
 
         // Starts at -1 so the first listed entry is never treated as a tie.
         old_ball_value = -1;
+        // Set again below when the local player is found in any score group of this list.
+        is_player_intopranklinst = false;
         int DuplicateRankPos_index = 1;
         int rank_Pos = 1;
 
@@ -142,9 +144,6 @@ public class rank_panel : MonoBehaviour
             else
             {
                 DuplicateRankPos_index = 1;
-                // A new score group starts, so membership found in an earlier group is cleared;
-                // only a match in the last group counts afterwards.
-                is_player_intopranklinst = false;
             }
 
             if (rankmsg.MsgTopRankIds[i] == my_player_id)
@@ -196,10 +195,11 @@ public class rank_panel : MonoBehaviour
 
 
             // Rank advances only when the next score differs, so tied players share one row and
-            // position. With scores 90, 90, 70 the rows are rank 1 twice, then rank 2.
+            // position. With scores 90, 90, 70 the rows are rank 1 twice, then rank 2. An empty
+            // next slot ends the list, so rank_Pos is then the first unused row.
             if (i + 1 <= rankmsg.MsgTopRankballs.Length - 1)
             {
-                if (rankmsg.MsgTopRankballs[i] != rankmsg.MsgTopRankballs[i + 1])
+                if (rankmsg.MsgTopRankballs[i] != rankmsg.MsgTopRankballs[i + 1] || rankmsg.MsgTopRankIds[i + 1] <= 0)
                 {
                     rank_Pos++;
                 }
@@ -211,6 +211,14 @@ public class rank_panel : MonoBehaviour
             old_ball_value = rankmsg.MsgTopRankballs[i];
 
         }//for
+
+        // Rows still showing players of a longer list are emptied.
+        for (; rank_Pos <= show_rank_max; rank_Pos++)
+        {
+            top_players_Panel.transform.Find("rnk_" + rank_Pos + "/rnk_pos").GetComponent<Text>().text = "";
+            top_players_Panel.transform.Find("rnk_" + rank_Pos + "/rnk_pname").GetComponent<Text>().text = "";
+            top_players_Panel.transform.Find("rnk_" + rank_Pos + "/rnk_pball").GetComponent<Text>().text = "";
+        }
 
         if (how_many_extra_players_in_toprank < 0)
         {

@@ -237,6 +237,26 @@ public class PlayingTests
     }
 
     [Fact]
+    public void The_rank_list_counts_the_local_player_in_it_and_empties_the_rows_of_players_who_left()
+    {
+        using (var game = new Game(withSecret: true))
+        {
+            NetworkTests.StartHost(game);
+            WebServer.Account other = game.Web.CreateAccount("", "");
+            other.NickName = "Bravo";
+            ExternalConnection dev = NetworkTests.JoinDevice(game, other);
+            const string rank = "Canvas/rank_panel/top_players_Panel/";
+            Game.Get<StoreDataServerSide>("data_provider").users.First(u => u.UserGamePlay_Id == 9999).balls = 20;
+            Assert.True(game.RunUntil(() => Game.Text(rank + "rnk_2/rnk_pname") == "Bravo", 4));
+            Assert.Equal("Alpha", Game.Text(rank + "rnk_1/rnk_pname"));
+            Assert.Equal("", Game.Text(rank + "rnk_all/rnk_pname"));
+            dev.Leave();
+            Assert.True(game.RunUntil(() => Game.Text(rank + "rnk_all_players_back") == "1", 4));
+            Assert.Equal("", Game.Text(rank + "rnk_2/rnk_pname"));
+        }
+    }
+
+    [Fact]
     public void The_pause_menu_stays_leaves_or_quits()
     {
         using (var game = new Game(withSecret: true))
