@@ -121,7 +121,8 @@ public class rank_panel : MonoBehaviour
             }
 
             // Equal to the previous score means a tie; the name is replaced by a group count, e.g.
-            // a third equal score shows "( 3players )".
+            // a third equal score shows "( 3players )", or "( you* and 2 other`s )" when the local
+            // player is in the group, so the shared row stays his.
             if (old_ball_value == rankmsg.MsgTopRankballs[i])
             {
                 DuplicateRankPos_index++;
@@ -132,7 +133,7 @@ public class rank_panel : MonoBehaviour
                 rankmsg.MsgTopRanknames[i] = "( " + DuplicateRankPos_index + "players )";
 
 
-                if (my_player_id == rankmsg.MsgTopRankIds[i])
+                if (my_player_id == rankmsg.MsgTopRankIds[i] || my_player_id == rankmsg.MsgTopRankIds[i - 1] || rankmsg.MsgTopRanknames[i - 1].Contains("you*"))
                 {
                     Debug.Log("DuplicateRankPos_index = " + DuplicateRankPos_index);
 
