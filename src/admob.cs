@@ -56,8 +56,8 @@ public class admob : MonoBehaviour
         string adUnitId;
                 adUnitId = AdmobInterUnitIdAndroid;
       
-        // Scene 2 builds an interstitial and then RequestAdmobInterstitial builds a second one;
-        // only that second instance gets the event handlers.
+        // Scene 2 builds an interstitial and then RequestAdmobInterstitial releases it and builds
+        // a second one; only that second instance gets the event handlers.
         if(level == 2)
         {
             // Create an interstitial.
@@ -133,7 +133,9 @@ public class admob : MonoBehaviour
        
 
 
-        // Create an interstitial.
+        // Create an interstitial, releasing the one it replaces.
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = new InterstitialAd(adUnitId);
         
 

@@ -39,5 +39,11 @@ namespace GoogleMobileAds.Api
             if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
+
+        // Releases the ad; a destroyed one is not shown.
+        public void Destroy()
+        {
+            loaded = false;
+        }
     }
 }
