@@ -201,8 +201,9 @@ public class front_check_collision : NetworkBehaviour
         }
         player_is_hit_now = true;
 
-        // Each hit schedules a new release, and calls already scheduled are not cancelled, so the
-        // first one still releases the player early.
+        // Each hit schedules a new release in place of one still pending, so the player stays
+        // frozen for the full duration after the last hit.
+        CancelInvoke("reActivePlayerActions");
         Invoke("reActivePlayerActions", playerDomageduration);
 
     }
@@ -554,9 +555,12 @@ public class front_check_collision : NetworkBehaviour
         {
             if (rivalSuper == 4)
             {
-                // This subtraction runs after the minimum of 1, so a level 4 punch can return 0 or
-                // a negative value.
+                // The minimum of 1 holds after this subtraction too.
                 domage_amount -= 3;
+                if (domage_amount < 1)
+                {
+                    domage_amount = 1;
+                }
             }
         }
 

@@ -150,6 +150,17 @@ public class FightTests
             Assert.True(game.RunUntil(() => theirs.bigpank_power == 0, 2));
             Assert.InRange(mine.bigpank_power, strong - weak - 1, strong - weak + 1);
             Assert.True(game.RunUntil(() => theirs == null, 4));
+
+            // A weak bigpank of a level 4 rival still takes the minimum of 1.
+            game.Run(3);
+            other.GetComponent<spawning>().NetworkSuPer = 4;
+            var me = Game.Get<Player_>(Me);
+            int before = me.curent_health;
+            Send(other, "Cmd_StartCharging", 1, id);
+            game.Run(0.2f);
+            Send(other, "Cmd_ReleaseCharge", 1, id);
+            Assert.True(game.RunUntil(() => me.curent_health != before, 3));
+            Assert.Equal(before - 1, me.curent_health);
             Assert.Empty(Engine.Errors);
         }
     }
