@@ -145,14 +145,14 @@ public class ball : NetworkBehaviour
         if (can_scall_to_max == false)
         {
             this.gameObject.transform.localScale = Vector3.Lerp(this.gameObject.transform.localScale, new Vector3(firstscalX, firstscalX, this.gameObject.transform.localScale.z), ball_scall_speed * Time.deltaTime);
-            // The scale is rounded to whole units before the compare, so fractional scales below
-            // 0.5 read as 0 and end the shrink early.
-            if (float.Parse(this.gameObject.transform.localScale.x.ToString("000")) <= firstscalX)
+            // The lerp only nears the start size, so both are rounded to hundredths before the
+            // compare.
+            if (float.Parse(this.gameObject.transform.localScale.x.ToString("0.00")) <= float.Parse(firstscalX.ToString("0.00")))
             {
                 can_scall_to_max = true;
             }
         }
-        if (MoveBallIntoOwner)
+        if (MoveBallIntoOwner && player_owner != null)
         {
             if (isServer)
             {
@@ -204,7 +204,7 @@ public class ball : NetworkBehaviour
 
         if (col.gameObject.name == "BorderRight")
         {
-            ballrandomtargPos = new Vector3(this.gameObject.transform.position.x - (Random.Range(-ballthrowingspeed / 2, -ballthrowingspeed / 5)), this.gameObject.transform.position.y, this.gameObject.transform.position.z);
+            ballrandomtargPos = new Vector3(this.gameObject.transform.position.x + (Random.Range(-ballthrowingspeed / 2, -ballthrowingspeed / 5)), this.gameObject.transform.position.y, this.gameObject.transform.position.z);
         }
         if (col.gameObject.name == "BorderBottom")
         {

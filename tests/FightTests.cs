@@ -221,6 +221,12 @@ public class FightTests
             Send(other, "Cmd_ReleaseCharge", 4, id);
             Assert.True(game.RunUntil(() => me.GetComponent<Player_>().is_playerdie, 1), me.GetComponent<Player_>().curent_health + string.Join("\n", Engine.Errors));
             Assert.Equal(3, GameObject.FindGameObjectWithTag("BallList_cvs").transform.Cast<Transform>().Count(t => t.name == "B_9999"));
+            // a dropped ball that meets the right border turns back into the arena
+            Transform ball = GameObject.FindGameObjectWithTag("BallList_cvs").transform.Cast<Transform>().First(t => t.GetComponent<ball>().CanAnyOneCollectMe);
+            game.Run(0.3f);
+            ball.position = new Vector3(4330, 0, ball.position.z);
+            game.Run(1);
+            Assert.True(ball.position.x < 4300, ball.position.ToString());
             Assert.True(game.RunUntil(() => game.Printed("Canvas/KO/K_Text/BY_Text = by: "), 5), string.Join("\n", game.Screen.Where(l => l.Contains("KO") || l.Contains("K_Text") || l.Contains("scene")).Take(20)));
             Assert.Equal(id, Game.Get<StoreDataForLocalPlayer>("data_provider").KilledBy);
             Assert.Contains(dev.received, b => { var r = new NetworkReader(b); r.ReadUInt16(); return r.ReadInt16() == 2 && (int)r.ReadPackedUInt32() == 1229263037; });
