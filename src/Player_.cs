@@ -376,18 +376,18 @@ void checkIfplayeralreadyaddedtoplayers_score(){
 
 
 		// On the defeated owner's screen, the white overlay fades in, then out. When it has fully
-		// faded and auto-exit is set, the exit is scheduled.
+		// faded and auto-exit is set, the exit is scheduled, unless it already is.
 		if(is_playerdie && isLocalPlayer ){
 			if(!WhiteBackGroundIMGRffectComplete && WhiteBackGroundIMG.color.a<3){
-				WhiteBackGroundIMG.color = new Color(WhiteBackGroundIMG.color.r,WhiteBackGroundIMG.color.b,WhiteBackGroundIMG.color.g,WhiteBackGroundIMG.color.a+.05f);
+				WhiteBackGroundIMG.color = new Color(WhiteBackGroundIMG.color.r,WhiteBackGroundIMG.color.g,WhiteBackGroundIMG.color.b,WhiteBackGroundIMG.color.a+.05f);
 			}else{
 
 				WhiteBackGroundIMGRffectComplete=true;
 			
-				WhiteBackGroundIMG.color = new Color(WhiteBackGroundIMG.color.r,WhiteBackGroundIMG.color.b,WhiteBackGroundIMG.color.g,WhiteBackGroundIMG.color.a-.05f);
+				WhiteBackGroundIMG.color = new Color(WhiteBackGroundIMG.color.r,WhiteBackGroundIMG.color.g,WhiteBackGroundIMG.color.b,WhiteBackGroundIMG.color.a-.05f);
 				if(WhiteBackGroundIMG.color.a<=0){
 
-					if(AutoExitgameAfterLose){
+					if(AutoExitgameAfterLose && !IsInvoking("CallExitgame")){
 						Invoke("CallExitgame",CallExitgameAfterDelay);
 					}
 				}
