@@ -1321,6 +1321,9 @@ public class Player_Contoller : NetworkBehaviour {
 
     int ConvertDirectionToIntValue(string IntDirectionValue)
     {
+        // A string that names no direction gives 1, the stop, as hero_move stands the player on
+        // an empty string.
+        IntDirection = 1;
 
         if (IntDirectionValue == "Clicked")
         {

@@ -45,6 +45,18 @@ public class PlayingTests
             Assert.Equal(Vector2.zero, Velocity(Host));
             Assert.Equal(1, ctl.SyncPlayerDirection);
 
+            // an empty direction from the buttons sends the stop, not the last direction again
+            Press("RIGHT");
+            game.Run(0.1f);
+            Game.Get<buttonevents>(Camera).direction_click = "";
+            game.Run(0.1f);
+            Vector3 stopped = Game.Find(Host).transform.position;
+            game.Run(0.3f);
+            Assert.Equal(stopped, Game.Find(Host).transform.position);
+            Assert.Equal(1, ctl.SyncPlayerDirection);
+            Release("RIGHT");
+            game.Run(0.2f);
+
             // double tap: run left; facing flips and the name is turned back readable
             DoubleTap("LEFT");
             game.Run(0.1f);
