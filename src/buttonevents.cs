@@ -222,8 +222,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 	}
 	public void UPLEFT_BTN_L_hold(){
 		click_UPLEFT_time = (int)Time.time;
-		// This sets click_UP_holding and not click_UPLEFT_holding.
-		click_UP_holding=true;
+		click_UPLEFT_holding=true;
 		StopListing = true;
 		if (direction_click.ToString()=="UPLEFT_one") {
 			direction_click="UPLEFT_double";

@@ -73,6 +73,7 @@ public class PlayingTests
                 Press(dir);
                 game.Run(0.1f);
                 Assert.Equal(v, Velocity(Host));
+                Assert.True((bool)typeof(buttonevents).GetField("click_" + dir + "_holding").GetValue(Game.Get<buttonevents>(Camera)), dir);
                 Release(dir);
                 game.Run(0.2f);
                 Assert.Equal(Vector2.zero, Velocity(Host));
