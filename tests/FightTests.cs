@@ -150,6 +150,17 @@ public class FightTests
             Assert.True(game.RunUntil(() => theirs.bigpank_power == 0, 2));
             Assert.InRange(mine.bigpank_power, strong - weak - 1, strong - weak + 1);
             Assert.True(game.RunUntil(() => theirs == null, 4));
+
+            // A weak bigpank of a level 4 rival still takes the minimum of 1.
+            game.Run(3);
+            other.GetComponent<spawning>().NetworkSuPer = 4;
+            var me = Game.Get<Player_>(Me);
+            int before = me.curent_health;
+            Send(other, "Cmd_StartCharging", 1, id);
+            game.Run(0.2f);
+            Send(other, "Cmd_ReleaseCharge", 1, id);
+            Assert.True(game.RunUntil(() => me.curent_health != before, 3));
+            Assert.Equal(before - 1, me.curent_health);
             Assert.Empty(Engine.Errors);
         }
     }
@@ -210,6 +221,12 @@ public class FightTests
             Send(other, "Cmd_ReleaseCharge", 4, id);
             Assert.True(game.RunUntil(() => me.GetComponent<Player_>().is_playerdie, 1), me.GetComponent<Player_>().curent_health + string.Join("\n", Engine.Errors));
             Assert.Equal(3, GameObject.FindGameObjectWithTag("BallList_cvs").transform.Cast<Transform>().Count(t => t.name == "B_9999"));
+            // a dropped ball that meets the right border turns back into the arena
+            Transform ball = GameObject.FindGameObjectWithTag("BallList_cvs").transform.Cast<Transform>().First(t => t.GetComponent<ball>().CanAnyOneCollectMe);
+            game.Run(0.3f);
+            ball.position = new Vector3(4330, 0, ball.position.z);
+            game.Run(1);
+            Assert.True(ball.position.x < 4300, ball.position.ToString());
             Assert.True(game.RunUntil(() => game.Printed("Canvas/KO/K_Text/BY_Text = by: "), 5), string.Join("\n", game.Screen.Where(l => l.Contains("KO") || l.Contains("K_Text") || l.Contains("scene")).Take(20)));
             Assert.Equal(id, Game.Get<StoreDataForLocalPlayer>("data_provider").KilledBy);
             Assert.Contains(dev.received, b => { var r = new NetworkReader(b); r.ReadUInt16(); return r.ReadInt16() == 2 && (int)r.ReadPackedUInt32() == 1229263037; });
