@@ -497,7 +497,7 @@ public class net_ma_custom : NetworkManager
     public override void OnServerDisconnect(NetworkConnection conn)
     {
 
-        if (conn.playerControllers[0].gameObject == null)
+        if (conn.playerControllers.Count == 0 || conn.playerControllers[0].gameObject == null)
         { return; }
         GameObject DisconnectedPlayer = conn.playerControllers[0].gameObject;
         NetworkIdentity nwIdentity = DisconnectedPlayer.GetComponent<NetworkIdentity>();
@@ -539,6 +539,7 @@ public class net_ma_custom : NetworkManager
         if (DisconnectedPlayer == null) { return; }
         playerInit dp_init_script = DisconnectedPlayer.GetComponent<playerInit>();
         int localIndexOfUserInUserListController = dp_init_script.myIndexinuserslist;
+        if (localIndexOfUserInUserListController < 0) { return; }// his info never loaded, he never joined the planet
         Sd_script.users[localIndexOfUserInUserListController].is_die = true;
 
         //get new balls and score

@@ -152,6 +152,18 @@ public class NetworkTests
             game.Run(3);
             Assert.Equal("1", Game.Text("Canvas/rank_panel/top_players_Panel/rnk_all_players_back"));
             Assert.Equal("Alpha", Game.Text("Canvas/rank_panel/top_players_Panel/rnk_1/rnk_pname"));
+
+            // a device leaves before its player is added, another after its login failed
+            var bare = new ExternalConnection("192.168.1.150") { connectionId = 20 };
+            Assert.True(NetworkServer.AddExternalConnection(bare));
+            bare.Leave();
+            ExternalConnection failed = Program.Join(account.Id.ToString(), "wrong");
+            Assert.True(game.RunUntil(() => failed.received.Any(b => RpcHash(b) == Hash("playerInit", "Rpc_SendClientThatHisLoginFail")), 2));
+            GameObject ghost = failed.player;
+            Program.Command("leave");
+            game.Run(0.1f);
+            Assert.True(ghost == null);
+            Assert.DoesNotContain(game.Screen, l => l.StartsWith("[error]"));
         }
     }
 
