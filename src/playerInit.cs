@@ -234,7 +234,7 @@ public class playerInit : NetworkBehaviour
     {
         // The clock's seconds and milliseconds are read as a float, so 12:05:07.250 gives 7.25.
         // The ping is the difference between two of these readings.
-        LastPingSentAt = float.Parse(System.DateTime.Now.ToString("ss.fff"));
+        LastPingSentAt = float.Parse(System.DateTime.Now.ToString("ss.fff"), System.Globalization.CultureInfo.InvariantCulture);
         _SendInfoToSpecificClient(connectionToClient);
     }
 
@@ -250,8 +250,10 @@ public class playerInit : NetworkBehaviour
 
          // The arrival time minus the send time gives the round trip in seconds. For example,
          // 7.310 - 7.250 = 0.060.
-         Sender.ClientResposePingArriveAt = float.Parse(System.DateTime.Now.ToString("ss.fff"));
-         Sender.NetworkPingCalculate(Sender.ClientResposePingArriveAt - Sender.LastPingSentAt);
+         Sender.ClientResposePingArriveAt = float.Parse(System.DateTime.Now.ToString("ss.fff"), System.Globalization.CultureInfo.InvariantCulture);
+         // A round trip across a minute boundary, 59.950 to 0.010, gives -59.94; the minute is added back.
+         float PingDelay = Sender.ClientResposePingArriveAt - Sender.LastPingSentAt;
+         Sender.NetworkPingCalculate(PingDelay < 0 ? PingDelay + 60 : PingDelay);
      }
     
 
@@ -276,7 +278,7 @@ public class playerInit : NetworkBehaviour
         Text  NetValGraphics = NetSpeeedChrono.transform.Find("val").GetComponent<Text>();
         // The dot is removed from the two-decimal text, so the displayed number is in hundredths
         // of a second. 0.06 gives ".06", then "06", then 6. 1.234 gives "1.23", then 123.
-        int NetVal = int.Parse(MsgSerializeInstance.PingVal.ToString(".00").Replace(".", string.Empty));
+        int NetVal = int.Parse(MsgSerializeInstance.PingVal.ToString(".00", System.Globalization.CultureInfo.InvariantCulture).Replace(".", string.Empty));
         // A negative delay such as -0.05 parses to -5. It is shown as 0.
         if (NetVal < 1) NetVal = 0;
         NetValGraphics.text = string.Empty + NetVal;

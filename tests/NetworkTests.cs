@@ -188,22 +188,31 @@ public class NetworkTests
         using (var game = new Game(withSecret: true))
         {
             StartHost(game);
-            WebServer.Account first = game.Web.CreateAccount("", ""), second = game.Web.CreateAccount("", "");
-            ExternalConnection one = JoinDevice(game, first), two = JoinDevice(game, second);
-            // the first device's ping is dated 100 s back, so its reply's delay exceeds 100 s
-            Assert.True(game.RunUntil(() => one.receivedTypes.Count(t => t == 48) > 0 && two.receivedTypes.Count(t => t == 48) > 0, 6));
-            int count = one.receivedTypes.Count(t => t == 48);
-            PingField(one, "LastPingSentAt", -100f);
-            one.SendToServer(playerInit.ResponseServertestPingMsg, Reply("ResponseServertestPing", one.player.GetComponent<playerInit>().MyPlayerId));
-            game.Run(0.1f);
-            Assert.True(PingField(one, "PingVal") >= 100f);
-            Assert.Equal(0f, PingField(two, "PingVal"));
-            Assert.True(game.RunUntil(() => one.receivedTypes.Count(t => t == 48) > count, 6));
-            Assert.Equal(PingField(one, "PingVal"), one.LastReceived<MsgPingClientWithItsPingSpeed>(48).PingVal);
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            // a locale that writes a decimal comma
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                WebServer.Account first = game.Web.CreateAccount("", ""), second = game.Web.CreateAccount("", "");
+                ExternalConnection one = JoinDevice(game, first), two = JoinDevice(game, second);
+                // the first device's ping is dated 100 s back, so its reply's delay is 100 s and less than a minute more
+                Assert.True(game.RunUntil(() => one.receivedTypes.Count(t => t == 48) > 0 && two.receivedTypes.Count(t => t == 48) > 0, 6));
+                int count = one.receivedTypes.Count(t => t == 48);
+                PingField(one, "LastPingSentAt", -100f);
+                one.SendToServer(playerInit.ResponseServertestPingMsg, Reply("ResponseServertestPing", one.player.GetComponent<playerInit>().MyPlayerId));
+                game.Run(0.1f);
+                Assert.InRange(PingField(one, "PingVal"), 100f, 160f);
+                Assert.Equal(0f, PingField(two, "PingVal"));
+                Assert.True(game.RunUntil(() => one.receivedTypes.Count(t => t == 48) > count, 6));
+                Assert.Equal(PingField(one, "PingVal"), one.LastReceived<MsgPingClientWithItsPingSpeed>(48).PingVal);
 
-            one.SendToServer(playerInit.AskServerDisconMeMsg, Reply("AskServerDisconnectMe", 0));
-            Assert.True(game.RunUntil(() => first.Battles == 1, 1));
-            Assert.Equal(0, second.Battles);
+                one.SendToServer(playerInit.AskServerDisconMeMsg, Reply("AskServerDisconnectMe", 0));
+                Assert.True(game.RunUntil(() => first.Battles == 1, 1));
+                Assert.Equal(0, second.Battles);
+                Assert.Matches("^[0-9]+$", Game.Text("Canvas/NetSpeeedChrono/val"));
+                Assert.DoesNotContain(game.Screen, l => l.StartsWith("[error]"));
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         }
     }
 
