@@ -178,10 +178,10 @@ public class Planet : MonoBehaviour {
         string jsonWinMsg= string.Empty;
         string jsonLoseMsg= string.Empty;
 
-        // Reads the visible Text child, not InputField.text.
-        string NickNameText = InputFieldNickName.transform.Find("Text").GetComponent<Text>().text;
-        string WinMsgText = InputFieldWinMsg.transform.Find("Text").GetComponent<Text>().text;
-        string LoseMsgText = InputFieldLoseMsg.transform.Find("Text").GetComponent<Text>().text;
+        // Reads InputField.text; the Text child shows only the part that fits the field.
+        string NickNameText = InputFieldNickName.text;
+        string WinMsgText = InputFieldWinMsg.text;
+        string LoseMsgText = InputFieldLoseMsg.text;
         bool IsMsgUpdate = false;
 
          string jsonIsMsgUpdate= string.Empty;

@@ -219,7 +219,7 @@ public class net_ma_custom : NetworkManager
 
     void SetNickName()
     {
-        NickName = InputName.transform.Find("Text").GetComponent<Text>().text;
+        NickName = InputName.text;
         StoreDataForLocalPlayerCs.NickName = string.Empty + NickName;
 
         PlayerPrefs.SetString(UserGamePlay_Id + "_NickName", NickName);

@@ -282,17 +282,19 @@ public class MenuTests
             Assert.Equal(new[] { 0f, 0f, 1f }, new[] { "NickName", "WinMsg", "LoseMsg" }.Select(n => Game.Scale(Inputs + n)));
             Press(Inputs + "Nicknamebtn", "ImoBtns.ImoBtnClicked");
             Assert.Equal(new[] { 1f, 0f, 0f }, new[] { "NickName", "WinMsg", "LoseMsg" }.Select(n => Game.Scale(Inputs + n)));
-            Program.Call(Inputs + "NickName", "InputField.text", "Alpha");
+            Program.Call(Inputs + "NickName", "InputField.text", "Alpha of the northern planets");
             Program.Call(Inputs + "WinMsg", "InputField.text", "I win");
-            Program.Call(Inputs + "LoseMsg", "InputField.text", "Next time");
+            Program.Call(Inputs + "LoseMsg", "InputField.text", "Next time, longer than the field");
             Press(List + "/PlanetRandom", "Planet.JoinRandomPlanet");
             Assert.True(game.RunUntil(() => Net.networkPort == 7801, 1));
             WebServer.Account me = Me(game);
-            Assert.Equal(new[] { "Alpha", "I win", "Next time" }, new[] { me.NickName, me.WinMsg, me.LoseMsg });
-            Assert.Equal("Alpha", PlayerPrefs.GetString("NickName"));
+            Assert.Equal(new[] { "Alpha of the northern planets", "I win", "Next time, longer than the field" }, new[] { me.NickName, me.WinMsg, me.LoseMsg });
+            Assert.Equal("Alpha of the northern planets", PlayerPrefs.GetString("NickName"));
+            Assert.Equal("Alpha of the northern planets", PlayerPrefs.GetString(Net.UserGamePlay_Id + "_NickName"));
+            Assert.Equal("Next time, longer than the field", PlayerPrefs.GetString("LoseMsg"));
             Application.Quit();
             Relaunch(game);
-            Assert.Equal("Alpha", Game.Text(Inputs + "NickName/Text"));
+            Assert.Equal("Alpha of the northern planets", Game.Get<UnityEngine.UI.InputField>(Inputs + "NickName").text);
             Assert.Equal("I win", Game.Get<UnityEngine.UI.InputField>(Inputs + "WinMsg").text);
         }
     }

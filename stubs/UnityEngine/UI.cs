@@ -31,7 +31,10 @@ namespace UnityEngine.UI
     public class InputField : Behaviour
     {
         [SerializeField] string content = "";
-        /// <summary>As in uGUI, the value is shown in the field's child "Text" (its textComponent).</summary>
+        /// <summary>Stand-in only: how many characters fit the width of the single-line field.</summary>
+        public int visibleCharacters = 24;
+        /// <summary>As in uGUI, the value is shown in the field's child "Text" (its textComponent); a single-line field
+        /// shows only what fits its width, the end of a longer value, where the caret is.</summary>
         public string text
         {
             get { return content; }
@@ -40,7 +43,7 @@ namespace UnityEngine.UI
                 content = value ?? "";
                 Transform child = transform.Find("Text");
                 Text view = child == null ? null : child.GetComponent<Text>();
-                if (view != null) view.text = content;
+                if (view != null) view.text = content.Length > visibleCharacters ? content.Substring(content.Length - visibleCharacters) : content;
             }
         }
     }
