@@ -44,12 +44,13 @@ public class GetUserInfo : MonoBehaviour {
     }
     public void ReloadUserDataForClient(string AccountID, string DeviceSerial,bool Retry) {
        
-        // After more than 20 retries the counter resets and the game returns to the load scene,
-        // though the request below is still sent.
+        // After more than 20 retries the counter resets and the game returns to the load scene;
+        // no request is sent then, so the polling stops.
         if(ReloadUserDataForClientRetryCount > 20) {
             ReloadUserDataForClientRetryCount = 0;
             GameObject.Find("Canvas_3/LoadingPanel/Text").GetComponent<Text>().text = "Game Restart...";
             SceneManager.LoadScene("Load_Scene");
+            return;
         }
         // Only retries count toward the limit; a fresh request resets the counter.
         if(Retry) {
@@ -68,15 +69,15 @@ public class GetUserInfo : MonoBehaviour {
         WWW cu_get = new WWW(url);
         yield return cu_get;
         if (string.IsNullOrEmpty(cu_get.error)) {
-            // Checks the reply for markers by substring, so a reply containing several of these
-            // words takes more than one branch.
+            // Checks the reply for markers by substring, in this order; the first marker found
+            // decides the branch.
             if(cu_get.data.Contains("ShowServerMaintenance")) {
                 SceneManager.LoadScene("Offline");
             }
 
             // The server is still busy with this account; the loading text gains a dot each poll,
             // resets after six dots, and polling repeats every 0.5 seconds.
-            if (cu_get.data.Contains("UserProcessing")) {
+            else if (cu_get.data.Contains("UserProcessing")) {
                 GameObject.Find("Canvas_3/ServerStillprocessingClientDataPanel").transform.localScale = new Vector3(1, 1, 1);
                 GameObject UiText = GameObject.Find("Canvas_3/LoadingPanel/Text").gameObject;
                 if (UiText.GetComponent<Text>().text.Contains("......")) {
@@ -133,6 +134,7 @@ public class GetUserInfo : MonoBehaviour {
             else {
             OnfailConnectToServer(cu_get.error);
         }
+        cu_get.Dispose();
     }
 
     /// <summary>
@@ -174,7 +176,7 @@ public class GetUserInfo : MonoBehaviour {
                 UserGo_onplanet.GetComponent<playerInit>().CallRpc_SendClientThatHisLoginFail(cu_get.error, a_id);
             }
         }
-       
+        cu_get.Dispose();
     }
     /// <summary>
     /// The server's error text is not shown to the player.

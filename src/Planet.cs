@@ -153,6 +153,7 @@ public class Planet : MonoBehaviour {
         {
             OnfailConnectToServer(cu_get.error);
         }
+        cu_get.Dispose();
     }
     /// <summary>
     /// Shows the cover panel, sends changed profile texts along with the entry request, then awaits
@@ -288,7 +289,7 @@ public class Planet : MonoBehaviour {
             GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(0, 0, 1);
             OnfailConnectToServer(cu_get.error);
         }
-
+        cu_get.Dispose();
     }
 
     /// <summary>

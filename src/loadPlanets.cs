@@ -129,6 +129,8 @@ public class loadPlanets : MonoBehaviour
             {
                 var ErrorMessage = "No Planet Found";
                 var ErrorDetailText = "there is no available planets \n try refresh 'Available Planets Panel' later..";
+                GameObject.Find("Canvas/root_center_Panel/center_Panel/AvailablePlanets/LoadingPlanetsText")
+                    .GetComponent<Text>().text = ErrorMessage + "\n" + ErrorDetailText;
             }
             else
             {
@@ -143,7 +145,7 @@ public class loadPlanets : MonoBehaviour
             var ErrorDetailText = "Please Check your internet connection .";
             ShowAlertOb.GetComponent<ShowAlert>().ShowErrorAlert(ErrorMessage, ErrorDetailText);
         }
-
+        cu_get.Dispose();
     }
 
 

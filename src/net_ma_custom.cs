@@ -133,7 +133,7 @@ public class net_ma_custom : NetworkManager
 
         if (IsHost == false)
         {
-            if (Input.GetKeyDown(KeyCode.F1) || AutoSetupHost == true)
+            if (Input.GetKeyDown(KeyCode.F1) || (AutoSetupHost == true && !GetPortAndStartAlreadyDone))
             {
                 StartAs = "Server";
 
@@ -704,7 +704,7 @@ public class net_ma_custom : NetworkManager
             if (cu_get.data.Contains("Close"))
             {
                 LogOutCommand Current_ = JsonUtility.FromJson<LogOutCommand>(cu_get.data);
-                if (Current_.Close > 0)
+                if (Current_.Close > 0 && !IsInvoking("ProcessDataAndQuitHostAppliaction"))
                 {
                     Invoke("ProcessDataAndQuitHostAppliaction", Current_.CloseAfterDelay);
 
