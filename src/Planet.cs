@@ -153,6 +153,7 @@ public class Planet : MonoBehaviour {
         {
             OnfailConnectToServer(cu_get.error);
         }
+        cu_get.Dispose();
     }
     /// <summary>
     /// Shows the cover panel, sends changed profile texts along with the entry request, then awaits
@@ -178,10 +179,10 @@ public class Planet : MonoBehaviour {
         string jsonWinMsg= string.Empty;
         string jsonLoseMsg= string.Empty;
 
-        // Reads the visible Text child, not InputField.text.
-        string NickNameText = InputFieldNickName.transform.Find("Text").GetComponent<Text>().text;
-        string WinMsgText = InputFieldWinMsg.transform.Find("Text").GetComponent<Text>().text;
-        string LoseMsgText = InputFieldLoseMsg.transform.Find("Text").GetComponent<Text>().text;
+        // Reads InputField.text; the Text child shows only the part that fits the field.
+        string NickNameText = InputFieldNickName.text;
+        string WinMsgText = InputFieldWinMsg.text;
+        string LoseMsgText = InputFieldLoseMsg.text;
         bool IsMsgUpdate = false;
 
          string jsonIsMsgUpdate= string.Empty;
@@ -288,7 +289,7 @@ public class Planet : MonoBehaviour {
             GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(0, 0, 1);
             OnfailConnectToServer(cu_get.error);
         }
-
+        cu_get.Dispose();
     }
 
     /// <summary>

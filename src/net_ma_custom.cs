@@ -133,7 +133,7 @@ public class net_ma_custom : NetworkManager
 
         if (IsHost == false)
         {
-            if (Input.GetKeyDown(KeyCode.F1) || AutoSetupHost == true)
+            if (Input.GetKeyDown(KeyCode.F1) || (AutoSetupHost == true && !GetPortAndStartAlreadyDone))
             {
                 StartAs = "Server";
 
@@ -219,7 +219,7 @@ public class net_ma_custom : NetworkManager
 
     void SetNickName()
     {
-        NickName = InputName.transform.Find("Text").GetComponent<Text>().text;
+        NickName = InputName.text;
         StoreDataForLocalPlayerCs.NickName = string.Empty + NickName;
 
         PlayerPrefs.SetString(UserGamePlay_Id + "_NickName", NickName);
@@ -497,7 +497,7 @@ public class net_ma_custom : NetworkManager
     public override void OnServerDisconnect(NetworkConnection conn)
     {
 
-        if (conn.playerControllers[0].gameObject == null)
+        if (conn.playerControllers.Count == 0 || conn.playerControllers[0].gameObject == null)
         { return; }
         GameObject DisconnectedPlayer = conn.playerControllers[0].gameObject;
         NetworkIdentity nwIdentity = DisconnectedPlayer.GetComponent<NetworkIdentity>();
@@ -539,6 +539,7 @@ public class net_ma_custom : NetworkManager
         if (DisconnectedPlayer == null) { return; }
         playerInit dp_init_script = DisconnectedPlayer.GetComponent<playerInit>();
         int localIndexOfUserInUserListController = dp_init_script.myIndexinuserslist;
+        if (localIndexOfUserInUserListController < 0) { return; }// his info never loaded, he never joined the planet
         Sd_script.users[localIndexOfUserInUserListController].is_die = true;
 
         //get new balls and score
@@ -703,7 +704,7 @@ public class net_ma_custom : NetworkManager
             if (cu_get.data.Contains("Close"))
             {
                 LogOutCommand Current_ = JsonUtility.FromJson<LogOutCommand>(cu_get.data);
-                if (Current_.Close > 0)
+                if (Current_.Close > 0 && !IsInvoking("ProcessDataAndQuitHostAppliaction"))
                 {
                     Invoke("ProcessDataAndQuitHostAppliaction", Current_.CloseAfterDelay);
 
