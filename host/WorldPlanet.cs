@@ -25,6 +25,7 @@ public static partial class World
         Make("Canvas/Controllers/controle_center").AddComponent<TransformationsController>();
         GameObject radar = Make("Canvas/Controllers/controle_left/ChargePowerpanel/bllasRadar");
         radar.AddComponent<BllasRadar>();
+        radar.AddComponent<MapPlayer>(); // the radar shares the map markers' script
         Make("Menu").AddComponent<menu>();
         // Walls around the planet, along camera_zoom's default (mode 2) limits, outside where players spawn.
         const float left = -4661, right = 4335, bottom = -1114, top = 1058, wall = 200;

@@ -22,8 +22,11 @@ public class MapPlayer : MonoBehaviour {
 	void Awake()
 	{
 		BllasRadarcs =  GameObject.Find ("Canvas/Controllers/controle_left/ChargePowerpanel/bllasRadar").GetComponent<BllasRadar>();
-		// The marker moves itself under the map panel on creation.
-		transform.parent = GameObject.Find ("Canvas/Controllers/controle_center/MapPanel").transform;
+		// The marker moves itself under the map panel on creation; the radar stays where the
+		// markers look it up.
+		if (gameObject.name != "bllasRadar") {
+			transform.parent = GameObject.Find ("Canvas/Controllers/controle_center/MapPanel").transform;
+		}
 		PlayerMapBallsText = transform.Find ("Text").gameObject;
 		PlayerMapBallsTextDefaultScale = PlayerMapBallsText.transform.localScale;
 		PlayerMapBallsText.transform.localScale = new Vector3 (0, 0, 0);
