@@ -20,6 +20,7 @@ public class AboutUser_ : MonoBehaviour
 	StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 	GameObject ShowPlayerInfo;
 	bool LoadThisUserInfoAlreadyCalled;
+	Coroutine GetAboutUserRequest;
 
 	/// <summary>
 	/// the store for the special button " join battle on red planet or yellow or blue" run the revenge
@@ -114,9 +115,8 @@ public class AboutUser_ : MonoBehaviour
 	{
 
 		LoadThisUserInfo ();
-		// The full request reads the SelectedUserId field written by LoadThisUserInfo and the
-		// DefeatedMe field written only after the short reply arrives; the 0.5 s delay lets both
-		// be in place, but a slower reply leaves DefeatedMe from an earlier player.
+		// The full request reads the SelectedUserId field written by LoadThisUserInfo and starts
+		// after 0.5 s; its reply waits for the short one, which writes the DefeatedMe field.
 		Invoke ("LoadThisUserFullInfo", 0.5f);
 
 	}
@@ -144,13 +144,14 @@ public class AboutUser_ : MonoBehaviour
 		ShowPlayerInfo.transform.Find ("Panel/HiddenData/SelectedUserId").GetComponent<Text> ().text = "" + SelectedGlobalId;
 
 		SubUrl = ConnectionInfo.RootServerDir + "AboutUser.php?&UserId=" + StoreDataForLocalPlayerCs.global_id + "&EnemyId=" + SelectedGlobalId ;
-		StartCoroutine (GetAboutUser (SubUrl));
+		GetAboutUserRequest = StartCoroutine (GetAboutUser (SubUrl));
 	}
 
 	IEnumerator GetAboutUserFull (string url)
 	{
 		WWW cu_get = new WWW (url);
 		yield return cu_get;
+		yield return GetAboutUserRequest;
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/LoadingPanel").transform.localScale = new Vector3 (0, 0, 0);
 		if (string.IsNullOrEmpty (cu_get.error)) {
 			// A reply without "global_id" is treated as a server message and shown in an alert

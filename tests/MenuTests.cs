@@ -167,6 +167,28 @@ public class MenuTests
     }
 
     [Fact]
+    public void Player_card_full_info_waits_for_a_slow_short_reply()
+    {
+        using (var game = Menu())
+        {
+            WebServer.Account me = Me(game), bravo = Other(game, "bravo"), charlie = Other(game, "charlie");
+            for (int i = 1; i <= 3; i++) game.Web.Defeats.Add(new WebServer.Defeat { Id = i, VictimId = me.Id, KillerId = i < 3 ? bravo.Id : charlie.Id, At = DateTime.Now });
+            Relaunch(game);
+            WWW.Latency = url => url.Contains("AboutUser.php") && !url.Contains("Full") ? 1 : 0;
+            try
+            {
+                Press(Enemies + "InfoPanel/Pos_1", "AboutUser_.LoadThisUserInfoMinAndFull");
+                game.Run(2);
+                Assert.Equal("66%", Game.Text(Card + "bodyPanel/InfoPanel/TPanel/Enmity/val"));
+                Press(Enemies + "InfoPanel/Pos_2", "AboutUser_.LoadThisUserInfoMinAndFull");
+                game.Run(2);
+                Assert.Equal("33%", Game.Text(Card + "bodyPanel/InfoPanel/TPanel/Enmity/val"));
+            }
+            finally { WWW.Latency = null; }
+        }
+    }
+
+    [Fact]
     public void Energy_panel_opens_below_S4_and_a_rewarded_video_adds_energy()
     {
         using (var game = Menu(web => web.Settings.NewAccountEnergy = 150))

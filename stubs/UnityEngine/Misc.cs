@@ -152,12 +152,16 @@ namespace UnityEngine
         public string text { get; private set; }
         public string data { get { return text; } }
         public byte[] bytes { get; private set; }
-        public bool isDone { get { return task.IsCompleted; } }
+        public bool isDone { get { return task.IsCompleted && Time.time >= readyAt; } }
         public Texture2D texture { get { return new Texture2D(8, 8); } }
+        /// <summary>Stand-in only: seconds before the reply to this URL is seen (null: in the frame), as on a slow network.</summary>
+        public static Func<string, float> Latency;
+        readonly float readyAt;
 
         public WWW(string url)
         {
             this.url = url;
+            readyAt = Latency == null ? 0 : Time.time + Latency(url);
             task = Fetch();
             lock (pending) pending.Add(this);
         }
