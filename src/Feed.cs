@@ -43,7 +43,7 @@ public class Feed : MonoBehaviour
         if(currentFeed >= FeedLengh) {
             currentFeed = 0;
         }
-        // Shows the current entry when it is not empty and schedules the next one.
+        // Shows the current entry when it is not empty.
         if(StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed].Length > 0) {
             if(StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed] != string.Empty) {
                 FeedInfo = JsonUtility.FromJson<FeedData>(StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed]);
@@ -51,7 +51,6 @@ public class Feed : MonoBehaviour
                 FeedText.text = string.Empty + FeedInfo.text;
                 Is_In = true;
                 currentFeed ++;
-                Invoke("ShowFeed",ShowFeedDelay * ShowFeedDelay);
             }
         }
         // Skips empty entries, capped at 50 steps; currentFeed is not wrapped here, so it can
@@ -60,6 +59,8 @@ public class Feed : MonoBehaviour
             WhileCounter ++;
             currentFeed ++;
         }
+        // The next entry is scheduled also when this one was empty.
+        Invoke("ShowFeed",ShowFeedDelay * ShowFeedDelay);
 
     }
    }

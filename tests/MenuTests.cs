@@ -134,6 +134,20 @@ public class MenuTests
     }
 
     [Fact]
+    public void Feed_goes_on_past_an_empty_first_entry()
+    {
+        using (var game = new Game())
+        {
+            Assert.True(game.RunUntil(() => game.Scene == "Offline"));
+            Store.FeedsJsonDataArrays = new[] { "" }.Concat(Store.FeedsJsonDataArrays).ToArray();
+            game.Screen.Clear();
+            game.Run(105);
+            var shown = game.Screen.Where(l => l.StartsWith("[text] Canvas/FeedPanel/Text = ")).Select(l => l.Substring(31, 5)).ToList();
+            Assert.Equal(new[] { "Welco", "Watch", "Welco" }, shown);
+        }
+    }
+
+    [Fact]
     public void Player_card_opens_short_then_full_and_its_left_button_joins_the_players_planet()
     {
         using (var game = Menu())
