@@ -626,12 +626,11 @@ public class OfflineScene : MonoBehaviour
         AccountInfoPanel.transform.Find("Battles/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty +  StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.Battles));
         AccountInfoPanel.transform.Find("Energy/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.Energy));
       
-        // Only hours, minutes and seconds are shown, so whole days drop out. For example, 90000 s
-        // (25 h) shows as 01:00:00.
+        // Whole days count in the hours. For example, 90000 s (25 h) shows as 25:00:00.
         System.TimeSpan t = System.TimeSpan.FromSeconds(double.Parse(StoreDataForLocalPlayerCs.PlayingTime));
 
         string answer = string.Format("{0:D2}:{1:D2}:{2:D2}",
-            t.Hours, t.Minutes, t.Seconds);
+            (int)t.TotalHours, t.Minutes, t.Seconds);
 
         AccountInfoPanel.transform.Find("PlayingTime/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty + answer;
         UserInfoSmallPanel.transform.Find("BallsPanel/val/Total").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.Balls));

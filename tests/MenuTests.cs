@@ -154,6 +154,7 @@ public class MenuTests
         {
             WebServer.Account me = Me(game), bravo = Other(game, "bravo");
             bravo.PlanetId = Planet(game, 7801).Id;
+            bravo.PlayingTime = 90061;
             for (int i = 1; i <= 2; i++) game.Web.Defeats.Add(new WebServer.Defeat { Id = i, VictimId = me.Id, KillerId = bravo.Id, At = DateTime.Now });
             Press("Main Camera", "OfflineScene.Call_LoadTopEnemies_today");
             game.Run(0.1f);
@@ -168,6 +169,7 @@ public class MenuTests
             game.Run(0.6f);
             Assert.Equal(bravo.Id.ToString(), Game.Text(Card + "bodyPanel/InfoPanel/Info/Global_id/val"));
             Assert.Equal("2", Game.Text(Card + "bodyPanel/InfoPanel/Info/TotalDefeaeted/val/Out"));
+            Assert.Equal("25:01:01", Game.Text(Card + "bodyPanel/InfoPanel/Info_2/TotalPlaying/val"));
             var requests = new List<string>();
             game.Web.Log = requests.Add;
             Press(Enemies + "InfoPanel/Pos_1", "AboutUser_.AboutUserLeftBtnClicked");
