@@ -267,7 +267,7 @@ public class AboutUser_ : MonoBehaviour
 		if (g == 0) {
 			g = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (g, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = new Vector3 (g, 1, 1);
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof").GetComponent<Text> ().text = "Today " + AboutuserFullData.collectToday + "/" + AboutuserFullData.TopBallsToday;
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "" + (int)float.Parse (AboutuserFullData.Rating_Today_Stars);
@@ -290,7 +290,7 @@ public class AboutUser_ : MonoBehaviour
 		if (x == 0) {
 			x = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (x, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = new Vector3 (x, 1, 1);
 
 	}
 

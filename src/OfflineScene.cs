@@ -558,10 +558,8 @@ public class OfflineScene : MonoBehaviour
                 // this opponent; the "* 100 / 100" cancels out. For example, 30 defeats by this
                 // opponent out of 120 in total gives 0.25, a quarter-length bar.
                 float randomVal = float.Parse(TopEnemiesInfo.DefeatedCount) / top_balls * 100 / 100;
-                // Vector3.Lerp clamps its t to the range 0 to 1. With t = 100 * deltaTime, any
-                // frame that takes 0.01 s or longer (for example about 0.0167 s at 60 fps) puts
-                // the bar straight at the full ratio, with no animation.
-                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = Vector3.Lerp(new Vector3(0f, 1f, 1f), new Vector3(randomVal, 1f, 1f), 100f * Time.deltaTime);
+                // The bar is set straight to this ratio, whatever the frame rate.
+                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
                 TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty + TopEnemiesInfo.byId;
                 j++;
 
@@ -665,7 +663,7 @@ public class OfflineScene : MonoBehaviour
         {
             randomVal = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = Vector3.Lerp(new Vector3(0f, 1f, 1f), new Vector3(randomVal, 1f, 1f), 100f * Time.deltaTime);
+        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
 
         int collectToday = -1;
         int.TryParse(StoreDataForLocalPlayerCs.collectToday, out collectToday);
@@ -698,7 +696,7 @@ public class OfflineScene : MonoBehaviour
         {
             randomVal = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = Vector3.Lerp(new Vector3(0f, 1f, 1f), new Vector3(randomVal, 1f, 1f), 100f * Time.deltaTime);
+        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
 
 
 
