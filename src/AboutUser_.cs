@@ -378,11 +378,13 @@ public class AboutUser_ : MonoBehaviour
 		yield return www;
 
 		if (string.IsNullOrEmpty (www.error)) {
+			// Each read of www.texture makes a new texture, so it is read once.
+			Texture2D texture = www.texture;
 			if (Owner == "Me") {
-				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Me/avatar").GetComponent<Image> ().sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
+				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Me/avatar").GetComponent<Image> ().sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0, 0));
 			} 
 			if (Owner == "Enemy") {
-				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Enemy/avatar").GetComponent<Image> ().sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
+				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Enemy/avatar").GetComponent<Image> ().sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0, 0));
 			}
 
 		} 

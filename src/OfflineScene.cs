@@ -709,8 +709,10 @@ public class OfflineScene : MonoBehaviour
         if (string.IsNullOrEmpty(www.error))
         {
             // The sprite covers the whole downloaded texture, with its pivot at the bottom-left
-            // corner. If the download fails, the avatar is left unchanged.
-            GameObject.Find("Canvas/right_Panel/UserInfoSmallPanel/InfoPanel/avatar").GetComponent<UnityEngine.UI.Image>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));      
+            // corner. If the download fails, the avatar is left unchanged. Each read of www.texture
+            // makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            GameObject.Find("Canvas/right_Panel/UserInfoSmallPanel/InfoPanel/avatar").GetComponent<UnityEngine.UI.Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));      
         }
     }
     private string[] ConvertMyltiArrayDataToJsonArray(string ArrayData)
