@@ -419,12 +419,14 @@ public class OfflineScene : MonoBehaviour
             {
                 AlertTitle = " Fail Load [ TopEnimes ] Panel ";
                 AlertText = "Invalide data return from server  ";
+                ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
             }
         }
         else
         {
             AlertTitle = " Fail Load [ TopEnimes ] Panel ";
             AlertText = "please check your internet connection  ";
+            ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
 
         }
     }
@@ -455,11 +457,13 @@ public class OfflineScene : MonoBehaviour
             {
                 AlertTitle = " Fail To Load [ StrongestInTheUniverse ] Panel ";
                 AlertText = "Invalide data return from server  ";
+                ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
             }
         }
         else{
             AlertTitle = " Fail To Load [ StrongestInTheUniverse ] Panel ";
             AlertText = "unable to connect to server , plz check your internet connection  ";
+            ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
             
         }
     }
