@@ -20,6 +20,7 @@ public class AboutUser_ : MonoBehaviour
 	StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 	GameObject ShowPlayerInfo;
 	bool LoadThisUserInfoAlreadyCalled;
+	Coroutine GetAboutUserRequest;
 
 	/// <summary>
 	/// the store for the special button " join battle on red planet or yellow or blue" run the revenge
@@ -114,9 +115,8 @@ public class AboutUser_ : MonoBehaviour
 	{
 
 		LoadThisUserInfo ();
-		// The full request reads the SelectedUserId field written by LoadThisUserInfo and the
-		// DefeatedMe field written only after the short reply arrives; the 0.5 s delay lets both
-		// be in place, but a slower reply leaves DefeatedMe from an earlier player.
+		// The full request reads the SelectedUserId field written by LoadThisUserInfo and starts
+		// after 0.5 s; its reply waits for the short one, which writes the DefeatedMe field.
 		Invoke ("LoadThisUserFullInfo", 0.5f);
 
 	}
@@ -144,13 +144,14 @@ public class AboutUser_ : MonoBehaviour
 		ShowPlayerInfo.transform.Find ("Panel/HiddenData/SelectedUserId").GetComponent<Text> ().text = "" + SelectedGlobalId;
 
 		SubUrl = ConnectionInfo.RootServerDir + "AboutUser.php?&UserId=" + StoreDataForLocalPlayerCs.global_id + "&EnemyId=" + SelectedGlobalId ;
-		StartCoroutine (GetAboutUser (SubUrl));
+		GetAboutUserRequest = StartCoroutine (GetAboutUser (SubUrl));
 	}
 
 	IEnumerator GetAboutUserFull (string url)
 	{
 		WWW cu_get = new WWW (url);
 		yield return cu_get;
+		yield return GetAboutUserRequest;
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/LoadingPanel").transform.localScale = new Vector3 (0, 0, 0);
 		if (string.IsNullOrEmpty (cu_get.error)) {
 			// A reply without "global_id" is treated as a server message and shown in an alert
@@ -224,10 +225,9 @@ public class AboutUser_ : MonoBehaviour
 		}
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/Info_2/LastSeen/val").GetComponent<Text> ().text = "" + Status;
-		// Only hours, minutes and seconds are shown, so whole days drop out: 90061 s shows as
-		// 01:01:01.
+		// Whole days count in the hours: 90061 s shows as 25:01:01.
 		TimeSpan time = TimeSpan.FromSeconds (double.Parse (AboutuserFullData.PlayingTime));
-		string str = string.Format ("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
+		string str = string.Format ("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/Info_2/TotalPlaying/val").GetComponent<Text> ().text = "" + str;
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/TPanel/RevengePanel/FromHim").GetComponent<Text> ().text = "" + StaticFunctions.FormatNumber (double.Parse (AboutuserFullData.RevengeHim));
@@ -267,7 +267,7 @@ public class AboutUser_ : MonoBehaviour
 		if (g == 0) {
 			g = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (g, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = new Vector3 (g, 1, 1);
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof").GetComponent<Text> ().text = "Today " + AboutuserFullData.collectToday + "/" + AboutuserFullData.TopBallsToday;
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "" + (int)float.Parse (AboutuserFullData.Rating_Today_Stars);
@@ -290,7 +290,7 @@ public class AboutUser_ : MonoBehaviour
 		if (x == 0) {
 			x = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (x, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = new Vector3 (x, 1, 1);
 
 	}
 
@@ -378,11 +378,13 @@ public class AboutUser_ : MonoBehaviour
 		yield return www;
 
 		if (string.IsNullOrEmpty (www.error)) {
+			// Each read of www.texture makes a new texture, so it is read once.
+			Texture2D texture = www.texture;
 			if (Owner == "Me") {
-				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Me/avatar").GetComponent<Image> ().sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
+				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Me/avatar").GetComponent<Image> ().sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0, 0));
 			} 
 			if (Owner == "Enemy") {
-				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Enemy/avatar").GetComponent<Image> ().sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
+				ShowPlayerInfo.transform.Find ("Panel/TopPanel/Enemy/avatar").GetComponent<Image> ().sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0, 0));
 			}
 
 		} 

@@ -419,12 +419,14 @@ public class OfflineScene : MonoBehaviour
             {
                 AlertTitle = " Fail Load [ TopEnimes ] Panel ";
                 AlertText = "Invalide data return from server  ";
+                ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
             }
         }
         else
         {
             AlertTitle = " Fail Load [ TopEnimes ] Panel ";
             AlertText = "please check your internet connection  ";
+            ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
 
         }
     }
@@ -455,11 +457,13 @@ public class OfflineScene : MonoBehaviour
             {
                 AlertTitle = " Fail To Load [ StrongestInTheUniverse ] Panel ";
                 AlertText = "Invalide data return from server  ";
+                ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
             }
         }
         else{
             AlertTitle = " Fail To Load [ StrongestInTheUniverse ] Panel ";
             AlertText = "unable to connect to server , plz check your internet connection  ";
+            ShowAlertCs.ShowErrorAlert(AlertTitle, AlertText);
             
         }
     }
@@ -558,10 +562,8 @@ public class OfflineScene : MonoBehaviour
                 // this opponent; the "* 100 / 100" cancels out. For example, 30 defeats by this
                 // opponent out of 120 in total gives 0.25, a quarter-length bar.
                 float randomVal = float.Parse(TopEnemiesInfo.DefeatedCount) / top_balls * 100 / 100;
-                // Vector3.Lerp clamps its t to the range 0 to 1. With t = 100 * deltaTime, any
-                // frame that takes 0.01 s or longer (for example about 0.0167 s at 60 fps) puts
-                // the bar straight at the full ratio, with no animation.
-                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = Vector3.Lerp(new Vector3(0f, 1f, 1f), new Vector3(randomVal, 1f, 1f), 100f * Time.deltaTime);
+                // The bar is set straight to this ratio, whatever the frame rate.
+                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
                 TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty + TopEnemiesInfo.byId;
                 j++;
 
@@ -626,12 +628,11 @@ public class OfflineScene : MonoBehaviour
         AccountInfoPanel.transform.Find("Battles/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty +  StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.Battles));
         AccountInfoPanel.transform.Find("Energy/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.Energy));
       
-        // Only hours, minutes and seconds are shown, so whole days drop out. For example, 90000 s
-        // (25 h) shows as 01:00:00.
+        // Whole days count in the hours. For example, 90000 s (25 h) shows as 25:00:00.
         System.TimeSpan t = System.TimeSpan.FromSeconds(double.Parse(StoreDataForLocalPlayerCs.PlayingTime));
 
         string answer = string.Format("{0:D2}:{1:D2}:{2:D2}",
-            t.Hours, t.Minutes, t.Seconds);
+            (int)t.TotalHours, t.Minutes, t.Seconds);
 
         AccountInfoPanel.transform.Find("PlayingTime/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty + answer;
         UserInfoSmallPanel.transform.Find("BallsPanel/val/Total").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.Balls));
@@ -666,7 +667,7 @@ public class OfflineScene : MonoBehaviour
         {
             randomVal = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = Vector3.Lerp(new Vector3(0f, 1f, 1f), new Vector3(randomVal, 1f, 1f), 100f * Time.deltaTime);
+        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
 
         int collectToday = -1;
         int.TryParse(StoreDataForLocalPlayerCs.collectToday, out collectToday);
@@ -699,7 +700,7 @@ public class OfflineScene : MonoBehaviour
         {
             randomVal = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = Vector3.Lerp(new Vector3(0f, 1f, 1f), new Vector3(randomVal, 1f, 1f), 100f * Time.deltaTime);
+        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
 
 
 
@@ -712,8 +713,10 @@ public class OfflineScene : MonoBehaviour
         if (string.IsNullOrEmpty(www.error))
         {
             // The sprite covers the whole downloaded texture, with its pivot at the bottom-left
-            // corner. If the download fails, the avatar is left unchanged.
-            GameObject.Find("Canvas/right_Panel/UserInfoSmallPanel/InfoPanel/avatar").GetComponent<UnityEngine.UI.Image>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));      
+            // corner. If the download fails, the avatar is left unchanged. Each read of www.texture
+            // makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            GameObject.Find("Canvas/right_Panel/UserInfoSmallPanel/InfoPanel/avatar").GetComponent<UnityEngine.UI.Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));      
         }
     }
     private string[] ConvertMyltiArrayDataToJsonArray(string ArrayData)

@@ -134,12 +134,27 @@ public class MenuTests
     }
 
     [Fact]
+    public void Feed_goes_on_past_an_empty_first_entry()
+    {
+        using (var game = new Game())
+        {
+            Assert.True(game.RunUntil(() => game.Scene == "Offline"));
+            Store.FeedsJsonDataArrays = new[] { "" }.Concat(Store.FeedsJsonDataArrays).ToArray();
+            game.Screen.Clear();
+            game.Run(105);
+            var shown = game.Screen.Where(l => l.StartsWith("[text] Canvas/FeedPanel/Text = ")).Select(l => l.Substring(31, 5)).ToList();
+            Assert.Equal(new[] { "Welco", "Watch", "Welco" }, shown);
+        }
+    }
+
+    [Fact]
     public void Player_card_opens_short_then_full_and_its_left_button_joins_the_players_planet()
     {
         using (var game = Menu())
         {
             WebServer.Account me = Me(game), bravo = Other(game, "bravo");
             bravo.PlanetId = Planet(game, 7801).Id;
+            bravo.PlayingTime = 90061;
             for (int i = 1; i <= 2; i++) game.Web.Defeats.Add(new WebServer.Defeat { Id = i, VictimId = me.Id, KillerId = bravo.Id, At = DateTime.Now });
             Press("Main Camera", "OfflineScene.Call_LoadTopEnemies_today");
             game.Run(0.1f);
@@ -154,6 +169,7 @@ public class MenuTests
             game.Run(0.6f);
             Assert.Equal(bravo.Id.ToString(), Game.Text(Card + "bodyPanel/InfoPanel/Info/Global_id/val"));
             Assert.Equal("2", Game.Text(Card + "bodyPanel/InfoPanel/Info/TotalDefeaeted/val/Out"));
+            Assert.Equal("25:01:01", Game.Text(Card + "bodyPanel/InfoPanel/Info_2/TotalPlaying/val"));
             var requests = new List<string>();
             game.Web.Log = requests.Add;
             Press(Enemies + "InfoPanel/Pos_1", "AboutUser_.AboutUserLeftBtnClicked");
@@ -163,6 +179,28 @@ public class MenuTests
             Assert.Equal("connecting to planet..", Cover);
             Assert.Contains(requests, r => r.Contains("CheckUserAndPlanetForRevenge.php?PlanetId=1&RevengeFromUserId=" + bravo.Id));
             Assert.Contains(requests, r => r.Contains("JoinBattle.php?Ip=127.0.0.1&Port=7801") && r.EndsWith("Allow"));
+        }
+    }
+
+    [Fact]
+    public void Player_card_full_info_waits_for_a_slow_short_reply()
+    {
+        using (var game = Menu())
+        {
+            WebServer.Account me = Me(game), bravo = Other(game, "bravo"), charlie = Other(game, "charlie");
+            for (int i = 1; i <= 3; i++) game.Web.Defeats.Add(new WebServer.Defeat { Id = i, VictimId = me.Id, KillerId = i < 3 ? bravo.Id : charlie.Id, At = DateTime.Now });
+            Relaunch(game);
+            WWW.Latency = url => url.Contains("AboutUser.php") && !url.Contains("Full") ? 1 : 0;
+            try
+            {
+                Press(Enemies + "InfoPanel/Pos_1", "AboutUser_.LoadThisUserInfoMinAndFull");
+                game.Run(2);
+                Assert.Equal("66%", Game.Text(Card + "bodyPanel/InfoPanel/TPanel/Enmity/val"));
+                Press(Enemies + "InfoPanel/Pos_2", "AboutUser_.LoadThisUserInfoMinAndFull");
+                game.Run(2);
+                Assert.Equal("33%", Game.Text(Card + "bodyPanel/InfoPanel/TPanel/Enmity/val"));
+            }
+            finally { WWW.Latency = null; }
         }
     }
 
