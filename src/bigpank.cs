@@ -513,12 +513,14 @@ public class bigpank : NetworkBehaviour {
 
         if (this.gameObject.transform.localScale.x < 0)
         { //invert
-            is_bigpank_ColWithWeakPower_TargetScale_x_minValue = is_bigpank_ColWithWeakPower_TargetScale_x_minValue * -1;
+            if (is_bigpank_ColWithWeakPower_TargetScale_x_minValue > 0)
+                is_bigpank_ColWithWeakPower_TargetScale_x_minValue = is_bigpank_ColWithWeakPower_TargetScale_x_minValue * -1;
         }
 
         if (this.gameObject.transform.localScale.y < 0)
         { //invert
-            is_bigpank_ColWithWeakPower_TargetScale_y_minValue = is_bigpank_ColWithWeakPower_TargetScale_y_minValue * -1;
+            if (is_bigpank_ColWithWeakPower_TargetScale_y_minValue > 0)
+                is_bigpank_ColWithWeakPower_TargetScale_y_minValue = is_bigpank_ColWithWeakPower_TargetScale_y_minValue * -1;
         }
 
         if (this.gameObject.transform.localScale.x < 0)

@@ -262,9 +262,11 @@ public class plasma : NetworkBehaviour {
 		}
 		
 		// The prefix of the killer's name picks the type code passed to _DestroyBigpankEffect: p_
-		// is 1, b_ is 2, k_ is 3, S_ is 4, and anything else is 0. The rest of the name must parse
-		// as an int. The effect runs through the RPC for clients and directly for this peer, and
-		// only once.
+		// is 1, b_ is 2, k_ is 3, S_ is 4, and anything else is 0. The rest of the name (a charging
+		// rival's "_charging" and a knocked-out fighter's "_Disconnecting.." dropped) must parse as
+		// an int. The effect runs through the RPC for clients and directly for this peer, and only
+		// once.
+		ForceDestroyMe_By = ForceDestroyMe_By.Replace("_charging", string.Empty).Replace("_Disconnecting..", string.Empty);
 		if (ForceDestroyMe_By != string.Empty) {
 			if (!ForceDestroyMe_alreadyDone) {
 				
@@ -433,11 +435,11 @@ public class plasma : NetworkBehaviour {
 		is_bigpank_ColWithWeakPower_TargetScale_y = (int)(gameObject.transform.localScale.y - Lose_y);
 
 
-		if (gameObject.transform.localScale.x < 0f) {
+		if (gameObject.transform.localScale.x < 0f && is_bigpank_ColWithWeakPower_TargetScale_x_minValue > 0f) {
 			is_bigpank_ColWithWeakPower_TargetScale_x_minValue = is_bigpank_ColWithWeakPower_TargetScale_x_minValue * -1f;
 		}
 		
-		if (gameObject.transform.localScale.y < 0f) {
+		if (gameObject.transform.localScale.y < 0f && is_bigpank_ColWithWeakPower_TargetScale_y_minValue > 0f) {
 			is_bigpank_ColWithWeakPower_TargetScale_y_minValue = is_bigpank_ColWithWeakPower_TargetScale_y_minValue * -1f;
 		}
 		if (gameObject.transform.localScale.x < 0f) {

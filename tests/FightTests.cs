@@ -155,6 +155,36 @@ public class FightTests
     }
 
     [Fact]
+    public void Shots_at_a_charging_bigpank_end_and_it_keeps_its_least_size_and_side()
+    {
+        using (var game = new Game(withSecret: true))
+        {
+            Host(game);
+            GameObject other = Join(game, 600);
+            other.GetComponent<Player_Contoller>().player_localScale = -100;
+            other.transform.localScale = new Vector3(-100, 100, 1);
+            int id = other.GetComponent<playerInit>().MyPlayerId;
+            Send(other, "Cmd_StartCharging", 1, id);
+            game.Run(0.1f);
+            // the device's fighter steps aside; its ball, facing left, charges on where it was
+            other.transform.position = new Vector3(600, 3000, 11);
+            GameObject ball = Obj("b_" + id + "_charging");
+            Press("B_btn");
+            game.Run(0.3f);
+            Release("B_btn");
+            game.Run(0.1f);
+            GameObject shot = Obj("p_9999");
+            Press("A_btn");
+            game.Run(0.3f);
+            Release("A_btn");
+            // the weaker plasma and bigpank explode on it; each loss leaves it at least 10 wide, still facing left
+            Assert.False(game.RunUntil(() => ball.transform.localScale.x > -9.9f, 1.5f));
+            Assert.True(game.RunUntil(() => shot == null, 3));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
     public void X_attack_strikes_and_the_hidden_attack_hides_strikes_and_shows_again_twice()
     {
         using (var game = new Game(withSecret: true))
@@ -249,11 +279,14 @@ public class FightTests
             Assert.True(game.Printed("Canvas/BallsCounter/Text = 2"));
             Assert.True(game.Printed("ball_added_counter"));
             Assert.True(game.RunUntil(() => game.Printed("rnk_1/rnk_pball = 2"), 5));
-            // a bigpank at the body, now "S_<id>_Disconnecting..", explodes without an error
-            Press("A_btn");
-            game.Run(0.5f);
-            Release("A_btn");
-            game.Run(1);
+            // a bigpank and a plasma at the body, now "S_<id>_Disconnecting..", explode without an error
+            foreach (string button in new[] { "A_btn", "B_btn" })
+            {
+                Press(button);
+                game.Run(0.5f);
+                Release(button);
+                game.Run(1);
+            }
             Assert.Empty(Engine.Errors);
         }
     }
