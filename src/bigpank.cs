@@ -393,6 +393,9 @@ public class bigpank : NetworkBehaviour {
 
                 Bp_PowerAddToBpScale_TargetScale = new Vector3( (float) bigpank_scale , Fbigpank_scaleY, 11f);
 
+                // A loss taken while charging is already in the power, so the lerp toward the
+                // power target takes over from its reduced target.
+                is_bigpank_ColWithWeakPower = false ;
                 Bp_PowerAlreadyAddedToBpScale = true ;
             }
 
@@ -430,9 +433,10 @@ public class bigpank : NetworkBehaviour {
                 this.gameObject.transform.localScale = Vector3.Lerp(this.gameObject.transform.localScale, is_bigpank_ColWithWeakPower_TargetScale, 5f * Time.deltaTime);
             }
 
-            // This runs after the weak-power lerp, so in any frame where both are active, the lerp
-            // toward the power target is applied last.
-            if (Bp_PowerAlreadyAddedToBpScale == true){
+            // The lerp toward the power target stops once a collision loss has set the reduced
+            // target, so that the scale settles on the reduced power.
+            if (Bp_PowerAlreadyAddedToBpScale == true)
+            if (is_bigpank_ColWithWeakPower == false){
                 KeepScalingBb_default = false ;
                 this.gameObject.transform.localScale = Vector3.Lerp(this.gameObject.transform.localScale, Bp_PowerAddToBpScale_TargetScale , 5f * Time.deltaTime);
             }
@@ -551,6 +555,10 @@ public class bigpank : NetworkBehaviour {
     public void SendMeHowMuchPowerHaveToLose(int Lose){
         if (!isServer) { return; } //server only
 
+        // A loss of 0, sent by a rival already at 0 power, keeps the shrink target.
+        if (Lose < 1)
+            return ;
+
         // A loss that would leave less than 1 power just zeroes the power. Bplosepower and the
         // scale target stay unchanged, so clients see no shrink from this call.
         if ( (bigpank_power - Lose ) < 1 ){
@@ -559,7 +567,9 @@ public class bigpank : NetworkBehaviour {
         }
 
         // Writing the SyncVar fires the hook on clients, which recomputes the same shrink target.
+        // Its dirty bit (32) is set even when the loss repeats, so that clients get every loss.
         Bplosepower = Lose;
+        SetDirtyBit(32u);
 
         bigpank_power = bigpank_power - Lose ;
 

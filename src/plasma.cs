@@ -466,13 +466,15 @@ public class plasma : NetworkBehaviour {
 	
 	
 	/// <summary>
-	/// Server only. If the loss would leave less than 1 power, the power becomes 0 and nothing is
-	/// synced or resized. Otherwise, for example, power 100 losing 30 leaves 70, and Bplosepower =
-	/// 30 reaches clients through its hook.
+	/// Server only. A loss of 0, sent by a rival already at 0 power, changes nothing. If the loss
+	/// would leave less than 1 power, the power becomes 0 and nothing is synced or resized.
+	/// Otherwise, for example, power 100 losing 30 leaves 70, and Bplosepower = 30 reaches clients
+	/// through its hook.
 	/// </summary>
 	public void SendMeHowMuchPowerHaveToLose (int Lose) {
 		if (!isServer) { return;}
 
+		if (Lose < 1) { return;}
 		
 		if (plasma_power - Lose < 1) {
 			plasma_power=0;
@@ -480,6 +482,8 @@ public class plasma : NetworkBehaviour {
 		}
 		
 		Bplosepower 		= Lose;
+		// Its dirty bit (32) is set even when the loss repeats, so that clients get every loss.
+		SetDirtyBit(32u);
 		plasma_power 	= plasma_power - Lose;
 		is_bigpank_ColWithWeakPower_TargetScale = CalculeNewBpScale(Lose);
 	}

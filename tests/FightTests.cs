@@ -130,7 +130,7 @@ public class FightTests
             Assert.True(other.GetComponent<spawning>().can_attack);
 
             // The device's fighter turns left and fires a weaker bigpank into the host's: the weaker one loses all its
-            // power and explodes, the stronger one loses as much and flies on.
+            // power and explodes, the stronger one loses as much, shrinks by it and flies on.
             other.GetComponent<Player_Contoller>().player_localScale = -100;
             other.transform.localScale = new Vector3(-100, 100, 1);
             other.transform.position = new Vector3(1000, 0, 11);
@@ -148,7 +148,9 @@ public class FightTests
             game.Run(0.1f);
             var theirs = Obj("b_" + id).GetComponent<bigpank>();
             Assert.True(game.RunUntil(() => theirs.bigpank_power == 0, 2));
+            float size = mine.transform.localScale.x;
             Assert.InRange(mine.bigpank_power, strong - weak - 1, strong - weak + 1);
+            Assert.True(game.RunUntil(() => mine.transform.localScale.x < size - weak / 2f, 0.3f));
             Assert.True(game.RunUntil(() => theirs == null, 4));
             Assert.Empty(Engine.Errors);
         }
@@ -180,6 +182,11 @@ public class FightTests
             // the weaker plasma and bigpank explode on it; each loss leaves it at least 10 wide, still facing left
             Assert.False(game.RunUntil(() => ball.transform.localScale.x > -9.9f, 1.5f));
             Assert.True(game.RunUntil(() => shot == null, 3));
+            // released, it grows to its power
+            Game.Find(Me).transform.position = new Vector3(0, -3000, 11);
+            int power = ball.GetComponent<bigpank>().bigpank_power;
+            Send(other, "Cmd_ReleaseCharge", 1, id);
+            Assert.True(game.RunUntil(() => ball.transform.localScale.x < -(10 + power) * 0.8f, 0.5f));
             Assert.Empty(Engine.Errors);
         }
     }
