@@ -205,7 +205,7 @@ public class bigpank : NetworkBehaviour {
             // SetIgnoreCollision strips the prefix and suffix back to the id. This runs once,
             // after My_id has synced to the client.
             this.gameObject.name = "b_" + My_id + "_charging";
-            my_player = GameObject.Find("S_" + My_id).gameObject ;
+            my_player = GameObject.Find("S_" + My_id) ;
 
             if (StoreDataForLocalPlayerCs.LocalPlayerId > 0 && My_id == StoreDataForLocalPlayerCs.LocalPlayerId)
                 IsLocalplayerbigpank = true ;
@@ -363,6 +363,7 @@ public class bigpank : NetworkBehaviour {
             // animation is not already controlling the camera.
             if (ActiveZoomOutAfterReleasePB == true && camera_zoom_cs.CamControlledBySwitchSuperAnim == false ) {
                 if (already_zoom_out == false)
+                if (my_player != null)
                 if (my_player.GetComponent<NetworkIdentity>().isLocalPlayer == true) {
                     camera_zoom_cs.ZoomOutByBP = true ;
                     camera_zoom_cs.old_zoom_mode = camera_zoom_cs.zoom_mode ; 

@@ -189,7 +189,7 @@ public class plasma : NetworkBehaviour {
 		// local-owner check and the charge sound rely on the "p_<id>_charging" form.
 		if (isClient && My_id > 0 && !bigpank_name_id_alreadychanged) {
 			gameObject.name = "p_" + My_id + "_charging";
-			my_player = GameObject.Find ("S_" + My_id).gameObject;
+			my_player = GameObject.Find ("S_" + My_id);
 			
 			if (StoreDataForLocalPlayerCs.LocalPlayerId>0 && My_id == StoreDataForLocalPlayerCs.LocalPlayerId) {
 				IsLocalplayerplasma=true;

@@ -69,7 +69,7 @@ public class FightTests
         using (var game = new Game(withSecret: true))
         {
             Host(game);
-            Join(game, 0, 3000);
+            GameObject other = Join(game, 0, 3000);
             foreach (var (button, kind) in new[] { ("A_btn", "b_9999"), ("B_btn", "p_9999") })
             {
                 Press(button);
@@ -101,6 +101,15 @@ public class FightTests
             GameObject failed = Obj("b_9999_Destroyed");
             Assert.NotNull(failed);
             Assert.True(game.RunUntil(() => failed == null, 4));
+            // a ball whose owner leaves after firing it ends too
+            int id = other.GetComponent<playerInit>().MyPlayerId;
+            Send(other, "Cmd_StartCharging", 1, id);
+            game.Run(0.4f);
+            Send(other, "Cmd_ReleaseCharge", 1, id);
+            game.Run(0.2f);
+            GameObject left = Obj("b_" + id);
+            NetworkServer.connections.OfType<ExternalConnection>().First(c => c.player == other).Leave();
+            Assert.True(game.RunUntil(() => left == null, 4));
             Assert.Empty(Engine.Errors);
         }
     }
