@@ -54,9 +54,15 @@ public class kami_body : NetworkBehaviour
                 MyExtended = transform.parent.transform.parent.GetComponent<kamiha>().Extended;
 
                 //for fake val
+                // Only a beam released later than this rival rolls for the stall, so the flag is
+                // set again for each clash.
                 if (transform.parent.transform.parent.GetComponent<kamiha>().ReleaseTime > col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().ReleaseTime)
                 {
                     FakeColEffectActivate = true;
+                }
+                else
+                {
+                    FakeColEffectActivate = false;
                 }
 
                 if (RivalPower >= MyPower)

@@ -201,6 +201,46 @@ public class FightTests
     }
 
     [Fact]
+    public void A_beam_stalls_by_chance_only_against_an_earlier_beam()
+    {
+        using (var game = new Game(withSecret: true))
+        {
+            Host(game, 1000);
+            GameObject other = Join(game, 700);
+            Use(4);
+            Assert.True(game.RunUntil(() => Game.Get<spawning>(Me).SuPer == 4, 1));
+            other.GetComponent<Player_Contoller>().player_localScale = -100;
+            other.transform.localScale = new Vector3(-100, 100, 1);
+            int id = other.GetComponent<playerInit>().MyPlayerId;
+            // Release times count whole seconds: the device's beam goes in one second, the host's in the next.
+            Assert.True(game.RunUntil(() => Time.time % 1 > 0.1f && Time.time % 1 < 0.15f, 1));
+            Press("Y_btn");
+            game.Run(1.5f);
+            Send(other, "Cmd_StartCharging", 3, id);
+            game.Run(2);
+            Send(other, "Cmd_ReleaseCharge", 3, id);
+            game.Run(0.5f);
+            Release("Y_btn");
+            game.Run(0.02f);
+            GameObject earlier = Obj("k_" + id);
+            var mine = Obj("k_9999").GetComponent<kamiha>();
+            // the weaker, earlier beam stalls on the host's, then is moved out of its way and ends
+            Assert.True(game.RunUntil(() => earlier.GetComponent<kamiha>().Stopgrowing, 1));
+            earlier.transform.position += new Vector3(0, 1000, 0);
+            Assert.True(game.RunUntil(() => earlier == null && other.GetComponent<spawning>().can_attack, 2));
+            // against a weaker beam released after it, the host's beam never stalls
+            Send(other, "Cmd_StartCharging", 3, id);
+            game.Run(0.8f);
+            Send(other, "Cmd_ReleaseCharge", 3, id);
+            game.Run(0.02f);
+            var later = Obj("k_" + id).GetComponent<kamiha>();
+            Assert.True(game.RunUntil(() => later.Stopgrowing, 1));
+            Assert.False(game.RunUntil(() => mine.Stopgrowing, 0.3f));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
     public void X_attack_strikes_and_the_hidden_attack_hides_strikes_and_shows_again_twice()
     {
         using (var game = new Game(withSecret: true))
