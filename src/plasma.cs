@@ -379,8 +379,9 @@ public class plasma : NetworkBehaviour {
 	void OnCollisionStay2D(Collision2D col) {
 		
 		// Removes every "p" from its own name, so "p_7" becomes "_7". Any object whose name
-		// contains that text is skipped, which includes "S_7" and the owner's parts.
-		if (col.gameObject.name.Contains(gameObject.name.Replace("p",string.Empty))) {
+		// contains that text followed by "_" or the end of the name is skipped, which includes
+		// "S_7" and the owner's parts but not "S_71".
+		if ((col.gameObject.name + "_").Contains(gameObject.name.Replace("p",string.Empty) + "_")) {
 			return;
 		}
 		
@@ -389,7 +390,7 @@ public class plasma : NetworkBehaviour {
 	
 	void OnCollisionEnter2D(Collision2D col) {
 		
-		if (col.gameObject.name.Contains(gameObject.name.Replace("p",string.Empty))) {
+		if ((col.gameObject.name + "_").Contains(gameObject.name.Replace("p",string.Empty) + "_")) {
 			return;
 		}
 		

@@ -241,6 +241,33 @@ public class FightTests
     }
 
     [Fact]
+    public void A_plasma_explodes_on_a_fighter_whose_id_starts_with_its_owners()
+    {
+        using (var game = new Game(withSecret: true))
+        {
+            Host(game);
+            var acc = game.Web.CreateAccount("", "");
+            Program.Command("join " + acc.Id + " " + acc.Serial);
+            // with this seed the device draws the id 99, the start of the host's 9999
+            Random.InitState(5609);
+            GameObject other = null;
+            Assert.True(game.RunUntil(() => (other = Program.Devices.Last().player) != null && other.GetComponent<spawning>().PlayerIsReady, 10));
+            Assert.Equal("S_99", other.name);
+            game.Run(2.5f);
+            other.transform.position = new Vector3(Game.Find(Me).transform.position.x + 300, Game.Find(Me).transform.position.y, 11);
+            other.GetComponent<Player_Contoller>().player_localScale = -100;
+            other.transform.localScale = new Vector3(-100, 100, 1);
+            Send(other, "Cmd_StartCharging", 2, 99);
+            game.Run(0.4f);
+            Send(other, "Cmd_ReleaseCharge", 2, 99);
+            game.Run(0.02f);
+            GameObject shot = Obj("p_99");
+            Assert.True(game.RunUntil(() => shot.name == "Destroyed_p_99", 1));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
     public void X_attack_strikes_and_the_hidden_attack_hides_strikes_and_shows_again_twice()
     {
         using (var game = new Game(withSecret: true))

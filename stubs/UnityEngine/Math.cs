@@ -1,4 +1,5 @@
-// Stand-in for Unity's math value types (Vector2, Vector3, Quaternion, Color, Rect, Mathf, Random): only what the scripts use.
+// Stand-in for Unity's math value types (Vector2, Vector3, Quaternion, Color, Rect, Mathf, Random): only what the scripts use,
+// and Random's seed for a test.
 using System;
 
 namespace UnityEngine
@@ -92,6 +93,7 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
+        public static void InitState(int seed) { rng = new System.Random(seed); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
     }
