@@ -564,8 +564,9 @@ public class kamiha : NetworkBehaviour
         }
         if ((num & 4) != 0)
         {
-            // The hook renames the object, but it never assigns kamiha_name_id here.
-            on_change_kamiha_name((int)reader.ReadPackedUInt32());
+            // The hook only renames the object, so kamiha_name_id is assigned here.
+            kamiha_name_id = (int)reader.ReadPackedUInt32();
+            on_change_kamiha_name(kamiha_name_id);
         }
         if ((num & 8) != 0)
         {
