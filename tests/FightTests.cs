@@ -246,15 +246,10 @@ public class FightTests
         using (var game = new Game(withSecret: true))
         {
             Host(game);
-            var acc = game.Web.CreateAccount("", "");
-            Program.Command("join " + acc.Id + " " + acc.Serial);
             // with this seed the device draws the id 99, the start of the host's 9999
-            Random.InitState(5609);
-            GameObject other = null;
-            Assert.True(game.RunUntil(() => (other = Program.Devices.Last().player) != null && other.GetComponent<spawning>().PlayerIsReady, 10));
+            Random.InitState(13002);
+            GameObject other = Join(game, 300);
             Assert.Equal("S_99", other.name);
-            game.Run(2.5f);
-            other.transform.position = new Vector3(Game.Find(Me).transform.position.x + 300, Game.Find(Me).transform.position.y, 11);
             other.GetComponent<Player_Contoller>().player_localScale = -100;
             other.transform.localScale = new Vector3(-100, 100, 1);
             Send(other, "Cmd_StartCharging", 2, 99);
