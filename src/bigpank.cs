@@ -205,7 +205,7 @@ public class bigpank : NetworkBehaviour {
             // SetIgnoreCollision strips the prefix and suffix back to the id. This runs once,
             // after My_id has synced to the client.
             this.gameObject.name = "b_" + My_id + "_charging";
-            my_player = GameObject.Find("S_" + My_id).gameObject ;
+            my_player = GameObject.Find("S_" + My_id) ;
 
             if (StoreDataForLocalPlayerCs.LocalPlayerId > 0 && My_id == StoreDataForLocalPlayerCs.LocalPlayerId)
                 IsLocalplayerbigpank = true ;
@@ -363,6 +363,7 @@ public class bigpank : NetworkBehaviour {
             // animation is not already controlling the camera.
             if (ActiveZoomOutAfterReleasePB == true && camera_zoom_cs.CamControlledBySwitchSuperAnim == false ) {
                 if (already_zoom_out == false)
+                if (my_player != null)
                 if (my_player.GetComponent<NetworkIdentity>().isLocalPlayer == true) {
                     camera_zoom_cs.ZoomOutByBP = true ;
                     camera_zoom_cs.old_zoom_mode = camera_zoom_cs.zoom_mode ; 
@@ -393,6 +394,9 @@ public class bigpank : NetworkBehaviour {
 
                 Bp_PowerAddToBpScale_TargetScale = new Vector3( (float) bigpank_scale , Fbigpank_scaleY, 11f);
 
+                // A loss taken while charging is already in the power, so the lerp toward the
+                // power target takes over from its reduced target.
+                is_bigpank_ColWithWeakPower = false ;
                 Bp_PowerAlreadyAddedToBpScale = true ;
             }
 
@@ -430,9 +434,10 @@ public class bigpank : NetworkBehaviour {
                 this.gameObject.transform.localScale = Vector3.Lerp(this.gameObject.transform.localScale, is_bigpank_ColWithWeakPower_TargetScale, 5f * Time.deltaTime);
             }
 
-            // This runs after the weak-power lerp, so in any frame where both are active, the lerp
-            // toward the power target is applied last.
-            if (Bp_PowerAlreadyAddedToBpScale == true){
+            // The lerp toward the power target stops once a collision loss has set the reduced
+            // target, so that the scale settles on the reduced power.
+            if (Bp_PowerAlreadyAddedToBpScale == true)
+            if (is_bigpank_ColWithWeakPower == false){
                 KeepScalingBb_default = false ;
                 this.gameObject.transform.localScale = Vector3.Lerp(this.gameObject.transform.localScale, Bp_PowerAddToBpScale_TargetScale , 5f * Time.deltaTime);
             }
@@ -513,12 +518,14 @@ public class bigpank : NetworkBehaviour {
 
         if (this.gameObject.transform.localScale.x < 0)
         { //invert
-            is_bigpank_ColWithWeakPower_TargetScale_x_minValue = is_bigpank_ColWithWeakPower_TargetScale_x_minValue * -1;
+            if (is_bigpank_ColWithWeakPower_TargetScale_x_minValue > 0)
+                is_bigpank_ColWithWeakPower_TargetScale_x_minValue = is_bigpank_ColWithWeakPower_TargetScale_x_minValue * -1;
         }
 
         if (this.gameObject.transform.localScale.y < 0)
         { //invert
-            is_bigpank_ColWithWeakPower_TargetScale_y_minValue = is_bigpank_ColWithWeakPower_TargetScale_y_minValue * -1;
+            if (is_bigpank_ColWithWeakPower_TargetScale_y_minValue > 0)
+                is_bigpank_ColWithWeakPower_TargetScale_y_minValue = is_bigpank_ColWithWeakPower_TargetScale_y_minValue * -1;
         }
 
         if (this.gameObject.transform.localScale.x < 0)
@@ -549,6 +556,10 @@ public class bigpank : NetworkBehaviour {
     public void SendMeHowMuchPowerHaveToLose(int Lose){
         if (!isServer) { return; } //server only
 
+        // A loss of 0, sent by a rival already at 0 power, keeps the shrink target.
+        if (Lose < 1)
+            return ;
+
         // A loss that would leave less than 1 power just zeroes the power. Bplosepower and the
         // scale target stay unchanged, so clients see no shrink from this call.
         if ( (bigpank_power - Lose ) < 1 ){
@@ -557,7 +568,9 @@ public class bigpank : NetworkBehaviour {
         }
 
         // Writing the SyncVar fires the hook on clients, which recomputes the same shrink target.
+        // Its dirty bit (32) is set even when the loss repeats, so that clients get every loss.
         Bplosepower = Lose;
+        SetDirtyBit(32u);
 
         bigpank_power = bigpank_power - Lose ;
 

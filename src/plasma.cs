@@ -189,7 +189,7 @@ public class plasma : NetworkBehaviour {
 		// local-owner check and the charge sound rely on the "p_<id>_charging" form.
 		if (isClient && My_id > 0 && !bigpank_name_id_alreadychanged) {
 			gameObject.name = "p_" + My_id + "_charging";
-			my_player = GameObject.Find ("S_" + My_id).gameObject;
+			my_player = GameObject.Find ("S_" + My_id);
 			
 			if (StoreDataForLocalPlayerCs.LocalPlayerId>0 && My_id == StoreDataForLocalPlayerCs.LocalPlayerId) {
 				IsLocalplayerplasma=true;
@@ -262,9 +262,11 @@ public class plasma : NetworkBehaviour {
 		}
 		
 		// The prefix of the killer's name picks the type code passed to _DestroyBigpankEffect: p_
-		// is 1, b_ is 2, k_ is 3, S_ is 4, and anything else is 0. The rest of the name must parse
-		// as an int. The effect runs through the RPC for clients and directly for this peer, and
-		// only once.
+		// is 1, b_ is 2, k_ is 3, S_ is 4, and anything else is 0. The rest of the name (a charging
+		// rival's "_charging" and a knocked-out fighter's "_Disconnecting.." dropped) must parse as
+		// an int. The effect runs through the RPC for clients and directly for this peer, and only
+		// once.
+		ForceDestroyMe_By = ForceDestroyMe_By.Replace("_charging", string.Empty).Replace("_Disconnecting..", string.Empty);
 		if (ForceDestroyMe_By != string.Empty) {
 			if (!ForceDestroyMe_alreadyDone) {
 				
@@ -377,8 +379,9 @@ public class plasma : NetworkBehaviour {
 	void OnCollisionStay2D(Collision2D col) {
 		
 		// Removes every "p" from its own name, so "p_7" becomes "_7". Any object whose name
-		// contains that text is skipped, which includes "S_7" and the owner's parts.
-		if (col.gameObject.name.Contains(gameObject.name.Replace("p",string.Empty))) {
+		// contains that text followed by "_" or the end of the name is skipped, which includes
+		// "S_7" and the owner's parts but not "S_71".
+		if ((col.gameObject.name + "_").Contains(gameObject.name.Replace("p",string.Empty) + "_")) {
 			return;
 		}
 		
@@ -387,7 +390,7 @@ public class plasma : NetworkBehaviour {
 	
 	void OnCollisionEnter2D(Collision2D col) {
 		
-		if (col.gameObject.name.Contains(gameObject.name.Replace("p",string.Empty))) {
+		if ((col.gameObject.name + "_").Contains(gameObject.name.Replace("p",string.Empty) + "_")) {
 			return;
 		}
 		
@@ -433,11 +436,11 @@ public class plasma : NetworkBehaviour {
 		is_bigpank_ColWithWeakPower_TargetScale_y = (int)(gameObject.transform.localScale.y - Lose_y);
 
 
-		if (gameObject.transform.localScale.x < 0f) {
+		if (gameObject.transform.localScale.x < 0f && is_bigpank_ColWithWeakPower_TargetScale_x_minValue > 0f) {
 			is_bigpank_ColWithWeakPower_TargetScale_x_minValue = is_bigpank_ColWithWeakPower_TargetScale_x_minValue * -1f;
 		}
 		
-		if (gameObject.transform.localScale.y < 0f) {
+		if (gameObject.transform.localScale.y < 0f && is_bigpank_ColWithWeakPower_TargetScale_y_minValue > 0f) {
 			is_bigpank_ColWithWeakPower_TargetScale_y_minValue = is_bigpank_ColWithWeakPower_TargetScale_y_minValue * -1f;
 		}
 		if (gameObject.transform.localScale.x < 0f) {
@@ -464,13 +467,15 @@ public class plasma : NetworkBehaviour {
 	
 	
 	/// <summary>
-	/// Server only. If the loss would leave less than 1 power, the power becomes 0 and nothing is
-	/// synced or resized. Otherwise, for example, power 100 losing 30 leaves 70, and Bplosepower =
-	/// 30 reaches clients through its hook.
+	/// Server only. A loss of 0, sent by a rival already at 0 power, changes nothing. If the loss
+	/// would leave less than 1 power, the power becomes 0 and nothing is synced or resized.
+	/// Otherwise, for example, power 100 losing 30 leaves 70, and Bplosepower = 30 reaches clients
+	/// through its hook.
 	/// </summary>
 	public void SendMeHowMuchPowerHaveToLose (int Lose) {
 		if (!isServer) { return;}
 
+		if (Lose < 1) { return;}
 		
 		if (plasma_power - Lose < 1) {
 			plasma_power=0;
@@ -478,6 +483,8 @@ public class plasma : NetworkBehaviour {
 		}
 		
 		Bplosepower 		= Lose;
+		// Its dirty bit (32) is set even when the loss repeats, so that clients get every loss.
+		SetDirtyBit(32u);
 		plasma_power 	= plasma_power - Lose;
 		is_bigpank_ColWithWeakPower_TargetScale = CalculeNewBpScale(Lose);
 	}

@@ -69,7 +69,7 @@ public class FightTests
         using (var game = new Game(withSecret: true))
         {
             Host(game);
-            Join(game, 0, 3000);
+            GameObject other = Join(game, 0, 3000);
             foreach (var (button, kind) in new[] { ("A_btn", "b_9999"), ("B_btn", "p_9999") })
             {
                 Press(button);
@@ -101,6 +101,15 @@ public class FightTests
             GameObject failed = Obj("b_9999_Destroyed");
             Assert.NotNull(failed);
             Assert.True(game.RunUntil(() => failed == null, 4));
+            // a ball whose owner leaves after firing it ends too
+            int id = other.GetComponent<playerInit>().MyPlayerId;
+            Send(other, "Cmd_StartCharging", 1, id);
+            game.Run(0.4f);
+            Send(other, "Cmd_ReleaseCharge", 1, id);
+            game.Run(0.2f);
+            GameObject left = Obj("b_" + id);
+            NetworkServer.connections.OfType<ExternalConnection>().First(c => c.player == other).Leave();
+            Assert.True(game.RunUntil(() => left == null, 4));
             Assert.Empty(Engine.Errors);
         }
     }
@@ -130,7 +139,7 @@ public class FightTests
             Assert.True(other.GetComponent<spawning>().can_attack);
 
             // The device's fighter turns left and fires a weaker bigpank into the host's: the weaker one loses all its
-            // power and explodes, the stronger one loses as much and flies on.
+            // power and explodes, the stronger one loses as much, shrinks by it and flies on.
             other.GetComponent<Player_Contoller>().player_localScale = -100;
             other.transform.localScale = new Vector3(-100, 100, 1);
             other.transform.position = new Vector3(1000, 0, 11);
@@ -148,7 +157,9 @@ public class FightTests
             game.Run(0.1f);
             var theirs = Obj("b_" + id).GetComponent<bigpank>();
             Assert.True(game.RunUntil(() => theirs.bigpank_power == 0, 2));
+            float size = mine.transform.localScale.x;
             Assert.InRange(mine.bigpank_power, strong - weak - 1, strong - weak + 1);
+            Assert.True(game.RunUntil(() => mine.transform.localScale.x < size - weak / 2f, 0.3f));
             Assert.True(game.RunUntil(() => theirs == null, 4));
 
             // A weak bigpank of a level 4 rival still takes the minimum of 1.
@@ -161,6 +172,103 @@ public class FightTests
             Send(other, "Cmd_ReleaseCharge", 1, id);
             Assert.True(game.RunUntil(() => me.curent_health != before, 3));
             Assert.Equal(before - 1, me.curent_health);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void Shots_at_a_charging_bigpank_end_and_it_keeps_its_least_size_and_side()
+    {
+        using (var game = new Game(withSecret: true))
+        {
+            Host(game);
+            GameObject other = Join(game, 600);
+            other.GetComponent<Player_Contoller>().player_localScale = -100;
+            other.transform.localScale = new Vector3(-100, 100, 1);
+            int id = other.GetComponent<playerInit>().MyPlayerId;
+            Send(other, "Cmd_StartCharging", 1, id);
+            game.Run(0.1f);
+            // the device's fighter steps aside; its ball, facing left, charges on where it was
+            other.transform.position = new Vector3(600, 3000, 11);
+            GameObject ball = Obj("b_" + id + "_charging");
+            Press("B_btn");
+            game.Run(0.3f);
+            Release("B_btn");
+            game.Run(0.1f);
+            GameObject shot = Obj("p_9999");
+            Press("A_btn");
+            game.Run(0.3f);
+            Release("A_btn");
+            // the weaker plasma and bigpank explode on it; each loss leaves it at least 10 wide, still facing left
+            Assert.False(game.RunUntil(() => ball.transform.localScale.x > -9.9f, 1.5f));
+            Assert.True(game.RunUntil(() => shot == null, 3));
+            // released, it grows to its power
+            Game.Find(Me).transform.position = new Vector3(0, -3000, 11);
+            int power = ball.GetComponent<bigpank>().bigpank_power;
+            Send(other, "Cmd_ReleaseCharge", 1, id);
+            Assert.True(game.RunUntil(() => ball.transform.localScale.x < -(10 + power) * 0.8f, 0.5f));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void A_beam_stalls_by_chance_only_against_an_earlier_beam()
+    {
+        using (var game = new Game(withSecret: true))
+        {
+            Host(game, 1000);
+            GameObject other = Join(game, 700);
+            Use(4);
+            Assert.True(game.RunUntil(() => Game.Get<spawning>(Me).SuPer == 4, 1));
+            other.GetComponent<Player_Contoller>().player_localScale = -100;
+            other.transform.localScale = new Vector3(-100, 100, 1);
+            int id = other.GetComponent<playerInit>().MyPlayerId;
+            // Release times count whole seconds: the device's beam goes in one second, the host's in the next.
+            Assert.True(game.RunUntil(() => Time.time % 1 > 0.1f && Time.time % 1 < 0.15f, 1));
+            Press("Y_btn");
+            game.Run(1.5f);
+            Send(other, "Cmd_StartCharging", 3, id);
+            game.Run(2);
+            Send(other, "Cmd_ReleaseCharge", 3, id);
+            game.Run(0.5f);
+            Release("Y_btn");
+            game.Run(0.02f);
+            GameObject earlier = Obj("k_" + id);
+            var mine = Obj("k_9999").GetComponent<kamiha>();
+            // the weaker, earlier beam stalls on the host's, then is moved out of its way and ends
+            Assert.True(game.RunUntil(() => earlier.GetComponent<kamiha>().Stopgrowing, 1));
+            earlier.transform.position += new Vector3(0, 1000, 0);
+            Assert.True(game.RunUntil(() => earlier == null && other.GetComponent<spawning>().can_attack, 2));
+            // against a weaker beam released after it, the host's beam never stalls
+            Send(other, "Cmd_StartCharging", 3, id);
+            game.Run(0.8f);
+            Send(other, "Cmd_ReleaseCharge", 3, id);
+            game.Run(0.02f);
+            var later = Obj("k_" + id).GetComponent<kamiha>();
+            Assert.True(game.RunUntil(() => later.Stopgrowing, 1));
+            Assert.False(game.RunUntil(() => mine.Stopgrowing, 0.3f));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void A_plasma_explodes_on_a_fighter_whose_id_starts_with_its_owners()
+    {
+        using (var game = new Game(withSecret: true))
+        {
+            Host(game);
+            // with this seed the device draws the id 99, the start of the host's 9999
+            Random.InitState(13002);
+            GameObject other = Join(game, 300);
+            Assert.Equal("S_99", other.name);
+            other.GetComponent<Player_Contoller>().player_localScale = -100;
+            other.transform.localScale = new Vector3(-100, 100, 1);
+            Send(other, "Cmd_StartCharging", 2, 99);
+            game.Run(0.4f);
+            Send(other, "Cmd_ReleaseCharge", 2, 99);
+            game.Run(0.02f);
+            GameObject shot = Obj("p_99");
+            Assert.True(game.RunUntil(() => shot.name == "Destroyed_p_99", 1));
             Assert.Empty(Engine.Errors);
         }
     }
@@ -266,11 +374,14 @@ public class FightTests
             Assert.True(game.Printed("Canvas/BallsCounter/Text = 2"));
             Assert.True(game.Printed("ball_added_counter"));
             Assert.True(game.RunUntil(() => game.Printed("rnk_1/rnk_pball = 2"), 5));
-            // a bigpank at the body, now "S_<id>_Disconnecting..", explodes without an error
-            Press("A_btn");
-            game.Run(0.5f);
-            Release("A_btn");
-            game.Run(1);
+            // a bigpank and a plasma at the body, now "S_<id>_Disconnecting..", explode without an error
+            foreach (string button in new[] { "A_btn", "B_btn" })
+            {
+                Press(button);
+                game.Run(0.5f);
+                Release(button);
+                game.Run(1);
+            }
             Assert.Empty(Engine.Errors);
         }
     }
