@@ -28,6 +28,13 @@ public class FightTests
         return dev.player;
     }
 
+    // The device's fighter turns left, as its controller keeps it.
+    static void FaceLeft(GameObject player)
+    {
+        player.GetComponent<Player_Contoller>().player_localScale = -100;
+        player.transform.localScale = new Vector3(-100, 100, 1);
+    }
+
     static void Press(string button) { Program.Call("Main Camera", "buttonevents." + button + "_holding"); }
     static void Release(string button) { Program.Call("Main Camera", "buttonevents." + button + "_clicked"); }
     static GameObject Obj(string name) { return GameObject.Find(name); }
@@ -140,8 +147,7 @@ public class FightTests
 
             // The device's fighter turns left and fires a weaker bigpank into the host's: the weaker one loses all its
             // power and explodes, the stronger one loses as much, shrinks by it and flies on.
-            other.GetComponent<Player_Contoller>().player_localScale = -100;
-            other.transform.localScale = new Vector3(-100, 100, 1);
+            FaceLeft(other);
             other.transform.position = new Vector3(1000, 0, 11);
             int id = other.GetComponent<playerInit>().MyPlayerId;
             Press("A_btn");
@@ -183,8 +189,7 @@ public class FightTests
         {
             Host(game);
             GameObject other = Join(game, 600);
-            other.GetComponent<Player_Contoller>().player_localScale = -100;
-            other.transform.localScale = new Vector3(-100, 100, 1);
+            FaceLeft(other);
             int id = other.GetComponent<playerInit>().MyPlayerId;
             Send(other, "Cmd_StartCharging", 1, id);
             game.Run(0.1f);
@@ -220,8 +225,7 @@ public class FightTests
             GameObject other = Join(game, 700);
             Use(4);
             Assert.True(game.RunUntil(() => Game.Get<spawning>(Me).SuPer == 4, 1));
-            other.GetComponent<Player_Contoller>().player_localScale = -100;
-            other.transform.localScale = new Vector3(-100, 100, 1);
+            FaceLeft(other);
             int id = other.GetComponent<playerInit>().MyPlayerId;
             // Release times count whole seconds: the device's beam goes in one second, the host's in the next.
             Assert.True(game.RunUntil(() => Time.time % 1 > 0.1f && Time.time % 1 < 0.15f, 1));
@@ -261,8 +265,7 @@ public class FightTests
             Random.InitState(13002);
             GameObject other = Join(game, 300);
             Assert.Equal("S_99", other.name);
-            other.GetComponent<Player_Contoller>().player_localScale = -100;
-            other.transform.localScale = new Vector3(-100, 100, 1);
+            FaceLeft(other);
             Send(other, "Cmd_StartCharging", 2, 99);
             game.Run(0.4f);
             Send(other, "Cmd_ReleaseCharge", 2, 99);
@@ -320,8 +323,7 @@ public class FightTests
             GameObject me = Host(game);
             GameObject other = Join(game, 60);
             var dev = NetworkServer.connections.OfType<ExternalConnection>().First(c => c.player == other);
-            other.GetComponent<Player_Contoller>().player_localScale = -100;
-            other.transform.localScale = new Vector3(-100, 100, 1);
+            FaceLeft(other);
             me.GetComponent<Player_>().Networkcurent_health = 1;
             game.Run(0.1f);
             int id = other.GetComponent<playerInit>().MyPlayerId;
