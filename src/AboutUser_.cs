@@ -28,7 +28,7 @@ public class AboutUser_ : MonoBehaviour
 	void Start ()
 	{
 		StoreDataForLocalPlayerCs = GameObject.Find ("data_provider").GetComponent<StoreDataForLocalPlayer> ();
-		ShowPlayerInfo = GameObject.Find ("Canvas_2/ShowPlayerInfo").gameObject;
+		ShowPlayerInfo = GameObject.Find ("Canvas_2/ShowPlayerInfo");
 		// Only the object named "Pos_0_NeededForRevenge" opens the panel by itself, and only when
 		// a revenge target id above zero is stored; its id is written into this object's hidden
 		// field first because LoadThisUserInfo reads it from there.

@@ -10,7 +10,7 @@ public class GetEnergyBtn : MonoBehaviour {
      Animator GetEnrgyBtnObAnim;
 	// Use this for initialization
 	void Start () {
-        GetEnrgyBtnOb = GameObject.FindGameObjectWithTag("EnergyLogo").gameObject;
+        GetEnrgyBtnOb = GameObject.FindGameObjectWithTag("EnergyLogo");
         GetEnrgyBtnObAnim = GetEnrgyBtnOb.GetComponent<Animator>();
         Invoke("GetEnrgyBtnObAnimationOn", 2);
     }

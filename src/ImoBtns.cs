@@ -18,9 +18,9 @@ public class ImoBtns : MonoBehaviour
     void Start () {
         SelectedBtnColor = new Color32(0, 246, 238, 255);
         DefaultBtnColor = new Color32(255, 255, 255, 255);
-        InputFieldNickName = GameObject.FindGameObjectWithTag("InputFieldNickName").gameObject;
-        InputFieldWinMsg = GameObject.FindGameObjectWithTag("InputFieldWinMsg").gameObject;
-        InputFieldLoseMsg = GameObject.FindGameObjectWithTag("InputFieldLoseMsg").gameObject;
+        InputFieldNickName = GameObject.FindGameObjectWithTag("InputFieldNickName");
+        InputFieldWinMsg = GameObject.FindGameObjectWithTag("InputFieldWinMsg");
+        InputFieldLoseMsg = GameObject.FindGameObjectWithTag("InputFieldLoseMsg");
     }
 	
 	// Update is called once per frame
@@ -53,16 +53,16 @@ public class ImoBtns : MonoBehaviour
         for(int i = 0;i < GameObject.FindGameObjectsWithTag("ImoBtn").Length; i++) {
             // The nickname button colours its Text child; the win and lose buttons colour their
             // Imo image instead.
-            if (GameObject.FindGameObjectsWithTag("ImoBtn")[i].gameObject.name == "Nicknamebtn") {
-                GameObject.FindGameObjectsWithTag("ImoBtn")[i].gameObject.transform.Find("Text").GetComponent<Text>().color = DefaultBtnColor;
+            if (GameObject.FindGameObjectsWithTag("ImoBtn")[i].name == "Nicknamebtn") {
+                GameObject.FindGameObjectsWithTag("ImoBtn")[i].transform.Find("Text").GetComponent<Text>().color = DefaultBtnColor;
             }
 
-            if (GameObject.FindGameObjectsWithTag("ImoBtn")[i].gameObject.name == "WinImobtn") {
-                GameObject.FindGameObjectsWithTag("ImoBtn")[i].gameObject.transform.Find("Imo").GetComponent<Image>().color = DefaultBtnColor;
+            if (GameObject.FindGameObjectsWithTag("ImoBtn")[i].name == "WinImobtn") {
+                GameObject.FindGameObjectsWithTag("ImoBtn")[i].transform.Find("Imo").GetComponent<Image>().color = DefaultBtnColor;
             }
 
-            if (GameObject.FindGameObjectsWithTag("ImoBtn")[i].gameObject.name == "LoseImobtn") {
-                GameObject.FindGameObjectsWithTag("ImoBtn")[i].gameObject.transform.Find("Imo").GetComponent<Image>().color = DefaultBtnColor;
+            if (GameObject.FindGameObjectsWithTag("ImoBtn")[i].name == "LoseImobtn") {
+                GameObject.FindGameObjectsWithTag("ImoBtn")[i].transform.Find("Imo").GetComponent<Image>().color = DefaultBtnColor;
             }
         }
 

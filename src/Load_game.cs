@@ -79,10 +79,10 @@ public class Load_game : MonoBehaviour {
 
 		CurrentClientVersion = GameSettings_Cs.CurrentClientVersion;
 		StoreDataForLocalPlayerCs = GameObject.Find ("data_provider").GetComponent<StoreDataForLocalPlayer> ();
-		progressBarePanel = GameObject.Find ("Canvas/LoadingPanel/progressBarePanel/bare").gameObject;
-		LoadingStatus = GameObject.Find ("Canvas/LoadingPanel/LoadingStatus").gameObject;
-		TryAgain = GameObject.Find ("Canvas/LoadingPanel/TryAgain").gameObject;
-		CreateNewAccount = GameObject.Find ("Canvas/LoadingPanel/CreateNewAccount").gameObject;
+		progressBarePanel = GameObject.Find ("Canvas/LoadingPanel/progressBarePanel/bare");
+		LoadingStatus = GameObject.Find ("Canvas/LoadingPanel/LoadingStatus");
+		TryAgain = GameObject.Find ("Canvas/LoadingPanel/TryAgain");
+		CreateNewAccount = GameObject.Find ("Canvas/LoadingPanel/CreateNewAccount");
 
 		RootServerDir = ConnectionInfo.RootServerDir;
 

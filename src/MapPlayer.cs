@@ -58,7 +58,7 @@ public class MapPlayer : MonoBehaviour {
 			// marker destroys itself.
 			if (GameObject.Find ("SaiyanList_cvs/S_" + gameObject.name.Replace ("PM_", string.Empty)) != null) {
 
-				GameObject currentPlayerSaiya =  GameObject.Find ("SaiyanList_cvs/S_" + gameObject.name.Replace ("PM_", string.Empty)).gameObject;
+				GameObject currentPlayerSaiya =  GameObject.Find ("SaiyanList_cvs/S_" + gameObject.name.Replace ("PM_", string.Empty));
 
 				bool isLocalPlayer = currentPlayerSaiya.GetComponent<UnityEngine.Networking.NetworkIdentity> ().isLocalPlayer;
 

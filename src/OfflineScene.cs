@@ -84,14 +84,14 @@ public class OfflineScene : MonoBehaviour
         GetUserInfo_Cs = GameObject.Find("data_provider").GetComponent<GetUserInfo>();
         ShowAlertCs = GameObject.Find("Canvas_3/ShowAlert").GetComponent<ShowAlert>();
         RootServerDir = ConnectionInfo.RootServerDir;
-        DefeatedVsRevengePanel = GameObject.FindGameObjectWithTag("DefeatedVsRevengePanel").gameObject;
-        HoldOnPanelStrongestInTheUniverse = GameObject.Find("Canvas/left_Panel/StrongestInTheUniversePanel/HoldOnPanelStrongestInTheUniverse").gameObject;
-        HoldOnPanelTopEnemies = GameObject.Find("Canvas/left_Panel/TopEnemies/HoldOnPanelTopEnemies").gameObject;
-        TopEnemies = GameObject.Find("Canvas/left_Panel/TopEnemies").gameObject;
-        Option = GameObject.Find("Canvas/left_Panel/StrongestInTheUniversePanel/Option").gameObject;
-        TopEnemies_Option = GameObject.Find("Canvas/left_Panel/TopEnemies/Option").gameObject;
-        StrongestInTheUniverseInfoPanel = GameObject.Find("Canvas/left_Panel/StrongestInTheUniversePanel/InfoPanel").gameObject;
-        TopEnemiesInfoPanel = GameObject.Find("Canvas/left_Panel/TopEnemies/InfoPanel").gameObject;
+        DefeatedVsRevengePanel = GameObject.FindGameObjectWithTag("DefeatedVsRevengePanel");
+        HoldOnPanelStrongestInTheUniverse = GameObject.Find("Canvas/left_Panel/StrongestInTheUniversePanel/HoldOnPanelStrongestInTheUniverse");
+        HoldOnPanelTopEnemies = GameObject.Find("Canvas/left_Panel/TopEnemies/HoldOnPanelTopEnemies");
+        TopEnemies = GameObject.Find("Canvas/left_Panel/TopEnemies");
+        Option = GameObject.Find("Canvas/left_Panel/StrongestInTheUniversePanel/Option");
+        TopEnemies_Option = GameObject.Find("Canvas/left_Panel/TopEnemies/Option");
+        StrongestInTheUniverseInfoPanel = GameObject.Find("Canvas/left_Panel/StrongestInTheUniversePanel/InfoPanel");
+        TopEnemiesInfoPanel = GameObject.Find("Canvas/left_Panel/TopEnemies/InfoPanel");
         InputFieldNickName = GameObject.FindGameObjectWithTag("InputFieldNickName").GetComponent<InputField>();
         InputFieldWinMsg = GameObject.FindGameObjectWithTag("InputFieldWinMsg").GetComponent<InputField>();
         InputFieldLoseMsg = GameObject.FindGameObjectWithTag("InputFieldLoseMsg").GetComponent<InputField>();
@@ -99,7 +99,7 @@ public class OfflineScene : MonoBehaviour
         InputFieldNickName.text = PlayerPrefs.GetString("NickName");
         InputFieldWinMsg.text = PlayerPrefs.GetString("WinMsg");
         InputFieldLoseMsg.text = PlayerPrefs.GetString("LoseMsg");
-        WatchVideoToGetEnergyPanel = GameObject.Find("Canvas_2/WatchVideoToGetEnergyPanel").gameObject;
+        WatchVideoToGetEnergyPanel = GameObject.Find("Canvas_2/WatchVideoToGetEnergyPanel");
         SouperTransformationBar = GameObject.Find("Canvas_2/WatchVideoToGetEnergyPanel/Panel/controle_center/SouperTransformationBar").GetComponent<RectTransform>();
         GetUserInfo_Cs.ReloadUserDataForClient(StoreDataForLocalPlayerCs.global_id, StoreDataForLocalPlayerCs.DeviceIdSerial, false);
         // Both loading panels are shown before the first requests start.
@@ -591,7 +591,7 @@ public class OfflineScene : MonoBehaviour
     /// </summary>
     public void SetUserInfo() {
         AfterGettingNewPlayerInfo();
-        right_Panel = GameObject.Find("Canvas/right_Panel").gameObject;
+        right_Panel = GameObject.Find("Canvas/right_Panel");
         AccountInfoTitle = right_Panel.transform.Find("UserInfoSmallPanel/TitlePanel/title").gameObject;
         UserInfoSmallPanel = right_Panel.transform.Find("UserInfoSmallPanel").gameObject;
         AccountInfoPanel = right_Panel.transform.Find("UserInfoSmallPanel/InfoPanel").gameObject;

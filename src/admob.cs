@@ -69,7 +69,7 @@ public class admob : MonoBehaviour
         {
             // Only scenes 1 and 4 look up the loading panel, so ShowInterstitialInsted and
             // HandleOnAdLoaded rely on being reached from those scenes.
-            LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+            LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
             UsingRequestRewardBasedVideo = true;
         }
  

@@ -37,7 +37,7 @@ public class menu : MonoBehaviour
 
     void Awake()
     {
-        top_players_list_Panel = GameObject.Find("top_players_list_Panel").gameObject;
+        top_players_list_Panel = GameObject.Find("top_players_list_Panel");
         top_players_list_Panel.transform.localScale = new Vector3(0, 0, 0);
         scale_rank_list = "min";
 

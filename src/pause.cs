@@ -96,7 +96,7 @@ public class pause : MonoBehaviour
         networkmanager.IsCanStart.isOn = false;
 
         // hide panel
-        PlanetsCoverPanel = GameObject.FindGameObjectWithTag("PlanetsCoverPanel").gameObject;
+        PlanetsCoverPanel = GameObject.FindGameObjectWithTag("PlanetsCoverPanel");
         // Hide the cancel button as well as its parent panel.
         PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(0, 0, 0);
         PlanetsCoverPanel.transform.localScale = new Vector3(0, 0, 0);

@@ -36,13 +36,13 @@ public class rank_panel : MonoBehaviour
         show_rank_max = 5;
         // Lookups run in Awake so rnk_my, the panel and the data store exist before Start sizes
         // the arrays.
-        rnk_my = GameObject.Find("Canvas/rank_panel/rnk_my").gameObject;
-        top_players_Panel = GameObject.Find("Canvas/rank_panel/top_players_Panel").gameObject;
+        rnk_my = GameObject.Find("Canvas/rank_panel/rnk_my");
+        top_players_Panel = GameObject.Find("Canvas/rank_panel/top_players_Panel");
         store_data_cs = GameObject.Find("data_provider").GetComponent<StoreDataServerSide>();
     }
     void Start()
     {
-        TopRankEffect = GameObject.Find("Canvas/rank_panel/TopRankEffect").gameObject;
+        TopRankEffect = GameObject.Find("Canvas/rank_panel/TopRankEffect");
         TopRankEffectAnimator = TopRankEffect.GetComponent<Animator>();
         // One extra slot because index 0 holds the total player count, leaving show_rank_max
         // entries from index 1.
