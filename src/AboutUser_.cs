@@ -45,15 +45,15 @@ public class AboutUser_ : MonoBehaviour
 	void HideShowPlayerInfoDelay ()
 	{
 		ShowPlayerInfo.transform.localScale = new Vector3 (0, 0, 0);
-		ShowPlayerInfo.transform.Find ("Panel/LoadingPanel").transform.localScale = new Vector3 (1, 1, 1);
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/btnPanel/LeftButton").transform.localScale = new Vector3 (0, 0, 0);
+		ShowPlayerInfo.transform.Find ("Panel/LoadingPanel").localScale = new Vector3 (1, 1, 1);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/btnPanel/LeftButton").localScale = new Vector3 (0, 0, 0);
 	}
 
 	public void AboutUserClose ()
 	{
 		// When the info panel is expanded, the hide animation runs first and the collapse waits
 		// 0.55 s so the animation stays visible; otherwise the panel collapses at once.
-		if (ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel").transform.localScale.x > 0) {
+		if (ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel").localScale.x > 0) {
 			Invoke ("HideShowPlayerInfoDelay", 0.55f);
 			ShowPlayerInfo.GetComponent<Animator> ().SetBool ("Show", false);
 			ShowPlayerInfo.GetComponent<Animator> ().SetBool ("Hide", true);
@@ -95,15 +95,15 @@ public class AboutUser_ : MonoBehaviour
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "_";
 		// Both ends of the Lerp are the same, so the bar is set straight to zero width whatever
 		// the frame time.
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (0, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (0, 1, 1), 100 * Time.deltaTime);
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof").GetComponent<Text> ().text = "_";
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "";
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (0, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (0, 1, 1), 100 * Time.deltaTime);
 
 
 		ShowPlayerInfo.GetComponent<Animator> ().SetBool ("Hide", false);
 		ShowPlayerInfo.GetComponent<Animator> ().SetBool ("Show", true);
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/LoadingPanel").transform.localScale = new Vector3 (1, 1, 1);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/LoadingPanel").localScale = new Vector3 (1, 1, 1);
 		// "Full=true" asks for the extended record; the local player's id is sent too so the
 		// counts are relative to them.
 		SubUrl = ConnectionInfo.RootServerDir + "AboutUser.php?&UserId=" + StoreDataForLocalPlayerCs.global_id + "&EnemyId=" + SelectedId + "&Full=true";
@@ -139,7 +139,7 @@ public class AboutUser_ : MonoBehaviour
 		// ones download.
 		ShowPlayerInfo.transform.Find ("Panel/TopPanel/Enemy/avatar").GetComponent<Image> ().sprite = StoreDataForLocalPlayerCs.DefaultAvatar;
 		ShowPlayerInfo.transform.Find ("Panel/TopPanel/Me/avatar").GetComponent<Image> ().sprite = StoreDataForLocalPlayerCs.DefaultAvatar;
-		ShowPlayerInfo.transform.Find ("Panel/LoadingPanel").transform.localScale = new Vector3 (1, 1, 1);
+		ShowPlayerInfo.transform.Find ("Panel/LoadingPanel").localScale = new Vector3 (1, 1, 1);
 		ShowPlayerInfo.transform.localScale = new Vector3 (1, 1, 1);
 		ShowPlayerInfo.transform.Find ("Panel/HiddenData/SelectedUserId").GetComponent<Text> ().text = "" + SelectedGlobalId;
 
@@ -152,7 +152,7 @@ public class AboutUser_ : MonoBehaviour
 		WWW cu_get = new WWW (url);
 		yield return cu_get;
 		yield return GetAboutUserRequest;
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/LoadingPanel").transform.localScale = new Vector3 (0, 0, 0);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/LoadingPanel").localScale = new Vector3 (0, 0, 0);
 		if (string.IsNullOrEmpty (cu_get.error)) {
 			// A reply without "global_id" is treated as a server message and shown in an alert
 			// instead of being parsed.
@@ -175,7 +175,7 @@ public class AboutUser_ : MonoBehaviour
 	{
 		WWW cu_get = new WWW (url);
 		yield return cu_get;
-		ShowPlayerInfo.transform.Find ("Panel/LoadingPanel").transform.localScale = new Vector3 (0, 0, 0);
+		ShowPlayerInfo.transform.Find ("Panel/LoadingPanel").localScale = new Vector3 (0, 0, 0);
 		if (string.IsNullOrEmpty (cu_get.error)) {
 			if (cu_get.data.Contains ("global_id")) {
 				AboutuserMini afData = JsonUtility.FromJson<AboutuserMini> (cu_get.data);
@@ -267,7 +267,7 @@ public class AboutUser_ : MonoBehaviour
 		if (g == 0) {
 			g = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = new Vector3 (g, 1, 1);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (g, 1, 1);
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof").GetComponent<Text> ().text = "Today " + AboutuserFullData.collectToday + "/" + AboutuserFullData.TopBallsToday;
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "" + (int)float.Parse (AboutuserFullData.Rating_Today_Stars);
@@ -290,7 +290,7 @@ public class AboutUser_ : MonoBehaviour
 		if (x == 0) {
 			x = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().transform.localScale = new Vector3 (x, 1, 1);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (x, 1, 1);
 
 	}
 
@@ -328,7 +328,7 @@ public class AboutUser_ : MonoBehaviour
 
 			if (int.Parse (AboutuserData.JoinPlanetId) > 0) {
 				ShowPlayerInfo.transform.Find ("Panel/HiddenData/PlayingOnPlanet").GetComponent<Text> ().text = "" + AboutuserData.JoinPlanetId;
-				ShowPlayerInfo.transform.Find ("Panel/bodyPanel/btnPanel/LeftButton").transform.localScale = new Vector3 (1, 1, 1);
+				ShowPlayerInfo.transform.Find ("Panel/bodyPanel/btnPanel/LeftButton").localScale = new Vector3 (1, 1, 1);
 			}
 
 			if (int.Parse (AboutuserData.DefeatedMe) > int.Parse (AboutuserData.DefeatedHim)) {
@@ -340,7 +340,7 @@ public class AboutUser_ : MonoBehaviour
 
 		} else {
 
-			ShowPlayerInfo.transform.Find ("Panel/bodyPanel/btnPanel/LeftButton").transform.localScale = new Vector3 (0, 0, 0);
+			ShowPlayerInfo.transform.Find ("Panel/bodyPanel/btnPanel/LeftButton").localScale = new Vector3 (0, 0, 0);
 		}
 
 		ShowPlayerInfo.transform.Find ("Panel/TopPanel/Enemy/name").GetComponent<Text> ().text = "" + name;

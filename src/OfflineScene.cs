@@ -381,19 +381,19 @@ public class OfflineScene : MonoBehaviour
         // shows. Unfilled slots stay hidden after the response.
         TopEnemiesInfoPanel.transform.Find("Pos_1").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         TopEnemiesInfoPanel.transform.Find("Pos_1").Find("IsOnline/Image").GetComponent<Image>().transform.localScale = new Vector3(0f, 0f, 0f);
-        TopEnemiesInfoPanel.transform.Find("Pos_1").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(0f, 0f, 0f);
+        TopEnemiesInfoPanel.transform.Find("Pos_1").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(0f, 0f, 0f);
 
         TopEnemiesInfoPanel.transform.Find("Pos_2").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         TopEnemiesInfoPanel.transform.Find("Pos_2").Find("IsOnline/Image").GetComponent<Image>().transform.localScale = new Vector3(0f, 0f, 0f);
-        TopEnemiesInfoPanel.transform.Find("Pos_2").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(0f, 0f, 0f);
+        TopEnemiesInfoPanel.transform.Find("Pos_2").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(0f, 0f, 0f);
 
         TopEnemiesInfoPanel.transform.Find("Pos_3").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         TopEnemiesInfoPanel.transform.Find("Pos_3").Find("IsOnline/Image").GetComponent<Image>().transform.localScale = new Vector3(0f, 0f, 0f);
-        TopEnemiesInfoPanel.transform.Find("Pos_3").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(0f, 0f, 0f);
+        TopEnemiesInfoPanel.transform.Find("Pos_3").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(0f, 0f, 0f);
 
         TopEnemiesInfoPanel.transform.Find("Pos_4").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         TopEnemiesInfoPanel.transform.Find("Pos_4").Find("IsOnline/Image").GetComponent<Image>().transform.localScale = new Vector3(0f, 0f, 0f);
-        TopEnemiesInfoPanel.transform.Find("Pos_4").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(0f, 0f, 0f);
+        TopEnemiesInfoPanel.transform.Find("Pos_4").Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(0f, 0f, 0f);
         for (int i = 1; i <= 4; i++) TopEnemiesInfoPanel.transform.Find("Pos_" + i).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         WWW www = new WWW(url);
         yield return www;  //Wait till we done get the result
@@ -473,19 +473,19 @@ public class OfflineScene : MonoBehaviour
         // blank, and their ball icon is hidden.
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_1").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_1").Find("Balls").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
-        StrongestInTheUniverseInfoPanel.transform.Find("Pos_1").Find("Balls/Image").transform.localScale = new Vector3(0f, 0f, 0f);
+        StrongestInTheUniverseInfoPanel.transform.Find("Pos_1").Find("Balls/Image").localScale = new Vector3(0f, 0f, 0f);
 
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_2").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_2").Find("Balls").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
-        StrongestInTheUniverseInfoPanel.transform.Find("Pos_2").Find("Balls/Image").transform.localScale = new Vector3(0f, 0f, 0f);
+        StrongestInTheUniverseInfoPanel.transform.Find("Pos_2").Find("Balls/Image").localScale = new Vector3(0f, 0f, 0f);
 
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_3").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_3").Find("Balls").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
-        StrongestInTheUniverseInfoPanel.transform.Find("Pos_3").Find("Balls/Image").transform.localScale = new Vector3(0f, 0f, 0f);
+        StrongestInTheUniverseInfoPanel.transform.Find("Pos_3").Find("Balls/Image").localScale = new Vector3(0f, 0f, 0f);
 
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_4").Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
         StrongestInTheUniverseInfoPanel.transform.Find("Pos_4").Find("Balls").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
-        StrongestInTheUniverseInfoPanel.transform.Find("Pos_4").Find("Balls/Image").transform.localScale = new Vector3(0f, 0f, 0f);
+        StrongestInTheUniverseInfoPanel.transform.Find("Pos_4").Find("Balls/Image").localScale = new Vector3(0f, 0f, 0f);
         for (int i = 1; i <= 4; i++) StrongestInTheUniverseInfoPanel.transform.Find("Pos_" + i).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty;
 
         // j counts only the rows shown, so the Pos_1, Pos_2 and later slots fill in order with no
@@ -519,7 +519,7 @@ public class OfflineScene : MonoBehaviour
                     StrongestInTheUniverseInfoPanel.transform.Find("Pos_" + j).Find("Name").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StrongestInTheUniverseInfo.NickName;
 
                 }
-                StrongestInTheUniverseInfoPanel.transform.Find("Pos_" + j).Find("Balls/Image").transform.localScale = new Vector3(1f, 1f ,1f);
+                StrongestInTheUniverseInfoPanel.transform.Find("Pos_" + j).Find("Balls/Image").localScale = new Vector3(1f, 1f ,1f);
                 StrongestInTheUniverseInfoPanel.transform.Find("Pos_" + j).Find("Balls").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StrongestInTheUniverseInfo.collectToday + string.Empty;
                 // The hidden field stores global_id and Utable joined with no separator.
                 StrongestInTheUniverseInfoPanel.transform.Find("Pos_" + j).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StrongestInTheUniverseInfo.global_id + string.Empty+ StrongestInTheUniverseInfo.Utable;
@@ -563,7 +563,7 @@ public class OfflineScene : MonoBehaviour
                 // opponent out of 120 in total gives 0.25, a quarter-length bar.
                 float randomVal = float.Parse(TopEnemiesInfo.DefeatedCount) / top_balls * 100 / 100;
                 // The bar is set straight to this ratio, whatever the frame rate.
-                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
+                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(randomVal, 1f, 1f);
                 TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty + TopEnemiesInfo.byId;
                 j++;
 
@@ -615,8 +615,8 @@ public class OfflineScene : MonoBehaviour
             StartCoroutine(fetchProfilePic(StoreDataForLocalPlayerCs.FbPictureUrl_));
 
             GameObject.FindGameObjectWithTag("facebookLoginBTn").transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = "facebook";
-            GameObject.FindGameObjectWithTag("facebookLoginBTn").transform.Find("Text").transform.Find("Recommended").GetComponent<UnityEngine.UI.Text>().text = "Linked";
-            GameObject.FindGameObjectWithTag("facebookLoginBTn").transform.Find("Text").transform.Find("Recommended").GetComponent<UnityEngine.UI.Text>().color = Color.green;
+            GameObject.FindGameObjectWithTag("facebookLoginBTn").transform.Find("Text").Find("Recommended").GetComponent<UnityEngine.UI.Text>().text = "Linked";
+            GameObject.FindGameObjectWithTag("facebookLoginBTn").transform.Find("Text").Find("Recommended").GetComponent<UnityEngine.UI.Text>().color = Color.green;
 
         }
         else
@@ -667,7 +667,7 @@ public class OfflineScene : MonoBehaviour
         {
             randomVal = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
+        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(randomVal, 1f, 1f);
 
         int collectToday = -1;
         int.TryParse(StoreDataForLocalPlayerCs.collectToday, out collectToday);
@@ -700,7 +700,7 @@ public class OfflineScene : MonoBehaviour
         {
             randomVal = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(randomVal, 1f, 1f);
+        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(randomVal, 1f, 1f);
 
 
 

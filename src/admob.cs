@@ -196,8 +196,8 @@ public class admob : MonoBehaviour
         // Switches the loading panel into fallback mode; setting the scale to 1 makes the cancel
         // button visible.
         LoadingPanel.transform.Find("Text").GetComponent<Text>().text = "rewaded video failed ! trying Alternative options..";
-        LoadingPanel.transform.Find("btn").transform.Find("Text").GetComponent<Text>().text = "cancel";
-        LoadingPanel.transform.Find("btn").transform.localScale = new Vector3(1, 1, 1);
+        LoadingPanel.transform.Find("btn").Find("Text").GetComponent<Text>().text = "cancel";
+        LoadingPanel.transform.Find("btn").localScale = new Vector3(1, 1, 1);
         // This flag makes HandleOnAdLoaded rewrite the panel text when an interstitial finishes
         // loading.
         ShowAdmobInterstitialAsRewarded = true;
@@ -210,7 +210,7 @@ public class admob : MonoBehaviour
         if (ShowAdmobInterstitialAsRewarded)
         {
             LoadingPanel.transform.Find("Text").GetComponent<Text>().text = " operation failed !";
-            LoadingPanel.transform.Find("btn").transform.localScale = new Vector3(1, 1, 1);
+            LoadingPanel.transform.Find("btn").localScale = new Vector3(1, 1, 1);
         }
     }
 

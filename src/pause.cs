@@ -98,7 +98,7 @@ public class pause : MonoBehaviour
         // hide panel
         PlanetsCoverPanel = GameObject.FindGameObjectWithTag("PlanetsCoverPanel");
         // Hide the cancel button as well as its parent panel.
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(0, 0, 0);
+        PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(0, 0, 0);
         PlanetsCoverPanel.transform.localScale = new Vector3(0, 0, 0);
     }
 }
