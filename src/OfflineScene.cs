@@ -762,19 +762,19 @@ public class OfflineScene : MonoBehaviour
     /// </summary>
     private void ResourcesLoadAvatar()
     {
-        S1_InactiveSprite = Resources.Load<Sprite>("HD/S/S_1_Avatar_dark") as Sprite;
-        S2_InactiveSprite = Resources.Load<Sprite>("HD/S/S_2_Avatar_dark") as Sprite;
-        S3_InactiveSprite = Resources.Load<Sprite>("HD/S/S_3_Avatar_dark") as Sprite;
-        S4_InactiveSprite = Resources.Load<Sprite>("HD/S/S_4_Avatar_dark") as Sprite;
+        S1_InactiveSprite = Resources.Load<Sprite>("HD/S/S_1_Avatar_dark");
+        S2_InactiveSprite = Resources.Load<Sprite>("HD/S/S_2_Avatar_dark");
+        S3_InactiveSprite = Resources.Load<Sprite>("HD/S/S_3_Avatar_dark");
+        S4_InactiveSprite = Resources.Load<Sprite>("HD/S/S_4_Avatar_dark");
         //  active states
-        S1_ActiveSprite = Resources.Load<Sprite>("HD/S/S_1_Avatar_dark_active") as Sprite;
-        S2_ActiveSprite = Resources.Load<Sprite>("HD/S/S_2_Avatar_dark_active") as Sprite;
-        S3_ActiveSprite = Resources.Load<Sprite>("HD/S/S_3_Avatar_dark_active") as Sprite;
-        S4_ActiveSprite = Resources.Load<Sprite>("HD/S/S_4_Avatar_dark_active") as Sprite;
+        S1_ActiveSprite = Resources.Load<Sprite>("HD/S/S_1_Avatar_dark_active");
+        S2_ActiveSprite = Resources.Load<Sprite>("HD/S/S_2_Avatar_dark_active");
+        S3_ActiveSprite = Resources.Load<Sprite>("HD/S/S_3_Avatar_dark_active");
+        S4_ActiveSprite = Resources.Load<Sprite>("HD/S/S_4_Avatar_dark_active");
         //  Ready states
-        S1_ReadySprite = Resources.Load<Sprite>("HD/S/S_1_Avatar_dark_ready") as Sprite;
-        S2_ReadySprite = Resources.Load<Sprite>("HD/S/S_2_Avatar_dark_ready") as Sprite;
-        S3_ReadySprite = Resources.Load<Sprite>("HD/S/S_3_Avatar_dark_ready") as Sprite;
-        S4_ReadySprite = Resources.Load<Sprite>("HD/S/S_4_Avatar_dark_ready") as Sprite;
+        S1_ReadySprite = Resources.Load<Sprite>("HD/S/S_1_Avatar_dark_ready");
+        S2_ReadySprite = Resources.Load<Sprite>("HD/S/S_2_Avatar_dark_ready");
+        S3_ReadySprite = Resources.Load<Sprite>("HD/S/S_3_Avatar_dark_ready");
+        S4_ReadySprite = Resources.Load<Sprite>("HD/S/S_4_Avatar_dark_ready");
     }
 }
