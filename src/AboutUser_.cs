@@ -249,48 +249,48 @@ public class AboutUser_ : MonoBehaviour
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "" + (int)float.Parse (AboutuserFullData.Rating_AllTime_Stars);
 
-		float g;
+		float allTimeBarScale;
 		// Bar width is balls over the all-time top, clamped to 0..1; for example 250 of 1000 gives
 		// 0.25.
 		if (float.Parse (AboutuserFullData.TopBallsAllTime) > 0) {
-			g = float.Parse (AboutuserFullData.Balls) / float.Parse (AboutuserFullData.TopBallsAllTime);
-			if (g > 1) {
-				g = 1;
+			allTimeBarScale = float.Parse (AboutuserFullData.Balls) / float.Parse (AboutuserFullData.TopBallsAllTime);
+			if (allTimeBarScale > 1) {
+				allTimeBarScale = 1;
 			}
-			if (g < 0) {
-				g = 0;
+			if (allTimeBarScale < 0) {
+				allTimeBarScale = 0;
 			}
 		} else {
-			g = 0;
+			allTimeBarScale = 0;
 		}
 		// A zero ratio becomes 0.05 so a sliver of bar stays visible.
-		if (g == 0) {
-			g = 0.05f;
+		if (allTimeBarScale == 0) {
+			allTimeBarScale = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (g, 1, 1);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (allTimeBarScale, 1, 1);
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof").GetComponent<Text> ().text = "Today " + AboutuserFullData.collectToday + "/" + AboutuserFullData.TopBallsToday;
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "" + (int)float.Parse (AboutuserFullData.Rating_Today_Stars);
 
-		float x;
+		float todayBarScale;
 		// Unlike the all-time bar, this tests the numerator; a zero TopBallsToday with
 		// collectToday above zero gives infinity, which clamps to 1.
 		if (float.Parse (AboutuserFullData.collectToday) > 0) {
-			x = float.Parse (AboutuserFullData.collectToday) / float.Parse (AboutuserFullData.TopBallsToday);
-			if (x > 1) {
-				x = 1;
+			todayBarScale = float.Parse (AboutuserFullData.collectToday) / float.Parse (AboutuserFullData.TopBallsToday);
+			if (todayBarScale > 1) {
+				todayBarScale = 1;
 			}
-			if (x < 0) {
-				x = 0;
+			if (todayBarScale < 0) {
+				todayBarScale = 0;
 			}
 		} else {
-			x = 0;
+			todayBarScale = 0;
 		}
 
-		if (x == 0) {
-			x = 0.05f;
+		if (todayBarScale == 0) {
+			todayBarScale = 0.05f;
 		}
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (x, 1, 1);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (todayBarScale, 1, 1);
 
 	}
 

@@ -534,7 +534,7 @@ public class OfflineScene : MonoBehaviour
     private void SetTopEnemies(string[] TopEnemies_)
     {
         // The player's own defeated total is the denominator for every opponent bar below.
-        int top_balls = int.Parse(StoreDataForLocalPlayerCs.defeated);
+        int defeatedTotal = int.Parse(StoreDataForLocalPlayerCs.defeated);
         int j = 1;
         for (int i = 0; i < TopEnemies_.Length; i++)
         {
@@ -561,9 +561,9 @@ public class OfflineScene : MonoBehaviour
                 // The bar length is the share of the player's own defeated count that came from
                 // this opponent; the "* 100 / 100" cancels out. For example, 30 defeats by this
                 // opponent out of 120 in total gives 0.25, a quarter-length bar.
-                float randomVal = float.Parse(TopEnemiesInfo.DefeatedCount) / top_balls * 100 / 100;
+                float enemyBarScale = float.Parse(TopEnemiesInfo.DefeatedCount) / defeatedTotal * 100 / 100;
                 // The bar is set straight to this ratio, whatever the frame rate.
-                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(randomVal, 1f, 1f);
+                TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("enemiebar/enemiebarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(enemyBarScale, 1f, 1f);
                 TopEnemiesInfoPanel.transform.Find("Pos_" + j).Find("HiddenData/GlobaleId").GetComponent<UnityEngine.UI.Text>().text = string.Empty + TopEnemiesInfo.byId;
                 j++;
 
@@ -649,25 +649,25 @@ public class OfflineScene : MonoBehaviour
         float.TryParse(StoreDataForLocalPlayerCs.Rating_AllTime_Stars, out Rating_AllTimeStars);
         UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/RatingOutof").GetComponent<UnityEngine.UI.Text>().text = "AllTime " + StaticFunctions.FormatNumber(BallsAllTime) + "/" + StaticFunctions.FormatNumber(TopBalls_alltime);
         UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StaticFunctions.FormatNumber((int)Rating_AllTimeStars);
-        float randomVal;
+        float ratingBarScale;
         // The bar shows the player's all-time balls as a share of the top all-time count, clamped
         // to 0 to 1. For example, 300 / 1200 gives 0.25.
         if (float.Parse(StoreDataForLocalPlayerCs.TopBallsAllTime) > 0)
         {
-            randomVal = float.Parse(StoreDataForLocalPlayerCs.Balls) / float.Parse(StoreDataForLocalPlayerCs.TopBallsAllTime);
-            if (randomVal > 1) { randomVal = 1; }
-            if (randomVal < 0) { randomVal = 0; }
+            ratingBarScale = float.Parse(StoreDataForLocalPlayerCs.Balls) / float.Parse(StoreDataForLocalPlayerCs.TopBallsAllTime);
+            if (ratingBarScale > 1) { ratingBarScale = 1; }
+            if (ratingBarScale < 0) { ratingBarScale = 0; }
         }
         else
         {
-            randomVal = 0f;
+            ratingBarScale = 0f;
         }
         // A zero share still draws a sliver at 0.05, so the bar never looks missing.
-        if (randomVal == 0f)
+        if (ratingBarScale == 0f)
         {
-            randomVal = 0.05f;
+            ratingBarScale = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(randomVal, 1f, 1f);
+        UserInfoSmallPanel.transform.Find("Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(ratingBarScale, 1f, 1f);
 
         int collectToday = -1;
         int.TryParse(StoreDataForLocalPlayerCs.collectToday, out collectToday);
@@ -684,23 +684,23 @@ public class OfflineScene : MonoBehaviour
         // then becomes the 0.05 sliver.
         if (float.Parse(StoreDataForLocalPlayerCs.collectToday) > 0)
         {
-            randomVal = float.Parse(StoreDataForLocalPlayerCs.collectToday) / float.Parse(StoreDataForLocalPlayerCs.TopBallsToday);
-            if (randomVal > 1) { randomVal = 1; }
-            if (randomVal < 0) { randomVal = 0; }
+            ratingBarScale = float.Parse(StoreDataForLocalPlayerCs.collectToday) / float.Parse(StoreDataForLocalPlayerCs.TopBallsToday);
+            if (ratingBarScale > 1) { ratingBarScale = 1; }
+            if (ratingBarScale < 0) { ratingBarScale = 0; }
 
         }
         else
         {
-            randomVal = 0f;
+            ratingBarScale = 0f;
         }
 
 
 
-        if (randomVal == 0f)
+        if (ratingBarScale == 0f)
         {
-            randomVal = 0.05f;
+            ratingBarScale = 0.05f;
         }
-        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(randomVal, 1f, 1f);
+        UserInfoSmallPanel.transform.Find("Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform>().localScale = new Vector3(ratingBarScale, 1f, 1f);
 
 
 
