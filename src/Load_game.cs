@@ -353,9 +353,9 @@ public class Load_game : MonoBehaviour {
 		yield return cu_get;
 		if (string.IsNullOrEmpty (cu_get.error)) {
 			if (cu_get.data.Contains ("global_id")) {				
-				LocalUserData l = JsonUtility.FromJson<LocalUserData> (cu_get.data);
-				ResetPlayerPref (1,l.global_id,l.DeviceIdSerial);
-				OnSuccessGustAccount (l);
+				LocalUserData Guestinfo = JsonUtility.FromJson<LocalUserData> (cu_get.data);
+				ResetPlayerPref (1,Guestinfo.global_id,Guestinfo.DeviceIdSerial);
+				OnSuccessGustAccount (Guestinfo);
 			} else {
 				
 				LoadingStatus.GetComponent<Text> ().text = "Account Not Created..";
@@ -426,8 +426,7 @@ public class Load_game : MonoBehaviour {
 		StoreDataForLocalPlayerCs.BestRank = Guestinfo.BestRank;
 		// PlayingTime
 		TimeSpan time = TimeSpan.FromSeconds(double.Parse(Guestinfo.PlayingTime ));
-		string str = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
-		StoreDataForLocalPlayerCs.PlayingTime = str;
+		StoreDataForLocalPlayerCs.PlayingTime = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
 		StoreDataForLocalPlayerCs.defeated = Guestinfo.defeated;
 		StoreDataForLocalPlayerCs.defeat = Guestinfo.defeat;
 		StoreDataForLocalPlayerCs.RevengeIn = Guestinfo.RevengeIn;
