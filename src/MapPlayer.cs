@@ -89,8 +89,6 @@ public class MapPlayer : MonoBehaviour {
 
 				}
 
-				float temp_player_ballspos_y = currentPlayerSaiya.transform.localPosition.y;
-
 				// Map position is the player position divided by 10. For example, (500, -200) maps
 				// to (50, -20).
 				transform.localPosition = new Vector3 (currentPlayerSaiya.transform.localPosition.x / 10f, currentPlayerSaiya.transform.localPosition.y / 10f, 1f);

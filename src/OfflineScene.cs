@@ -408,8 +408,7 @@ public class OfflineScene : MonoBehaviour
             // show, so the cleared slots stay as they are.
             if (www.data.Contains("defeatedId"))
             {
-                var TopEnemiesData = ConvertMyltiArrayDataToJsonArray(www.data);
-                SetTopEnemies(TopEnemiesData);
+                SetTopEnemies(ConvertMyltiArrayDataToJsonArray(www.data));
             }
             else if (www.data == "00000")
             {
@@ -446,8 +445,7 @@ public class OfflineScene : MonoBehaviour
             // The "global_id" marker means there are rows. "00000" leaves the panel as it was.
             if (www.data.Contains("global_id"))
             {
-                var StrongestInTheUniverseData = ConvertMyltiArrayDataToJsonArray(www.data);
-                SetStrongestInTheUniverse(StrongestInTheUniverseData);
+                SetStrongestInTheUniverse(ConvertMyltiArrayDataToJsonArray(www.data));
             }
             else if (www.data == "00000")
             {
@@ -725,10 +723,9 @@ public class OfflineScene : MonoBehaviour
         // array of flat objects becomes one JSON object per string. For example, [{"a":1},{"a":2}]
         // becomes {"a":1}|{"a":2}, which splits into two strings. Brackets inside values are
         // stripped too, and a "},{" inside a string value would split it as well.
-        string replace1 = ArrayData.Replace("]", string.Empty).Replace("[", string.Empty).Replace("},{", "}|{");
+        string dataOnLine = ArrayData.Replace("]", string.Empty).Replace("[", string.Empty).Replace("},{", "}|{");
 
-        string[] result = replace1.Split('|');
-        return result;
+        return dataOnLine.Split('|');
     }
     /// <summary>
     /// The panel is hidden by scaling it to zero rather than deactivating it, so the object stays
