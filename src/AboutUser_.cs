@@ -1,12 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using System.Collections.Generic;
 using System;
-using UnityEngine.Networking;
-using System.Linq;
-using System.Security.Cryptography;
-using System.IO;
 
 
 /// <summary>

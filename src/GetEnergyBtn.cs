@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 /// <summary>
 /// Pulses the energy logo animation: on after 2 seconds, held for 0.5 seconds, then repeated every
 /// 10 seconds.

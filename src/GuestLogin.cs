@@ -1,9 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using System.Security.Cryptography;
-using UnityEngine.EventSystems;
 
 
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Drives the loading scene: settings, then guest sign-in or account creation, then the feed, then

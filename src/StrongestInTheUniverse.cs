@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Plain data holder. Every field is a string as received.
 /// </summary>

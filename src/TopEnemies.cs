@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Plain data holder. Counts and flags stay strings as received.
 /// </summary>

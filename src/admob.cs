@@ -1,8 +1,6 @@
 using System;
 using GoogleMobileAds.Api;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.Networking; 
 using UnityEngine.UI;
 
 public class admob : MonoBehaviour

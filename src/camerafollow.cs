@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 /// <summary>
 /// Moves this camera toward the followed player's object, or toward their unit when settings allow,
 /// and shakes it after heavy hits.

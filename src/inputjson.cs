@@ -1,8 +1,3 @@
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.UI;
-using UnityEngine.SceneManagement;
-using UnityEngine.EventSystems;
 /// <summary>
 /// Every field is a string, so each value needs parsing before it can go into the typed fields of
 /// GameSettings.

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using System;
 
 
 public class rank_panel : MonoBehaviour
