@@ -15,7 +15,7 @@ public class Feed : MonoBehaviour
     Animator FeedTextAnimator;
     bool Is_In,is_Out;
     float ShowFeedDelay;
-    int WhileCounter;
+    int SkipCount;
     FeedData FeedInfo;
 
     // Use this for initialization
@@ -36,7 +36,7 @@ public class Feed : MonoBehaviour
     }
     
     void ShowFeed( ) {
-        WhileCounter = 0;
+        SkipCount = 0;
         FeedText.color = new Color(FeedText.color.r,FeedText.color.g,FeedText.color.b,0);
         // Wraps back to the first entry once the index passes the end of FeedsJsonDataArrays.
         if(currentFeed >= FeedLengh) {
@@ -54,8 +54,8 @@ public class Feed : MonoBehaviour
         }
         // Skips empty entries, capped at 50 steps; currentFeed is not wrapped here, so it can
         // reach FeedLengh before the next call wraps it.
-        while (currentFeed < FeedLengh && StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed] == string.Empty && WhileCounter < 50) {
-            WhileCounter ++;
+        while (currentFeed < FeedLengh && StoreDataForLocalPlayerCs.FeedsJsonDataArrays[currentFeed] == string.Empty && SkipCount < 50) {
+            SkipCount ++;
             currentFeed ++;
         }
         // The next entry is scheduled also when this one was empty.
