@@ -222,8 +222,7 @@ public class AboutUser_ : MonoBehaviour
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/Info_2/LastSeen/val").GetComponent<Text> ().text = "" + Status;
 		// Whole days count in the hours: 90061 s shows as 25:01:01.
 		TimeSpan time = TimeSpan.FromSeconds (double.Parse (AboutuserFullData.PlayingTime));
-		string str = string.Format ("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/Info_2/TotalPlaying/val").GetComponent<Text> ().text = "" + str;
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/Info_2/TotalPlaying/val").GetComponent<Text> ().text = string.Format ("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
 
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/TPanel/RevengePanel/FromHim").GetComponent<Text> ().text = "" + StaticFunctions.FormatNumber (double.Parse (AboutuserFullData.RevengeHim));
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/TPanel/RevengePanel/FromMe").GetComponent<Text> ().text = "" + StaticFunctions.FormatNumber (double.Parse (AboutuserFullData.RevengeMe));

@@ -629,10 +629,8 @@ public class OfflineScene : MonoBehaviour
         // Whole days count in the hours. For example, 90000 s (25 h) shows as 25:00:00.
         System.TimeSpan t = System.TimeSpan.FromSeconds(double.Parse(StoreDataForLocalPlayerCs.PlayingTime));
 
-        string answer = string.Format("{0:D2}:{1:D2}:{2:D2}",
+        AccountInfoPanel.transform.Find("PlayingTime/val").GetComponent<UnityEngine.UI.Text>().text = string.Format("{0:D2}:{1:D2}:{2:D2}",
             (int)t.TotalHours, t.Minutes, t.Seconds);
-
-        AccountInfoPanel.transform.Find("PlayingTime/val").GetComponent<UnityEngine.UI.Text>().text = string.Empty + answer;
         UserInfoSmallPanel.transform.Find("BallsPanel/val/Total").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.Balls));
         UserInfoSmallPanel.transform.Find("BallsPanel/val/Today").GetComponent<UnityEngine.UI.Text>().text = string.Empty + StaticFunctions.FormatNumber(double.Parse(StoreDataForLocalPlayerCs.collectToday));
         
