@@ -88,12 +88,10 @@ public class AboutUser_ : MonoBehaviour
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/TPanel/Enmity/val").GetComponent<Text> ().text = "_";
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/RatingOutof").GetComponent<Text> ().text = "_";
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "_";
-		// Both ends of the Lerp are the same, so the bar is set straight to zero width whatever
-		// the frame time.
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (0, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/GlobaleRatingbar/globalratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (0, 1, 1);
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof").GetComponent<Text> ().text = "_";
 		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/RatingOutof/RatingStarsImg/val").GetComponent<Text> ().text = "";
-		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = Vector3.Lerp (new Vector3 (0, 1, 1), new Vector3 (0, 1, 1), 100 * Time.deltaTime);
+		ShowPlayerInfo.transform.Find ("Panel/bodyPanel/InfoPanel/RatingPanel/Rating/body/todayRatingbar/todayratingbarfront").gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (0, 1, 1);
 
 
 		ShowPlayerInfo.GetComponent<Animator> ().SetBool ("Hide", false);
