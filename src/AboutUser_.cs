@@ -150,8 +150,7 @@ public class AboutUser_ : MonoBehaviour
 			// A reply without "global_id" is treated as a server message and shown in an alert
 			// instead of being parsed.
 			if (cu_get.data.Contains ("global_id")) {
-				AboutuserFull afData = JsonUtility.FromJson<AboutuserFull> (cu_get.data);
-				SetAboutUserFull (afData);
+				SetAboutUserFull (JsonUtility.FromJson<AboutuserFull> (cu_get.data));
 
 			} else {
 				OnInvalidAboutUserData (cu_get.data);
@@ -171,8 +170,7 @@ public class AboutUser_ : MonoBehaviour
 		ShowPlayerInfo.transform.Find ("Panel/LoadingPanel").localScale = new Vector3 (0, 0, 0);
 		if (string.IsNullOrEmpty (cu_get.error)) {
 			if (cu_get.data.Contains ("global_id")) {
-				AboutuserMini afData = JsonUtility.FromJson<AboutuserMini> (cu_get.data);
-				SetAboutUser (afData);
+				SetAboutUser (JsonUtility.FromJson<AboutuserMini> (cu_get.data));
 
 			} else {
 				OnInvalidAboutUserData (cu_get.data);
