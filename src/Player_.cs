@@ -963,14 +963,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 1u;
-			int num = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_curent_health(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<int>(num, ref curent_health, dirtyBit);
+			SetSyncVar<int>(value, ref curent_health, dirtyBit);
 		}
 	}
 
@@ -984,14 +983,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 2u;
-			int num = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_myballs(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<int>(num, ref myballs, dirtyBit);
+			SetSyncVar<int>(value, ref myballs, dirtyBit);
 		}
 	}
 
@@ -1005,14 +1003,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 4u;
-			bool b = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_ActiveDisabledLayer(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<bool>(b, ref ActiveDisabledLayer, dirtyBit);
+			SetSyncVar<bool>(value, ref ActiveDisabledLayer, dirtyBit);
 		}
 	}
 
@@ -1054,14 +1051,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 32u;
-			int num = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_sametimecollectedballs(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<int>(num, ref sametimecollectedballs, dirtyBit);
+			SetSyncVar<int>(value, ref sametimecollectedballs, dirtyBit);
 		}
 	}
 
@@ -1342,28 +1338,28 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		}
 		// On a delta, health, balls, layer and combo go through their hooks. Last_shoot_by and
 		// is_playerdie are assigned directly with no hook.
-		int num = (int)reader.ReadPackedUInt32();
-		if ((num & 1) != 0)
+		int dirtyBits = (int)reader.ReadPackedUInt32();
+		if ((dirtyBits & 1) != 0)
 		{
 			on_change_curent_health((int)reader.ReadPackedUInt32());
 		}
-		if ((num & 2) != 0)
+		if ((dirtyBits & 2) != 0)
 		{
 			on_change_myballs((int)reader.ReadPackedUInt32());
 		}
-		if ((num & 4) != 0)
+		if ((dirtyBits & 4) != 0)
 		{
 			on_change_ActiveDisabledLayer(reader.ReadBoolean());
 		}
-		if ((num & 8) != 0)
+		if ((dirtyBits & 8) != 0)
 		{
 			Last_shoot_by = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 0x10) != 0)
+		if ((dirtyBits & 0x10) != 0)
 		{
 			is_playerdie = reader.ReadBoolean();
 		}
-		if ((num & 0x20) != 0)
+		if ((dirtyBits & 0x20) != 0)
 		{
 			on_change_sametimecollectedballs((int)reader.ReadPackedUInt32());
 		}

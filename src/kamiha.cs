@@ -552,31 +552,31 @@ public class kamiha : NetworkBehaviour
             kami_kami_body_lenght = reader.ReadSingle();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
+        int dirtyBits = (int)reader.ReadPackedUInt32();
         
-        if ((num & 1) != 0)
+        if ((dirtyBits & 1) != 0)
         {
             SuPer = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 2) != 0)
+        if ((dirtyBits & 2) != 0)
         {
             Stopgrowing = reader.ReadBoolean();
         }
-        if ((num & 4) != 0)
+        if ((dirtyBits & 4) != 0)
         {
             // The hook only renames the object, so kamiha_name_id is assigned here.
             kamiha_name_id = (int)reader.ReadPackedUInt32();
             on_change_kamiha_name(kamiha_name_id);
         }
-        if ((num & 8) != 0)
+        if ((dirtyBits & 8) != 0)
         {
             localScale_x = reader.ReadSingle();
         }
-        if ((num & 16) != 0)
+        if ((dirtyBits & 16) != 0)
         {
             kamiha_y_scale = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 32) != 0)
+        if ((dirtyBits & 32) != 0)
         {
             kami_kami_body_lenght = reader.ReadSingle();
         }
