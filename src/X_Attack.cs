@@ -17,7 +17,7 @@ public class X_Attack : NetworkBehaviour
     bool HiddenAttackActivated;
     void Awake()
     {
-        playerroot = this.gameObject.transform.parent.transform.parent.gameObject;
+        playerroot = this.gameObject.transform.parent.parent.gameObject;
         spawning_Cs = playerroot.GetComponent<spawning>();
 
         HiddenAttackActivated = spawning_Cs.GameSettingsCs.HiddenAttackActivated;

@@ -181,7 +181,7 @@ public class bigpank : NetworkBehaviour {
         }
 
         if (this.gameObject.transform.localScale.x < 0)
-            this.gameObject.transform.Find("Canvas/power").transform.localScale = new Vector3(-1f, 1f, 1f);
+            this.gameObject.transform.Find("Canvas/power").localScale = new Vector3(-1f, 1f, 1f);
 
 
         if (!MakeSureResetBigpankClassAlreadyDone && this.gameObject.transform.parent != null) {
@@ -635,7 +635,7 @@ public class bigpank : NetworkBehaviour {
             Rpc_forcBptakeserverpos(this.transform.position.x);
 
 
-            Rival_Power = col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().kamiha_power;
+            Rival_Power = col.gameObject.transform.parent.parent.GetComponent<kamiha>().kamiha_power;
             // Beam power counts 8 times against a ball. Beam power 10 compares as 80. When the
             // ball is stronger it loses 80/50 = 1 and the beam stops growing. When the beam is
             // stronger it loses 80/10 = 8.
@@ -643,7 +643,7 @@ public class bigpank : NetworkBehaviour {
 
             if (Rival_Power == bigpank_power)
             {
-                col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().ForceDestroyMe_By = this.gameObject.name;
+                col.gameObject.transform.parent.parent.GetComponent<kamiha>().ForceDestroyMe_By = this.gameObject.name;
                 ForceDestroyMe_By = col.gameObject.name;
 
                 RpcShowFumeAfterDestroy();
@@ -651,13 +651,13 @@ public class bigpank : NetworkBehaviour {
 
             if (Rival_Power < bigpank_power){
                 SendMeHowMuchPowerHaveToLose(Rival_Power/50);
-                col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().Stopgrowing = true ;
+                col.gameObject.transform.parent.parent.GetComponent<kamiha>().Stopgrowing = true ;
             }
 
             if (Rival_Power > bigpank_power ) {
 
 
-                col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().SendMeHowMuchPowerHaveToLose(Rival_Power / 10);
+                col.gameObject.transform.parent.parent.GetComponent<kamiha>().SendMeHowMuchPowerHaveToLose(Rival_Power / 10);
                 bigpank_power = 0;
                 ForceDestroyMe_By = col.gameObject.name;
 

@@ -21,8 +21,8 @@ public class body_listning : MonoBehaviour {
 		if (!playerrootdone) {
 			// The player root sits three levels above this object and is found by its "S_" name;
 			// the search repeats every frame until it succeeds.
-			if (transform.parent.transform.parent.transform.parent.gameObject.name.Contains("S_")) {
-				playerroot = transform.parent.transform.parent.transform.parent.gameObject;
+			if (transform.parent.parent.parent.gameObject.name.Contains("S_")) {
+				playerroot = transform.parent.parent.parent.gameObject;
 				is_imLocalPlayer = playerroot.GetComponent<NetworkIdentity> ().isLocalPlayer;
 				playerrootdone = true;
 			}

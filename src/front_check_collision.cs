@@ -61,7 +61,7 @@ public class front_check_collision : NetworkBehaviour
         GameSettings_Cs = GameObject.Find("data_provider").GetComponent<GameSettings>();
 
         //player root
-        playerroot = this.gameObject.transform.parent.transform.parent.gameObject;
+        playerroot = this.gameObject.transform.parent.parent.gameObject;
         MyX_Attackob = playerroot.transform.Find("Canvas/X_Attack").gameObject;
         //player cs
         player_cs = playerroot.GetComponent<Player_>();
@@ -116,7 +116,7 @@ public class front_check_collision : NetworkBehaviour
             if(GameObject.Find(hit_by_kamiha) != null)
             {
                 // A factor of 0.5 per second gives a slow pull toward the beam head.
-                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hit_by_kamiha).transform.Find("Canvas/kami_head").transform.position, 0.5f * Time.deltaTime);
+                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hit_by_kamiha).transform.Find("Canvas/kami_head").position, 0.5f * Time.deltaTime);
             }
         }
 
@@ -126,7 +126,7 @@ public class front_check_collision : NetworkBehaviour
             {
                 // A factor of 10 per second pulls the player almost onto the hit point within a
                 // few frames.
-                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hitXAttack_byName).transform.Find("Canvas/X_Attack/hitedplayerPos").transform.position, 10 * Time.deltaTime);
+                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hitXAttack_byName).transform.Find("Canvas/X_Attack/hitedplayerPos").position, 10 * Time.deltaTime);
             }
         }
 
@@ -609,7 +609,7 @@ public class front_check_collision : NetworkBehaviour
             PlayerHitbyXAttack = true;
             // The attacker root is two levels above the X_Attack object and is the pull target in
             // Update.
-            hitXAttack_byName = col.gameObject.transform.parent.transform.parent.name;
+            hitXAttack_byName = col.gameObject.transform.parent.parent.name;
 
             player_hit(direction);
 

@@ -42,21 +42,21 @@ public class kami_body : NetworkBehaviour
 
         // Only the server writes NetworkStopgrowing, and clients receive the value through the
         // SyncVar.
-        if (transform.parent.transform.parent.GetComponent<NetworkIdentity>().isServer == true)
+        if (transform.parent.parent.GetComponent<NetworkIdentity>().isServer == true)
         {
             if (col.gameObject.name.Contains("kami_body"))
             {
                 //kami colding
-                MyPower = transform.parent.transform.parent.GetComponent<kamiha>().kamiha_power;
-                RivalPower = col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().kamiha_power;
+                MyPower = transform.parent.parent.GetComponent<kamiha>().kamiha_power;
+                RivalPower = col.gameObject.transform.parent.parent.GetComponent<kamiha>().kamiha_power;
 
-                MySuper = transform.parent.transform.parent.GetComponent<kamiha>().SuPer;
-                MyExtended = transform.parent.transform.parent.GetComponent<kamiha>().Extended;
+                MySuper = transform.parent.parent.GetComponent<kamiha>().SuPer;
+                MyExtended = transform.parent.parent.GetComponent<kamiha>().Extended;
 
                 //for fake val
                 // Only a beam released later than this rival rolls for the stall, so the flag is
                 // set again for each clash.
-                if (transform.parent.transform.parent.GetComponent<kamiha>().ReleaseTime > col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().ReleaseTime)
+                if (transform.parent.parent.GetComponent<kamiha>().ReleaseTime > col.gameObject.transform.parent.parent.GetComponent<kamiha>().ReleaseTime)
                 {
                     FakeColEffectActivate = true;
                 }
@@ -68,7 +68,7 @@ public class kami_body : NetworkBehaviour
                 if (RivalPower >= MyPower)
                 {
                     //stop kami when power lower than rival
-                    transform.parent.transform.parent.GetComponent<kamiha>().NetworkStopgrowing = true;
+                    transform.parent.parent.GetComponent<kamiha>().NetworkStopgrowing = true;
                 }
                 else
                 {
@@ -79,7 +79,7 @@ public class kami_body : NetworkBehaviour
                         // 0.
                         if ((MyPower + Random.Range(-5, 5 + MySuper + MyExtended)) >= MyPower)
                         {
-                            transform.parent.transform.parent.GetComponent<kamiha>().NetworkStopgrowing = true;
+                            transform.parent.parent.GetComponent<kamiha>().NetworkStopgrowing = true;
                         }
                     }
 
@@ -90,10 +90,10 @@ public class kami_body : NetworkBehaviour
 
     private void OnCollisionExit2D(Collision2D col)
     {
-        if (transform.parent.transform.parent.GetComponent<NetworkIdentity>().isServer == true)
+        if (transform.parent.parent.GetComponent<NetworkIdentity>().isServer == true)
         {
             //start kami should be auto
-            transform.parent.transform.parent.GetComponent<kamiha>().NetworkStopgrowing = false;
+            transform.parent.parent.GetComponent<kamiha>().NetworkStopgrowing = false;
             
         }
 

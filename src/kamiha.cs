@@ -309,7 +309,7 @@ public class kamiha : NetworkBehaviour
 
 
 
-        kami_head.transform.position = kami_body.transform.Find("kami_head_pos_pointer").transform.position;
+        kami_head.transform.position = kami_body.transform.Find("kami_head_pos_pointer").position;
 
     }
 

@@ -181,7 +181,7 @@ public class plasma : NetworkBehaviour {
 		
 		
 		if (gameObject.transform.localScale.x < 0f) {
-			this.gameObject.transform.Find ("Canvas/power").transform.localScale = new Vector3 (-1.0f, 1.0f, 1.0f);
+			this.gameObject.transform.Find ("Canvas/power").localScale = new Vector3 (-1.0f, 1.0f, 1.0f);
 		}
 		
 		
