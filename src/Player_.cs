@@ -175,12 +175,12 @@ public int LastPlasmaColWithMe;
 				SmallhealthBare_Rect = life_available.GetComponent<RectTransform> ();
 
 
-		LocalBigHealthBare_Rect = GameObject.Find ("Canvas/player_status/local_life_left/local_life_available").gameObject.GetComponent<RectTransform> ();
-		LocalBloodLifeBar_Rect = GameObject.Find ("Canvas/player_status/local_life_left/LocalBloodLifeBar").gameObject.GetComponent<RectTransform> ();
+		LocalBigHealthBare_Rect = GameObject.Find ("Canvas/player_status/local_life_left/local_life_available").GetComponent<RectTransform> ();
+		LocalBloodLifeBar_Rect = GameObject.Find ("Canvas/player_status/local_life_left/LocalBloodLifeBar").GetComponent<RectTransform> ();
 
 		LifeExtended=GameObject.Find("Canvas/player_status/local_life_left/LifeExtended").GetComponent<UnityEngine.UI.Text>();
 
-		balls_counter_txt =GameObject.Find ("Canvas/BallsCounter/Text").gameObject;
+		balls_counter_txt =GameObject.Find ("Canvas/BallsCounter/Text");
 
 		ball_added_counter = GameObject.Find ("Canvas/alert_Panel/balls_Al_Pan/ball_added_counter");
 
@@ -216,7 +216,7 @@ public int LastPlasmaColWithMe;
 		storedataCs = GameObject.Find("data_provider").GetComponent<StoreDataServerSide>();
 		camera_zoom_Cs = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<camera_zoom>();
 
-		AlertClientAboutServerStatusPanel = GameObject.Find ("Canvas/AlertClientAboutServerStatusPanel").gameObject;
+		AlertClientAboutServerStatusPanel = GameObject.Find ("Canvas/AlertClientAboutServerStatusPanel");
 
 		BallsDeserveMsgPanel = GameObject.Find("Canvas/BallsDeserveMsgPanel");
 		BallsDeserveMsgPanelAnim = BallsDeserveMsgPanel.GetComponent<Animator>();
@@ -272,7 +272,7 @@ public int LastPlasmaColWithMe;
 		// The message is shown only if the defeated fighter's "S_" object still exists on this
 		// client. It appears offset up and to the left of that fighter.
 		if( GameObject.Find("S_"+im) ==null)return;
-		GameObject ShooterObj = GameObject.Find("S_"+im).gameObject;
+		GameObject ShooterObj = GameObject.Find("S_"+im);
 		GameObject c = Instantiate(CloudMsgPref, new Vector3 (ShooterObj.transform.position.x-600, ShooterObj.transform.position.y+600, ShooterObj.transform.position.z), CloudMsgPref.transform.rotation);
 		c.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text=MyLoseMsg;
 		c.transform.Find("FromTo").GetComponent<UnityEngine.UI.Text>().text=ShooterObj.transform.Find("Canvas/Ui/name").GetComponent<UnityEngine.UI.Text>().text+" : ";
@@ -437,8 +437,8 @@ void checkIfplayeralreadyaddedtoplayers_score(){
 	void FollowShooter(){
 		GameObject [] players2 = GameObject.FindGameObjectsWithTag ("Player");
 		for(int j=0;j<players2.Length;j++){
-			players2[j].gameObject.GetComponent<Animator>().SetBool("is_player_stand",true);
-			players2[j].gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
+			players2[j].GetComponent<Animator>().SetBool("is_player_stand",true);
+			players2[j].GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
 
 		}
 		

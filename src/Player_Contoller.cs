@@ -147,10 +147,10 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        plasma_charge_txt = (GameObject)this.gameObject.transform.Find("Canvas/Ui/plasma_charge_left/plasma_charge_txt").gameObject;
-        plasma_charge_time_txt = (GameObject)this.gameObject.transform.Find("Canvas/Ui/plasma_charge_left/plasma_charge_time").gameObject;
-        player_name_ui = (GameObject)this.gameObject.transform.Find("Canvas/Ui/name").gameObject;
-        plasma_charge_left = (GameObject)this.gameObject.transform.Find("Canvas/Ui/plasma_charge_left").gameObject;
+        plasma_charge_txt = this.gameObject.transform.Find("Canvas/Ui/plasma_charge_left/plasma_charge_txt").gameObject;
+        plasma_charge_time_txt = this.gameObject.transform.Find("Canvas/Ui/plasma_charge_left/plasma_charge_time").gameObject;
+        player_name_ui = this.gameObject.transform.Find("Canvas/Ui/name").gameObject;
+        plasma_charge_left = this.gameObject.transform.Find("Canvas/Ui/plasma_charge_left").gameObject;
 
         if ((isLocalPlayer && isClient))
         {
@@ -167,7 +167,7 @@ public class Player_Contoller : NetworkBehaviour {
     void Start()
     {
 
-        DirectionBlocked = GameObject.Find("Canvas/Controllers/controle_left/DirectionBlocked").gameObject;
+        DirectionBlocked = GameObject.Find("Canvas/Controllers/controle_left/DirectionBlocked");
 
         HideAttackChargeBtn = GameObject.FindGameObjectWithTag("HideAttackChargeBtn").GetComponent<Image>();
 

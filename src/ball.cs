@@ -269,7 +269,7 @@ public class ball : NetworkBehaviour
         {
             return;
         }
-        player_owner = GameObject.Find("SaiyanList_cvs/S_" + ball_owner_id).gameObject;
+        player_owner = GameObject.Find("SaiyanList_cvs/S_" + ball_owner_id);
         MoveBallIntoOwner = true;
     }
     void Call_Rpc_ForceBallsTakeserverPos()

@@ -121,7 +121,7 @@ public class bigpank : NetworkBehaviour {
 
         camera_zoom_cs = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<camera_zoom>();
 
-        player = GameObject.FindGameObjectWithTag("Player").gameObject ;
+        player = GameObject.FindGameObjectWithTag("Player") ;
         spawning_cs = player.GetComponent<spawning>();
         PCM_Script = player.GetComponent<playerInit>();
         PC_Script = player.GetComponent<Player_Contoller>();

@@ -70,7 +70,7 @@ public class front_check_collision : NetworkBehaviour
         //player Animator
         player_anim = playerroot.GetComponent<Animator>();
         //main camera
-        MainCamera = GameObject.FindGameObjectWithTag("MainCamera").gameObject;
+        MainCamera = GameObject.FindGameObjectWithTag("MainCamera");
         camerafollow_cs = MainCamera.GetComponent<camerafollow>();
 
 

@@ -116,10 +116,10 @@ public class plasma : NetworkBehaviour {
 		is_bigpank_ColWithWeakPower_TargetScale_y_minValue = 10f;
 
 		camera_zoom_cs = GameObject.FindGameObjectWithTag ("MainCamera").GetComponent<camera_zoom> ();
-		player = GameObject.FindGameObjectWithTag ("Player").gameObject;
+		player = GameObject.FindGameObjectWithTag ("Player");
 		spawning_cs = player.GetComponent<spawning> ();
-		PCM_Script = player.gameObject.GetComponent<playerInit> ();
-		PC_Script = player.gameObject.GetComponent<Player_Contoller>();
+		PCM_Script = player.GetComponent<playerInit> ();
+		PC_Script = player.GetComponent<Player_Contoller>();
 		if (isClient) {
 			gameObject.name = "no_name";
 		}
