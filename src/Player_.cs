@@ -568,7 +568,7 @@ return Hitme_;
 /// </summary>
 private int CalculateBallsShooterDeserve(float Balls, int Percentage){
  int i=-1;
- i=(int)(((float)Balls/(float)100)*(float)Percentage);
+ i=(int)((Balls/(float)100)*(float)Percentage);
 if(i>100)i=100;
 if(i<0)i=0;
 if(i==-1)return -1;

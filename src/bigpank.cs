@@ -177,7 +177,7 @@ public class bigpank : NetworkBehaviour {
             this.gameObject.transform.Find("Canvas/power").GetComponent<Text>().text = string.Empty;
         } else {
             this.gameObject.transform.Find("Canvas/power").GetComponent<Text>().text =
-                string.Empty + StaticFunctions.FormatNumber ((int) bigpank_power);
+                string.Empty + StaticFunctions.FormatNumber (bigpank_power);
         }
 
         if (this.gameObject.transform.localScale.x < 0)
@@ -383,9 +383,9 @@ public class bigpank : NetworkBehaviour {
                 if (bigpank_scale > 0)
                     bigpank_scale = bigpank_scale * -1 ;
                 
-                    bigpank_scale = bigpank_scale + ((int)bigpank_power * -1) ;
+                    bigpank_scale = bigpank_scale + (bigpank_power * -1) ;
                 } else 
-                    bigpank_scale = bigpank_scale + (int)bigpank_power ;
+                    bigpank_scale = bigpank_scale + bigpank_power ;
 
                 Fbigpank_scaleY = (float)bigpank_scale ;
 
