@@ -131,7 +131,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		// A second hold on the same direction, with no "Clicked" reset in between, becomes a
 		// double tap. For example, UP hold then UP hold gives "UP_double". UP hold, the timeout,
 		// then UP hold gives "UP_one".
-		if (direction_click.ToString()=="UP_one") {
+		if (direction_click=="UP_one") {
 			direction_click="UP_double";
 		} else {
 			direction_click="UP_one";
@@ -159,7 +159,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		click_RIGHT_time = (int)Time.time;
 		click_RIGHT_holding=true;
 		StopListing = true;
-		if (direction_click.ToString()=="right_one") {
+		if (direction_click=="right_one") {
 			direction_click="right_double";
 		} else {
 			direction_click="right_one";
@@ -182,7 +182,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		click_BOTTOM_time = (int)Time.time;
 		click_BOTTOM_holding=true;
 		StopListing = true;
-		if (direction_click.ToString()=="BOTTOM_one") {
+		if (direction_click=="BOTTOM_one") {
 			direction_click="BOTTOM_double";
 		} else {
 			direction_click="BOTTOM_one";
@@ -204,7 +204,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		click_LEFT_time = (int)Time.time;
 		click_LEFT_holding=true;
 		StopListing = true;
-		if (direction_click.ToString()=="left_one") {
+		if (direction_click=="left_one") {
 			direction_click="left_double";
 		} else {
 			direction_click="left_one";
@@ -224,7 +224,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		click_UPLEFT_time = (int)Time.time;
 		click_UPLEFT_holding=true;
 		StopListing = true;
-		if (direction_click.ToString()=="UPLEFT_one") {
+		if (direction_click=="UPLEFT_one") {
 			direction_click="UPLEFT_double";
 		} else {
 			direction_click="UPLEFT_one";
@@ -242,7 +242,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		click_UPRIGHT_time = (int)Time.time;
 		click_UPRIGHT_holding=true;
 		StopListing = true;
-		if (direction_click.ToString()=="UPRIGHT_one") {
+		if (direction_click=="UPRIGHT_one") {
 			direction_click="UPRIGHT_double";
 		} else {
 			direction_click="UPRIGHT_one";
@@ -260,7 +260,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		click_BOTTOMRIGHT_time = (int)Time.time;
 		click_BOTTOMRIGHT_holding=true;
 		StopListing = true;
-		if (direction_click.ToString()=="BOTTOMRIGHT_one") {
+		if (direction_click=="BOTTOMRIGHT_one") {
 			direction_click="BOTTOMRIGHT_double";
 		} else {
 			direction_click="BOTTOMRIGHT_one";
@@ -278,7 +278,7 @@ StoreDataForLocalPlayer StoreDataForLocalPlayerCs;
 		click_BOTTOMLEFT_time = (int)Time.time;
 		click_BOTTOMLEFT_holding=true;
 		StopListing = true;
-		if (direction_click.ToString()=="BOTTOMLEFT_one") {
+		if (direction_click=="BOTTOMLEFT_one") {
 			direction_click="BOTTOMLEFT_double";
 		} else {
 			direction_click="BOTTOMLEFT_one";
