@@ -313,24 +313,24 @@ public class front_check_collision : NetworkBehaviour
                 //prepare domage
 
                 //1-by
-                int intTestedPlayerName1 = -1;
+                int victim_id = -1;
                 // A failed parse leaves 0, and a negative parse result is also clamped to 0.
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlasmaName = -1;
-                int.TryParse(col.gameObject.name.Replace("p_", string.Empty).Replace("_charging", string.Empty), out intTestedPlasmaName);
-                if (intTestedPlasmaName < 0)
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.name.Replace("p_", string.Empty).Replace("_charging", string.Empty), out attacker_id);
+                if (attacker_id < 0)
                 {
-                    intTestedPlasmaName = 0;
+                    attacker_id = 0;
                 }
 
                 // The attacker's id goes before the victim's id.
-                player_cs.Takedomage(direction, intTestedPlasmaName, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
             }
 
@@ -376,23 +376,23 @@ public class front_check_collision : NetworkBehaviour
                 //prepare domage
 
                 //1-by
-                int intTestedPlayerName1 = -1;
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int victim_id = -1;
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlayerName2 = -1;
-                int.TryParse(col.gameObject.name.Replace("b_", string.Empty).Replace("_Destroyed", string.Empty).Replace("_charging", string.Empty), out intTestedPlayerName2);
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.name.Replace("b_", string.Empty).Replace("_Destroyed", string.Empty).Replace("_charging", string.Empty), out attacker_id);
                 // This check clamps 0 as well as negatives, unlike the other id checks.
-                if (intTestedPlayerName2 <= 0)
+                if (attacker_id <= 0)
                 {
-                    intTestedPlayerName2 = 0;
+                    attacker_id = 0;
                 }
 
-                player_cs.Takedomage(direction, intTestedPlayerName2, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
             }
 
@@ -483,23 +483,23 @@ public class front_check_collision : NetworkBehaviour
 
                 //prepare domage
                 //1-by
-                int intTestedPlayerName1 = -1;
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int victim_id = -1;
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlasmaName = -1;
-                int.TryParse(col.gameObject.transform.parent.parent.name.Replace("k_", string.Empty), out intTestedPlasmaName);
-                if (intTestedPlasmaName < 1)
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.transform.parent.parent.name.Replace("k_", string.Empty), out attacker_id);
+                if (attacker_id < 1)
                 {
-                    intTestedPlasmaName = 0;
+                    attacker_id = 0;
                 }
 
                 //to make only once in some time for kami..
-                player_cs.Takedomage(direction, intTestedPlasmaName, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
                 //to make only once in some time for kami..
                 nextTimeToCountkimhaDomage = float.Parse((Time.time + CountkimhaDomageEach).ToString("0.00"));
@@ -635,23 +635,23 @@ public class front_check_collision : NetworkBehaviour
                 //prepare domage
 
                 //1-by
-                int intTestedPlayerName1 = -1;
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int victim_id = -1;
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlayerName2 = -1;
-                int.TryParse(col.gameObject.GetComponent<X_Attack>().playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName2);
-                if (intTestedPlayerName2 < 0)
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.GetComponent<X_Attack>().playerroot.name.Replace("S_", string.Empty), out attacker_id);
+                if (attacker_id < 0)
                 {
-                    intTestedPlayerName2 = 0;
+                    attacker_id = 0;
                 }
 
 
-                player_cs.Takedomage(direction, intTestedPlayerName2, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
             }
 
