@@ -779,31 +779,31 @@ public class bigpank : NetworkBehaviour {
 
     private void _DestroyBigpankEffect(int destroyedBy_id, int destroyedBy_object, bool is_empty){
 
-        string small_bigpank_id = string.Empty ;
-        string FatherObject_name = string.Empty ;
+        string destroyed_by_game_object_name = string.Empty ;
+        string list_name = string.Empty ;
 
         // Any real hitter turns the ball onto layer 17 after the hit delay, so that it stops
         // hitting anything.
         if (destroyedBy_object > 0) { //0 : nothing , 1:plasma , 2:big pank , 3:kami ha .. , 4 : saiyan attack
             
             if (destroyedBy_object == 4) {
-                small_bigpank_id = "S_" + destroyedBy_id ;
-                FatherObject_name = "SaiyanList_cvs/";
+                destroyed_by_game_object_name = "S_" + destroyedBy_id ;
+                list_name = "SaiyanList_cvs/";
             }
             
 
             if (destroyedBy_object == 1) {
-                small_bigpank_id = "p_" + destroyedBy_id ;
-                FatherObject_name = "PlasmaList_cvs/";
+                destroyed_by_game_object_name = "p_" + destroyedBy_id ;
+                list_name = "PlasmaList_cvs/";
             }
 
             if (destroyedBy_object == 2) {
-                small_bigpank_id = "b_" + destroyedBy_id ;
-                FatherObject_name = "BigpankList_cvs/";
+                destroyed_by_game_object_name = "b_" + destroyedBy_id ;
+                list_name = "BigpankList_cvs/";
             }
 
             if (destroyedBy_object == 3) {
-                small_bigpank_id = "k_" + destroyedBy_id ;
+                destroyed_by_game_object_name = "k_" + destroyedBy_id ;
             }
 
             Invoke("DisableThisObject", WhenBpexplosedCanHitDelay);
@@ -812,15 +812,15 @@ public class bigpank : NetworkBehaviour {
 
         // When a Saiyan attack hits, the ball freezes, is marked unreleased so ShootBigPank stops
         // pushing it, and slides to the attacker's x position.
-        if (GameObject.Find(small_bigpank_id) != null)
-        if (small_bigpank_id.Contains("S_")){
+        if (GameObject.Find(destroyed_by_game_object_name) != null)
+        if (destroyed_by_game_object_name.Contains("S_")){
             this.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
 
             is_released = false;
             this.GetComponent< Rigidbody2D >().velocity = new Vector2(0f, 0f);
 
             MoveToColPosition = true ;
-            MoveToColPosition_tergetPos = new Vector3( GameObject.Find(FatherObject_name + small_bigpank_id).transform.position.x , this.gameObject.transform.position.y , 1);
+            MoveToColPosition_tergetPos = new Vector3( GameObject.Find(list_name + destroyed_by_game_object_name).transform.position.x , this.gameObject.transform.position.y , 1);
         }
 
 
