@@ -273,9 +273,9 @@ public int LastPlasmaColWithMe;
 		// client. It appears offset up and to the left of that fighter.
 		if( GameObject.Find("S_"+im) ==null)return;
 		GameObject ShooterObj = GameObject.Find("S_"+im);
-		GameObject c = Instantiate(CloudMsgPref, new Vector3 (ShooterObj.transform.position.x-600, ShooterObj.transform.position.y+600, ShooterObj.transform.position.z), CloudMsgPref.transform.rotation);
-		c.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text=MyLoseMsg;
-		c.transform.Find("FromTo").GetComponent<UnityEngine.UI.Text>().text=ShooterObj.transform.Find("Canvas/Ui/name").GetComponent<UnityEngine.UI.Text>().text+" : ";
+		GameObject CloudMsgObj = Instantiate(CloudMsgPref, new Vector3 (ShooterObj.transform.position.x-600, ShooterObj.transform.position.y+600, ShooterObj.transform.position.z), CloudMsgPref.transform.rotation);
+		CloudMsgObj.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text=MyLoseMsg;
+		CloudMsgObj.transform.Find("FromTo").GetComponent<UnityEngine.UI.Text>().text=ShooterObj.transform.Find("Canvas/Ui/name").GetComponent<UnityEngine.UI.Text>().text+" : ";
 	}
 
 	/// <summary>
@@ -435,10 +435,10 @@ void checkIfplayeralreadyaddedtoplayers_score(){
 	/// message set.
 	/// </summary>
 	void FollowShooter(){
-		GameObject [] players2 = GameObject.FindGameObjectsWithTag ("Player");
-		for(int j=0;j<players2.Length;j++){
-			players2[j].GetComponent<Animator>().SetBool("is_player_stand",true);
-			players2[j].GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
+		GameObject [] players = GameObject.FindGameObjectsWithTag ("Player");
+		for(int j=0;j<players.Length;j++){
+			players[j].GetComponent<Animator>().SetBool("is_player_stand",true);
+			players[j].GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
 
 		}
 		
@@ -589,8 +589,8 @@ return i;
 
 			if(shoot_by>0){
 				//deserves balls
-				HitMe HMSD=ClculateHitFromSpecificPlayer(shoot_by);
-				HMSDM_DomagePercentage = HMSD.DomageMe ;
+				HitMe ShooterHitMe=ClculateHitFromSpecificPlayer(shoot_by);
+				HMSDM_DomagePercentage = ShooterHitMe.DomageMe ;
 				
 				// DomageMe is the total health this shooter removed, and it is passed as the
 				// percentage. It only matches a true percentage when max health is 100.
@@ -617,18 +617,18 @@ return i;
 
 
 			
-				GameObject x = Instantiate(ball_pref, new Vector3(this.gameObject.transform.position.x, this.gameObject.transform.position.y, this.gameObject.transform.position.z), ball_pref.transform.rotation);
+				GameObject NewBall = Instantiate(ball_pref, new Vector3(this.gameObject.transform.position.x, this.gameObject.transform.position.y, this.gameObject.transform.position.z), ball_pref.transform.rotation);
 
-				x.name = "B_"+player_id;
+				NewBall.name = "B_"+player_id;
 				if(Deserve>0){
-				x.GetComponent<ball>().Networkball_owner_id = shoot_by;
+				NewBall.GetComponent<ball>().Networkball_owner_id = shoot_by;
 					Deserve--;
 				}else{
-				x.GetComponent<ball>().Networkball_owner_id = -5;
-				x.GetComponent<ball>().CanAnyOneCollectMe=true;
+				NewBall.GetComponent<ball>().Networkball_owner_id = -5;
+				NewBall.GetComponent<ball>().CanAnyOneCollectMe=true;
 				}
-				x.GetComponent<ball>().Networkball_name_id=player_id;
-				NetworkServer.Spawn(x);
+				NewBall.GetComponent<ball>().Networkball_name_id=player_id;
+				NetworkServer.Spawn(NewBall);
 
 			}
 
@@ -650,15 +650,14 @@ return i;
 		if(player_id !=playerwhotakedomage)return;
 		if(is_playerdie)return;
 
-		int domage = DomageAmount;
 
 
 		NetworkLast_shoot_by=shoot_by;
 
 
-		int indexofLastVal = curent_health;
+		int healthBeforeHit = curent_health;
 
-		Networkcurent_health = curent_health - domage;
+		Networkcurent_health = curent_health - DomageAmount;
 		// When health goes below zero, subtracting the value from itself sets it to exactly 0, so
 		// the damage recorded below is capped at the health the fighter had left.
 		if(curent_health<0)Networkcurent_health=Networkcurent_health-Networkcurent_health;
@@ -674,7 +673,7 @@ return i;
 
 		// The damage credited is the health actually lost (previous health minus clamped health),
 		// not DamageAmount. A hit of 50 on a fighter with 30 left adds only 30.
-		PlayersHitMe[CurIndexinPlayersHitMe].DomageMe = PlayersHitMe[CurIndexinPlayersHitMe].DomageMe +(indexofLastVal - curent_health);
+		PlayersHitMe[CurIndexinPlayersHitMe].DomageMe = PlayersHitMe[CurIndexinPlayersHitMe].DomageMe +(healthBeforeHit - curent_health);
 		PlayersHitMe[CurIndexinPlayersHitMe].CountHits = PlayersHitMe[CurIndexinPlayersHitMe].CountHits+1;
 		
 		
@@ -689,7 +688,7 @@ return i;
 				Hitme_.GlobalId =Sd_script.users[CurIndexInstoredatalist].GlobalId;
 				Hitme_.UserGamePlay_Id=shoot_by;
 				Hitme_.CountHits=1;
-				Hitme_.DomageMe=indexofLastVal - curent_health;
+				Hitme_.DomageMe=healthBeforeHit - curent_health;
 		
 		PlayersHitMe.Add(Hitme_);
 
