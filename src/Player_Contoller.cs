@@ -1319,32 +1319,32 @@ public class Player_Contoller : NetworkBehaviour {
 
     }
 
-    int ConvertDirectionToIntValue(string IntDirectionValue)
+    int ConvertDirectionToIntValue(string StringDirectionValue)
     {
         // A string that names no direction gives 1, the stop, as hero_move stands the player on
         // an empty string.
         IntDirection = 1;
 
-        if (IntDirectionValue == "Clicked")
+        if (StringDirectionValue == "Clicked")
         {
 
             IntDirection = 1;
 
         }
 
-        if (IntDirectionValue == "UP_double")
+        if (StringDirectionValue == "UP_double")
         {
             IntDirection = 2;
 
         }
 
-        if (IntDirectionValue == "UP_one")
+        if (StringDirectionValue == "UP_one")
         {
             IntDirection = 3;
 
         }
 
-        if (IntDirectionValue == "UP_release")
+        if (StringDirectionValue == "UP_release")
         {
             IntDirection = 4;
 
@@ -1356,20 +1356,20 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        if (IntDirectionValue == "right_double")
+        if (StringDirectionValue == "right_double")
         {
             IntDirection = 6;
 
         }
 
 
-        if (IntDirectionValue == "right_one")
+        if (StringDirectionValue == "right_one")
         {
             IntDirection = 7;
 
         }
 
-        if (IntDirectionValue == "RIGHT_release")
+        if (StringDirectionValue == "RIGHT_release")
         {
             IntDirection = 8;
 
@@ -1377,19 +1377,19 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        if (IntDirectionValue == "BOTTOM_double")
+        if (StringDirectionValue == "BOTTOM_double")
         {
             IntDirection = 10;
 
         }
 
-        if (IntDirectionValue == "BOTTOM_one")
+        if (StringDirectionValue == "BOTTOM_one")
         {
             IntDirection = 11;
 
         }
 
-        if (IntDirectionValue == "BOTTOM_release")
+        if (StringDirectionValue == "BOTTOM_release")
         {
             IntDirection = 12;
 
@@ -1400,19 +1400,19 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        if (IntDirectionValue == "left_double")
+        if (StringDirectionValue == "left_double")
         {
             IntDirection = 14;
 
         }
 
-        if (IntDirectionValue == "left_one")
+        if (StringDirectionValue == "left_one")
         {
             IntDirection = 15;
 
         }
 
-        if (IntDirectionValue == "LEFT_release")
+        if (StringDirectionValue == "LEFT_release")
         {
             IntDirection = 16;
 
@@ -1426,20 +1426,20 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        if (IntDirectionValue == "UPLEFT_double")
+        if (StringDirectionValue == "UPLEFT_double")
         {
             IntDirection = 18;
 
         }
 
-        if (IntDirectionValue == "UPLEFT_one")
+        if (StringDirectionValue == "UPLEFT_one")
         {
             IntDirection = 19;
 
         }
 
 
-        if (IntDirectionValue == "UPLEFT_release")
+        if (StringDirectionValue == "UPLEFT_release")
         {
             IntDirection = 20;
 
@@ -1448,20 +1448,20 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        if (IntDirectionValue == "UPRIGHT_double")
+        if (StringDirectionValue == "UPRIGHT_double")
         {
             IntDirection = 22;
 
         }
 
-        if (IntDirectionValue == "UPRIGHT_one")
+        if (StringDirectionValue == "UPRIGHT_one")
         {
             IntDirection = 23;
 
         }
 
 
-        if (IntDirectionValue == "UPRIGHT_release")
+        if (StringDirectionValue == "UPRIGHT_release")
         {
             IntDirection = 24;
 
@@ -1471,19 +1471,19 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        if (IntDirectionValue == "BOTTOMRIGHT_double")
+        if (StringDirectionValue == "BOTTOMRIGHT_double")
         {
             IntDirection = 26;
 
         }
 
-        if (IntDirectionValue == "BOTTOMRIGHT_one")
+        if (StringDirectionValue == "BOTTOMRIGHT_one")
         {
             IntDirection = 27;
 
         }
 
-        if (IntDirectionValue == "BOTTOMRIGHT_release")
+        if (StringDirectionValue == "BOTTOMRIGHT_release")
         {
             IntDirection = 28;
 
@@ -1491,19 +1491,19 @@ public class Player_Contoller : NetworkBehaviour {
 
 
 
-        if (IntDirectionValue == "BOTTOMLEFT_double")
+        if (StringDirectionValue == "BOTTOMLEFT_double")
         {
             IntDirection = 30;
 
         }
 
-        if (IntDirectionValue == "BOTTOMLEFT_one")
+        if (StringDirectionValue == "BOTTOMLEFT_one")
         {
             IntDirection = 31;
 
         }
 
-        if (IntDirectionValue == "BOTTOMLEFT_release")
+        if (StringDirectionValue == "BOTTOMLEFT_release")
         {
             IntDirection = 32;
 
