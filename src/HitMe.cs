@@ -1,4 +1,3 @@
-using UnityEngine;
 
 /// <summary>
 /// Damage record for one player, filled by field name.

@@ -1,10 +1,7 @@
-using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Networking.NetworkSystem;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using UnityEngine.SceneManagement;
 
 
 public class Player_ : NetworkBehaviour {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using System;
 using UnityEngine.Networking;
-using System.Linq;
 
 public class back_check_collision : NetworkBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 
 public class ball : NetworkBehaviour
