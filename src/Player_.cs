@@ -124,7 +124,7 @@ public int ShooterGlobaleId;
 public int ShooterId;
 bool KOAlreadyShown=false;
 
-int HMSDM_DomagePercentage;
+int ShooterDomagePercentage;
 int Deserve;
 
 admob Admob_Cs;
@@ -587,16 +587,16 @@ return i;
 			if(shoot_by>0){
 				//deserves balls
 				HitMe ShooterHitMe=ClculateHitFromSpecificPlayer(shoot_by);
-				HMSDM_DomagePercentage = ShooterHitMe.DomageMe ;
+				ShooterDomagePercentage = ShooterHitMe.DomageMe ;
 				
 				// DomageMe is the total health this shooter removed, and it is passed as the
 				// percentage. It only matches a true percentage when max health is 100.
-				Deserve = CalculateBallsShooterDeserve(myballs,HMSDM_DomagePercentage);
+				Deserve = CalculateBallsShooterDeserve(myballs,ShooterDomagePercentage);
 
 				if( GameObject.Find("S_" + shoot_by) !=null )
 				{
 					GameObject TargetPlayer =GameObject.Find("S_" + shoot_by);
-					TargetPlayer.GetComponent<Player_>().Call_Target_SendBallsDeserve(myballs,HMSDM_DomagePercentage,Deserve);
+					TargetPlayer.GetComponent<Player_>().Call_Target_SendBallsDeserve(myballs,ShooterDomagePercentage,Deserve);
 
 					TargetPlayer.GetComponent<Player_>().Call_Target_ShowTheShooterMsg(player_id,LoseMsg);
 					
