@@ -254,7 +254,7 @@ public int LastPlasmaColWithMe;
 
 
 		if ( isLocalPlayer) {
-			balls_counter_txt.GetComponent<UnityEngine.UI.Text> ().text= string.Empty +StaticFunctions.FormatNumber (myballs);
+			balls_counter_txt.GetComponent<UnityEngine.UI.Text> ().text= StaticFunctions.FormatNumber (myballs);
 		}
 
 		HandPointerAnimator = transform.Find("Canvas/Ui/HandPointer").GetComponent<Animator>();

@@ -177,7 +177,7 @@ public class bigpank : NetworkBehaviour {
             this.gameObject.transform.Find("Canvas/power").GetComponent<Text>().text = string.Empty;
         } else {
             this.gameObject.transform.Find("Canvas/power").GetComponent<Text>().text =
-                string.Empty + StaticFunctions.FormatNumber (bigpank_power);
+                StaticFunctions.FormatNumber (bigpank_power);
         }
 
         if (this.gameObject.transform.localScale.x < 0)

@@ -176,7 +176,7 @@ public class plasma : NetworkBehaviour {
 		if (!gameObject.name.Contains ("_charging") && plasma_power < 1) {
 			this.gameObject.transform.Find ("Canvas/power").GetComponent<Text> ().text = string.Empty;
 		} else {
-			this.gameObject.transform.Find ("Canvas/power").GetComponent<Text> ().text = string.Empty + StaticFunctions.FormatNumber (plasma_power);
+			this.gameObject.transform.Find ("Canvas/power").GetComponent<Text> ().text = StaticFunctions.FormatNumber (plasma_power);
 		}
 		
 		
