@@ -812,7 +812,7 @@ public class Player_Contoller : NetworkBehaviour {
         
         gameObject.layer = 24;
 
-        spawning_cs.GetComponent<spawning>().Rpc_PlayHiddenAtttackPlay();
+        spawning_cs.Rpc_PlayHiddenAtttackPlay();
 
     }
 
@@ -830,7 +830,7 @@ public class Player_Contoller : NetworkBehaviour {
 
         spawning_cs.can_attack = true;
 
-        spawning_cs.GetComponent<spawning>().Rpc_PlayHiddenAtttackStop();
+        spawning_cs.Rpc_PlayHiddenAtttackStop();
 
     }
 
@@ -846,7 +846,7 @@ public class Player_Contoller : NetworkBehaviour {
 
         spawning_cs.can_attack = true;
 
-        spawning_cs.GetComponent<spawning>().Rpc_PlayHiddenAttackStopAll(transform.position.x,transform.position.y);
+        spawning_cs.Rpc_PlayHiddenAttackStopAll(transform.position.x,transform.position.y);
 
     }
 
