@@ -1,10 +1,7 @@
-using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Networking.NetworkSystem;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using UnityEngine.SceneManagement;
 
 
 public class Player_ : NetworkBehaviour {
@@ -127,7 +124,7 @@ public int ShooterGlobaleId;
 public int ShooterId;
 bool KOAlreadyShown=false;
 
-int HMSDM_DomagePercentage;
+int ShooterDomagePercentage;
 int Deserve;
 
 admob Admob_Cs;
@@ -175,12 +172,12 @@ public int LastPlasmaColWithMe;
 				SmallhealthBare_Rect = life_available.GetComponent<RectTransform> ();
 
 
-		LocalBigHealthBare_Rect = GameObject.Find ("Canvas/player_status/local_life_left/local_life_available").gameObject.GetComponent<RectTransform> ();
-		LocalBloodLifeBar_Rect = GameObject.Find ("Canvas/player_status/local_life_left/LocalBloodLifeBar").gameObject.GetComponent<RectTransform> ();
+		LocalBigHealthBare_Rect = GameObject.Find ("Canvas/player_status/local_life_left/local_life_available").GetComponent<RectTransform> ();
+		LocalBloodLifeBar_Rect = GameObject.Find ("Canvas/player_status/local_life_left/LocalBloodLifeBar").GetComponent<RectTransform> ();
 
 		LifeExtended=GameObject.Find("Canvas/player_status/local_life_left/LifeExtended").GetComponent<UnityEngine.UI.Text>();
 
-		balls_counter_txt =GameObject.Find ("Canvas/BallsCounter/Text").gameObject;
+		balls_counter_txt =GameObject.Find ("Canvas/BallsCounter/Text");
 
 		ball_added_counter = GameObject.Find ("Canvas/alert_Panel/balls_Al_Pan/ball_added_counter");
 
@@ -216,7 +213,7 @@ public int LastPlasmaColWithMe;
 		storedataCs = GameObject.Find("data_provider").GetComponent<StoreDataServerSide>();
 		camera_zoom_Cs = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<camera_zoom>();
 
-		AlertClientAboutServerStatusPanel = GameObject.Find ("Canvas/AlertClientAboutServerStatusPanel").gameObject;
+		AlertClientAboutServerStatusPanel = GameObject.Find ("Canvas/AlertClientAboutServerStatusPanel");
 
 		BallsDeserveMsgPanel = GameObject.Find("Canvas/BallsDeserveMsgPanel");
 		BallsDeserveMsgPanelAnim = BallsDeserveMsgPanel.GetComponent<Animator>();
@@ -257,7 +254,7 @@ public int LastPlasmaColWithMe;
 
 
 		if ( isLocalPlayer) {
-			balls_counter_txt.GetComponent<UnityEngine.UI.Text> ().text= string.Empty +StaticFunctions.FormatNumber (myballs);
+			balls_counter_txt.GetComponent<UnityEngine.UI.Text> ().text= StaticFunctions.FormatNumber (myballs);
 		}
 
 		HandPointerAnimator = transform.Find("Canvas/Ui/HandPointer").GetComponent<Animator>();
@@ -272,10 +269,10 @@ public int LastPlasmaColWithMe;
 		// The message is shown only if the defeated fighter's "S_" object still exists on this
 		// client. It appears offset up and to the left of that fighter.
 		if( GameObject.Find("S_"+im) ==null)return;
-		GameObject ShooterObj = GameObject.Find("S_"+im).gameObject;
-		GameObject c = Instantiate(CloudMsgPref, new Vector3 (ShooterObj.transform.position.x-600, ShooterObj.transform.position.y+600, ShooterObj.transform.position.z), CloudMsgPref.transform.rotation);
-		c.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text=MyLoseMsg;
-		c.transform.Find("FromTo").GetComponent<UnityEngine.UI.Text>().text=ShooterObj.transform.Find("Canvas/Ui/name").GetComponent<UnityEngine.UI.Text>().text+" : ";
+		GameObject ShooterObj = GameObject.Find("S_"+im);
+		GameObject CloudMsgObj = Instantiate(CloudMsgPref, new Vector3 (ShooterObj.transform.position.x-600, ShooterObj.transform.position.y+600, ShooterObj.transform.position.z), CloudMsgPref.transform.rotation);
+		CloudMsgObj.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text=MyLoseMsg;
+		CloudMsgObj.transform.Find("FromTo").GetComponent<UnityEngine.UI.Text>().text=ShooterObj.transform.Find("Canvas/Ui/name").GetComponent<UnityEngine.UI.Text>().text+" : ";
 	}
 
 	/// <summary>
@@ -435,10 +432,10 @@ void checkIfplayeralreadyaddedtoplayers_score(){
 	/// message set.
 	/// </summary>
 	void FollowShooter(){
-		GameObject [] players2 = GameObject.FindGameObjectsWithTag ("Player");
-		for(int j=0;j<players2.Length;j++){
-			players2[j].gameObject.GetComponent<Animator>().SetBool("is_player_stand",true);
-			players2[j].gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
+		GameObject [] players = GameObject.FindGameObjectsWithTag ("Player");
+		for(int j=0;j<players.Length;j++){
+			players[j].GetComponent<Animator>().SetBool("is_player_stand",true);
+			players[j].GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
 
 		}
 		
@@ -568,7 +565,7 @@ return Hitme_;
 /// </summary>
 private int CalculateBallsShooterDeserve(float Balls, int Percentage){
  int i=-1;
- i=(int)(((float)Balls/(float)100)*(float)Percentage);
+ i=(int)((Balls/(float)100)*(float)Percentage);
 if(i>100)i=100;
 if(i<0)i=0;
 if(i==-1)return -1;
@@ -589,17 +586,17 @@ return i;
 
 			if(shoot_by>0){
 				//deserves balls
-				HitMe HMSD=ClculateHitFromSpecificPlayer(shoot_by);
-				HMSDM_DomagePercentage = HMSD.DomageMe ;
+				HitMe ShooterHitMe=ClculateHitFromSpecificPlayer(shoot_by);
+				ShooterDomagePercentage = ShooterHitMe.DomageMe ;
 				
 				// DomageMe is the total health this shooter removed, and it is passed as the
 				// percentage. It only matches a true percentage when max health is 100.
-				Deserve = CalculateBallsShooterDeserve(myballs,HMSDM_DomagePercentage);
+				Deserve = CalculateBallsShooterDeserve(myballs,ShooterDomagePercentage);
 
 				if( GameObject.Find("S_" + shoot_by) !=null )
 				{
 					GameObject TargetPlayer =GameObject.Find("S_" + shoot_by);
-					TargetPlayer.GetComponent<Player_>().Call_Target_SendBallsDeserve(myballs,HMSDM_DomagePercentage,Deserve);
+					TargetPlayer.GetComponent<Player_>().Call_Target_SendBallsDeserve(myballs,ShooterDomagePercentage,Deserve);
 
 					TargetPlayer.GetComponent<Player_>().Call_Target_ShowTheShooterMsg(player_id,LoseMsg);
 					
@@ -617,18 +614,18 @@ return i;
 
 
 			
-				GameObject x = Instantiate(ball_pref, new Vector3(this.gameObject.transform.position.x, this.gameObject.transform.position.y, this.gameObject.transform.position.z), ball_pref.transform.rotation);
+				GameObject NewBall = Instantiate(ball_pref, new Vector3(this.gameObject.transform.position.x, this.gameObject.transform.position.y, this.gameObject.transform.position.z), ball_pref.transform.rotation);
 
-				x.name = "B_"+player_id;
+				NewBall.name = "B_"+player_id;
 				if(Deserve>0){
-				x.GetComponent<ball>().Networkball_owner_id = shoot_by;
+				NewBall.GetComponent<ball>().Networkball_owner_id = shoot_by;
 					Deserve--;
 				}else{
-				x.GetComponent<ball>().Networkball_owner_id = -5;
-				x.GetComponent<ball>().CanAnyOneCollectMe=true;
+				NewBall.GetComponent<ball>().Networkball_owner_id = -5;
+				NewBall.GetComponent<ball>().CanAnyOneCollectMe=true;
 				}
-				x.GetComponent<ball>().Networkball_name_id=player_id;
-				NetworkServer.Spawn(x);
+				NewBall.GetComponent<ball>().Networkball_name_id=player_id;
+				NetworkServer.Spawn(NewBall);
 
 			}
 
@@ -650,15 +647,14 @@ return i;
 		if(player_id !=playerwhotakedomage)return;
 		if(is_playerdie)return;
 
-		int domage = DomageAmount;
 
 
 		NetworkLast_shoot_by=shoot_by;
 
 
-		int indexofLastVal = curent_health;
+		int healthBeforeHit = curent_health;
 
-		Networkcurent_health = curent_health - domage;
+		Networkcurent_health = curent_health - DomageAmount;
 		// When health goes below zero, subtracting the value from itself sets it to exactly 0, so
 		// the damage recorded below is capped at the health the fighter had left.
 		if(curent_health<0)Networkcurent_health=Networkcurent_health-Networkcurent_health;
@@ -674,7 +670,7 @@ return i;
 
 		// The damage credited is the health actually lost (previous health minus clamped health),
 		// not DamageAmount. A hit of 50 on a fighter with 30 left adds only 30.
-		PlayersHitMe[CurIndexinPlayersHitMe].DomageMe = PlayersHitMe[CurIndexinPlayersHitMe].DomageMe +(indexofLastVal - curent_health);
+		PlayersHitMe[CurIndexinPlayersHitMe].DomageMe = PlayersHitMe[CurIndexinPlayersHitMe].DomageMe +(healthBeforeHit - curent_health);
 		PlayersHitMe[CurIndexinPlayersHitMe].CountHits = PlayersHitMe[CurIndexinPlayersHitMe].CountHits+1;
 		
 		
@@ -689,7 +685,7 @@ return i;
 				Hitme_.GlobalId =Sd_script.users[CurIndexInstoredatalist].GlobalId;
 				Hitme_.UserGamePlay_Id=shoot_by;
 				Hitme_.CountHits=1;
-				Hitme_.DomageMe=indexofLastVal - curent_health;
+				Hitme_.DomageMe=healthBeforeHit - curent_health;
 		
 		PlayersHitMe.Add(Hitme_);
 
@@ -963,14 +959,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 1u;
-			int num = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_curent_health(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<int>(num, ref curent_health, dirtyBit);
+			SetSyncVar<int>(value, ref curent_health, dirtyBit);
 		}
 	}
 
@@ -984,14 +979,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 2u;
-			int num = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_myballs(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<int>(num, ref myballs, dirtyBit);
+			SetSyncVar<int>(value, ref myballs, dirtyBit);
 		}
 	}
 
@@ -1005,14 +999,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 4u;
-			bool b = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_ActiveDisabledLayer(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<bool>(b, ref ActiveDisabledLayer, dirtyBit);
+			SetSyncVar<bool>(value, ref ActiveDisabledLayer, dirtyBit);
 		}
 	}
 
@@ -1054,14 +1047,13 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		set
 		{
 			uint dirtyBit = 32u;
-			int num = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_sametimecollectedballs(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<int>(num, ref sametimecollectedballs, dirtyBit);
+			SetSyncVar<int>(value, ref sametimecollectedballs, dirtyBit);
 		}
 	}
 
@@ -1342,28 +1334,28 @@ private static int kRpcRpc_StopPlayerAndSHowRebootAlert;
 		}
 		// On a delta, health, balls, layer and combo go through their hooks. Last_shoot_by and
 		// is_playerdie are assigned directly with no hook.
-		int num = (int)reader.ReadPackedUInt32();
-		if ((num & 1) != 0)
+		int dirtyBits = (int)reader.ReadPackedUInt32();
+		if ((dirtyBits & 1) != 0)
 		{
 			on_change_curent_health((int)reader.ReadPackedUInt32());
 		}
-		if ((num & 2) != 0)
+		if ((dirtyBits & 2) != 0)
 		{
 			on_change_myballs((int)reader.ReadPackedUInt32());
 		}
-		if ((num & 4) != 0)
+		if ((dirtyBits & 4) != 0)
 		{
 			on_change_ActiveDisabledLayer(reader.ReadBoolean());
 		}
-		if ((num & 8) != 0)
+		if ((dirtyBits & 8) != 0)
 		{
 			Last_shoot_by = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 0x10) != 0)
+		if ((dirtyBits & 0x10) != 0)
 		{
 			is_playerdie = reader.ReadBoolean();
 		}
-		if ((num & 0x20) != 0)
+		if ((dirtyBits & 0x20) != 0)
 		{
 			on_change_sametimecollectedballs((int)reader.ReadPackedUInt32());
 		}

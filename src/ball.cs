@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 
 public class ball : NetworkBehaviour
@@ -269,7 +268,7 @@ public class ball : NetworkBehaviour
         {
             return;
         }
-        player_owner = GameObject.Find("SaiyanList_cvs/S_" + ball_owner_id).gameObject;
+        player_owner = GameObject.Find("SaiyanList_cvs/S_" + ball_owner_id);
         MoveBallIntoOwner = true;
     }
     void Call_Rpc_ForceBallsTakeserverPos()

@@ -121,7 +121,7 @@ public class bigpank : NetworkBehaviour {
 
         camera_zoom_cs = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<camera_zoom>();
 
-        player = GameObject.FindGameObjectWithTag("Player").gameObject ;
+        player = GameObject.FindGameObjectWithTag("Player") ;
         spawning_cs = player.GetComponent<spawning>();
         PCM_Script = player.GetComponent<playerInit>();
         PC_Script = player.GetComponent<Player_Contoller>();
@@ -177,11 +177,11 @@ public class bigpank : NetworkBehaviour {
             this.gameObject.transform.Find("Canvas/power").GetComponent<Text>().text = string.Empty;
         } else {
             this.gameObject.transform.Find("Canvas/power").GetComponent<Text>().text =
-                string.Empty + StaticFunctions.FormatNumber ((int) bigpank_power);
+                StaticFunctions.FormatNumber (bigpank_power);
         }
 
         if (this.gameObject.transform.localScale.x < 0)
-            this.gameObject.transform.Find("Canvas/power").transform.localScale = new Vector3(-1f, 1f, 1f);
+            this.gameObject.transform.Find("Canvas/power").localScale = new Vector3(-1f, 1f, 1f);
 
 
         if (!MakeSureResetBigpankClassAlreadyDone && this.gameObject.transform.parent != null) {
@@ -383,9 +383,9 @@ public class bigpank : NetworkBehaviour {
                 if (bigpank_scale > 0)
                     bigpank_scale = bigpank_scale * -1 ;
                 
-                    bigpank_scale = bigpank_scale + ((int)bigpank_power * -1) ;
+                    bigpank_scale = bigpank_scale + (bigpank_power * -1) ;
                 } else 
-                    bigpank_scale = bigpank_scale + (int)bigpank_power ;
+                    bigpank_scale = bigpank_scale + bigpank_power ;
 
                 Fbigpank_scaleY = (float)bigpank_scale ;
 
@@ -635,7 +635,7 @@ public class bigpank : NetworkBehaviour {
             Rpc_forcBptakeserverpos(this.transform.position.x);
 
 
-            Rival_Power = col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().kamiha_power;
+            Rival_Power = col.gameObject.transform.parent.parent.GetComponent<kamiha>().kamiha_power;
             // Beam power counts 8 times against a ball. Beam power 10 compares as 80. When the
             // ball is stronger it loses 80/50 = 1 and the beam stops growing. When the beam is
             // stronger it loses 80/10 = 8.
@@ -643,7 +643,7 @@ public class bigpank : NetworkBehaviour {
 
             if (Rival_Power == bigpank_power)
             {
-                col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().ForceDestroyMe_By = this.gameObject.name;
+                col.gameObject.transform.parent.parent.GetComponent<kamiha>().ForceDestroyMe_By = this.gameObject.name;
                 ForceDestroyMe_By = col.gameObject.name;
 
                 RpcShowFumeAfterDestroy();
@@ -651,13 +651,13 @@ public class bigpank : NetworkBehaviour {
 
             if (Rival_Power < bigpank_power){
                 SendMeHowMuchPowerHaveToLose(Rival_Power/50);
-                col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().Stopgrowing = true ;
+                col.gameObject.transform.parent.parent.GetComponent<kamiha>().Stopgrowing = true ;
             }
 
             if (Rival_Power > bigpank_power ) {
 
 
-                col.gameObject.transform.parent.transform.parent.GetComponent<kamiha>().SendMeHowMuchPowerHaveToLose(Rival_Power / 10);
+                col.gameObject.transform.parent.parent.GetComponent<kamiha>().SendMeHowMuchPowerHaveToLose(Rival_Power / 10);
                 bigpank_power = 0;
                 ForceDestroyMe_By = col.gameObject.name;
 
@@ -779,31 +779,31 @@ public class bigpank : NetworkBehaviour {
 
     private void _DestroyBigpankEffect(int destroyedBy_id, int destroyedBy_object, bool is_empty){
 
-        string small_bigpank_id = string.Empty ;
-        string FatherObject_name = string.Empty ;
+        string destroyed_by_game_object_name = string.Empty ;
+        string list_name = string.Empty ;
 
         // Any real hitter turns the ball onto layer 17 after the hit delay, so that it stops
         // hitting anything.
         if (destroyedBy_object > 0) { //0 : nothing , 1:plasma , 2:big pank , 3:kami ha .. , 4 : saiyan attack
             
             if (destroyedBy_object == 4) {
-                small_bigpank_id = "S_" + destroyedBy_id ;
-                FatherObject_name = "SaiyanList_cvs/";
+                destroyed_by_game_object_name = "S_" + destroyedBy_id ;
+                list_name = "SaiyanList_cvs/";
             }
             
 
             if (destroyedBy_object == 1) {
-                small_bigpank_id = "p_" + destroyedBy_id ;
-                FatherObject_name = "PlasmaList_cvs/";
+                destroyed_by_game_object_name = "p_" + destroyedBy_id ;
+                list_name = "PlasmaList_cvs/";
             }
 
             if (destroyedBy_object == 2) {
-                small_bigpank_id = "b_" + destroyedBy_id ;
-                FatherObject_name = "BigpankList_cvs/";
+                destroyed_by_game_object_name = "b_" + destroyedBy_id ;
+                list_name = "BigpankList_cvs/";
             }
 
             if (destroyedBy_object == 3) {
-                small_bigpank_id = "k_" + destroyedBy_id ;
+                destroyed_by_game_object_name = "k_" + destroyedBy_id ;
             }
 
             Invoke("DisableThisObject", WhenBpexplosedCanHitDelay);
@@ -812,15 +812,15 @@ public class bigpank : NetworkBehaviour {
 
         // When a Saiyan attack hits, the ball freezes, is marked unreleased so ShootBigPank stops
         // pushing it, and slides to the attacker's x position.
-        if (GameObject.Find(small_bigpank_id) != null)
-        if (small_bigpank_id.Contains("S_")){
+        if (GameObject.Find(destroyed_by_game_object_name) != null)
+        if (destroyed_by_game_object_name.Contains("S_")){
             this.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
 
             is_released = false;
             this.GetComponent< Rigidbody2D >().velocity = new Vector2(0f, 0f);
 
             MoveToColPosition = true ;
-            MoveToColPosition_tergetPos = new Vector3( GameObject.Find(FatherObject_name + small_bigpank_id).transform.position.x , this.gameObject.transform.position.y , 1);
+            MoveToColPosition_tergetPos = new Vector3( GameObject.Find(list_name + destroyed_by_game_object_name).transform.position.x , this.gameObject.transform.position.y , 1);
         }
 
 

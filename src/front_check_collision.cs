@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using UnityEngine.Networking;
 
 /// <summary>
@@ -61,7 +59,7 @@ public class front_check_collision : NetworkBehaviour
         GameSettings_Cs = GameObject.Find("data_provider").GetComponent<GameSettings>();
 
         //player root
-        playerroot = this.gameObject.transform.parent.transform.parent.gameObject;
+        playerroot = this.gameObject.transform.parent.parent.gameObject;
         MyX_Attackob = playerroot.transform.Find("Canvas/X_Attack").gameObject;
         //player cs
         player_cs = playerroot.GetComponent<Player_>();
@@ -70,7 +68,7 @@ public class front_check_collision : NetworkBehaviour
         //player Animator
         player_anim = playerroot.GetComponent<Animator>();
         //main camera
-        MainCamera = GameObject.FindGameObjectWithTag("MainCamera").gameObject;
+        MainCamera = GameObject.FindGameObjectWithTag("MainCamera");
         camerafollow_cs = MainCamera.GetComponent<camerafollow>();
 
 
@@ -116,7 +114,7 @@ public class front_check_collision : NetworkBehaviour
             if(GameObject.Find(hit_by_kamiha) != null)
             {
                 // A factor of 0.5 per second gives a slow pull toward the beam head.
-                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hit_by_kamiha).transform.Find("Canvas/kami_head").transform.position, 0.5f * Time.deltaTime);
+                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hit_by_kamiha).transform.Find("Canvas/kami_head").position, 0.5f * Time.deltaTime);
             }
         }
 
@@ -126,7 +124,7 @@ public class front_check_collision : NetworkBehaviour
             {
                 // A factor of 10 per second pulls the player almost onto the hit point within a
                 // few frames.
-                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hitXAttack_byName).transform.Find("Canvas/X_Attack/hitedplayerPos").transform.position, 10 * Time.deltaTime);
+                playerroot.transform.position = Vector3.Lerp(playerroot.transform.position, GameObject.Find(hitXAttack_byName).transform.Find("Canvas/X_Attack/hitedplayerPos").position, 10 * Time.deltaTime);
             }
         }
 
@@ -313,24 +311,24 @@ public class front_check_collision : NetworkBehaviour
                 //prepare domage
 
                 //1-by
-                int intTestedPlayerName1 = -1;
+                int victim_id = -1;
                 // A failed parse leaves 0, and a negative parse result is also clamped to 0.
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlasmaName = -1;
-                int.TryParse(col.gameObject.name.Replace("p_", string.Empty).Replace("_charging", string.Empty), out intTestedPlasmaName);
-                if (intTestedPlasmaName < 0)
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.name.Replace("p_", string.Empty).Replace("_charging", string.Empty), out attacker_id);
+                if (attacker_id < 0)
                 {
-                    intTestedPlasmaName = 0;
+                    attacker_id = 0;
                 }
 
                 // The attacker's id goes before the victim's id.
-                player_cs.Takedomage(direction, intTestedPlasmaName, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
             }
 
@@ -376,23 +374,23 @@ public class front_check_collision : NetworkBehaviour
                 //prepare domage
 
                 //1-by
-                int intTestedPlayerName1 = -1;
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int victim_id = -1;
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlayerName2 = -1;
-                int.TryParse(col.gameObject.name.Replace("b_", string.Empty).Replace("_Destroyed", string.Empty).Replace("_charging", string.Empty), out intTestedPlayerName2);
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.name.Replace("b_", string.Empty).Replace("_Destroyed", string.Empty).Replace("_charging", string.Empty), out attacker_id);
                 // This check clamps 0 as well as negatives, unlike the other id checks.
-                if (intTestedPlayerName2 <= 0)
+                if (attacker_id <= 0)
                 {
-                    intTestedPlayerName2 = 0;
+                    attacker_id = 0;
                 }
 
-                player_cs.Takedomage(direction, intTestedPlayerName2, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
             }
 
@@ -483,23 +481,23 @@ public class front_check_collision : NetworkBehaviour
 
                 //prepare domage
                 //1-by
-                int intTestedPlayerName1 = -1;
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int victim_id = -1;
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlasmaName = -1;
-                int.TryParse(col.gameObject.transform.parent.parent.name.Replace("k_", string.Empty), out intTestedPlasmaName);
-                if (intTestedPlasmaName < 1)
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.transform.parent.parent.name.Replace("k_", string.Empty), out attacker_id);
+                if (attacker_id < 1)
                 {
-                    intTestedPlasmaName = 0;
+                    attacker_id = 0;
                 }
 
                 //to make only once in some time for kami..
-                player_cs.Takedomage(direction, intTestedPlasmaName, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
                 //to make only once in some time for kami..
                 nextTimeToCountkimhaDomage = float.Parse((Time.time + CountkimhaDomageEach).ToString("0.00"));
@@ -609,7 +607,7 @@ public class front_check_collision : NetworkBehaviour
             PlayerHitbyXAttack = true;
             // The attacker root is two levels above the X_Attack object and is the pull target in
             // Update.
-            hitXAttack_byName = col.gameObject.transform.parent.transform.parent.name;
+            hitXAttack_byName = col.gameObject.transform.parent.parent.name;
 
             player_hit(direction);
 
@@ -635,23 +633,23 @@ public class front_check_collision : NetworkBehaviour
                 //prepare domage
 
                 //1-by
-                int intTestedPlayerName1 = -1;
-                int.TryParse(playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName1);
-                if (intTestedPlayerName1 < 0)
+                int victim_id = -1;
+                int.TryParse(playerroot.name.Replace("S_", string.Empty), out victim_id);
+                if (victim_id < 0)
                 {
-                    intTestedPlayerName1 = 0;
+                    victim_id = 0;
                 }
 
                 //1-to
-                int intTestedPlayerName2 = -1;
-                int.TryParse(col.gameObject.GetComponent<X_Attack>().playerroot.name.Replace("S_", string.Empty), out intTestedPlayerName2);
-                if (intTestedPlayerName2 < 0)
+                int attacker_id = -1;
+                int.TryParse(col.gameObject.GetComponent<X_Attack>().playerroot.name.Replace("S_", string.Empty), out attacker_id);
+                if (attacker_id < 0)
                 {
-                    intTestedPlayerName2 = 0;
+                    attacker_id = 0;
                 }
 
 
-                player_cs.Takedomage(direction, intTestedPlayerName2, intTestedPlayerName1, domage_amount, rivalSuper);
+                player_cs.Takedomage(direction, attacker_id, victim_id, domage_amount, rivalSuper);
 
             }
 

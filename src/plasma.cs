@@ -116,10 +116,10 @@ public class plasma : NetworkBehaviour {
 		is_bigpank_ColWithWeakPower_TargetScale_y_minValue = 10f;
 
 		camera_zoom_cs = GameObject.FindGameObjectWithTag ("MainCamera").GetComponent<camera_zoom> ();
-		player = GameObject.FindGameObjectWithTag ("Player").gameObject;
+		player = GameObject.FindGameObjectWithTag ("Player");
 		spawning_cs = player.GetComponent<spawning> ();
-		PCM_Script = player.gameObject.GetComponent<playerInit> ();
-		PC_Script = player.gameObject.GetComponent<Player_Contoller>();
+		PCM_Script = player.GetComponent<playerInit> ();
+		PC_Script = player.GetComponent<Player_Contoller>();
 		if (isClient) {
 			gameObject.name = "no_name";
 		}
@@ -176,12 +176,12 @@ public class plasma : NetworkBehaviour {
 		if (!gameObject.name.Contains ("_charging") && plasma_power < 1) {
 			this.gameObject.transform.Find ("Canvas/power").GetComponent<Text> ().text = string.Empty;
 		} else {
-			this.gameObject.transform.Find ("Canvas/power").GetComponent<Text> ().text = string.Empty + StaticFunctions.FormatNumber (plasma_power);
+			this.gameObject.transform.Find ("Canvas/power").GetComponent<Text> ().text = StaticFunctions.FormatNumber (plasma_power);
 		}
 		
 		
 		if (gameObject.transform.localScale.x < 0f) {
-			this.gameObject.transform.Find ("Canvas/power").transform.localScale = new Vector3 (-1.0f, 1.0f, 1.0f);
+			this.gameObject.transform.Find ("Canvas/power").localScale = new Vector3 (-1.0f, 1.0f, 1.0f);
 		}
 		
 		
