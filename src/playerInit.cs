@@ -1191,16 +1191,16 @@ public class playerInit : NetworkBehaviour
             PlanetID = (int)reader.ReadPackedUInt32();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             MyPlayerId = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 2) != 0)
+        if ((dirtyBits & 2) != 0)
         {
             IsNewPlayer = reader.ReadBoolean();
         }
-        if ((num & 4) != 0)
+        if ((dirtyBits & 4) != 0)
         {
             PlanetID = (int)reader.ReadPackedUInt32();
         }

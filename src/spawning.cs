@@ -764,14 +764,13 @@ bool[] AttackBtnDown = new bool[6];
 		set
 		{
 			uint dirtyBit = 128u;
-			int num = value;
 			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
 			{
 				base.syncVarHookGuard = true;
 				on_change_SuPer(value);
 				base.syncVarHookGuard = false;
 			}
-			SetSyncVar<int>(num, ref SuPer, dirtyBit);
+			SetSyncVar<int>(value, ref SuPer, dirtyBit);
 		}
 	}
 
@@ -1251,44 +1250,44 @@ bool[] AttackBtnDown = new bool[6];
 			return;
 		}
 		// On a delta, SuPer goes through its hook; the other fields are assigned directly.
-		int num = (int)reader.ReadPackedUInt32();
-		if ((num & 1) != 0)
+		int dirtyBits = (int)reader.ReadPackedUInt32();
+		if ((dirtyBits & 1) != 0)
 		{
 			GlobalId = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 2) != 0)
+		if ((dirtyBits & 2) != 0)
 		{
 			InitEnergy = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 4) != 0)
+		if ((dirtyBits & 4) != 0)
 		{
 			Energy = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 8) != 0)
+		if ((dirtyBits & 8) != 0)
 		{
 			LoadedPower = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 0x10) != 0)
+		if ((dirtyBits & 0x10) != 0)
 		{
 			LoadedPowerMaxBar = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 0x20) != 0)
+		if ((dirtyBits & 0x20) != 0)
 		{
 			PlayerIsReady = reader.ReadBoolean();
 		}
-		if ((num & 0x40) != 0)
+		if ((dirtyBits & 0x40) != 0)
 		{
 			can_attack = reader.ReadBoolean();
 		}
-		if ((num & 0x80) != 0)
+		if ((dirtyBits & 0x80) != 0)
 		{
 			on_change_SuPer((int)reader.ReadPackedUInt32());
 		}
-		if ((num & 0x100) != 0)
+		if ((dirtyBits & 0x100) != 0)
 		{
 			charged_for = (int)reader.ReadPackedUInt32();
 		}
-		if ((num & 0x200) != 0)
+		if ((dirtyBits & 0x200) != 0)
 		{
 			Power_Charge = (int)reader.ReadPackedUInt32();
 		}
