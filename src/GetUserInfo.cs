@@ -79,7 +79,7 @@ public class GetUserInfo : MonoBehaviour {
             // resets after six dots, and polling repeats every 0.5 seconds.
             else if (cu_get.data.Contains("UserProcessing")) {
                 GameObject.Find("Canvas_3/ServerStillprocessingClientDataPanel").transform.localScale = new Vector3(1, 1, 1);
-                GameObject UiText = GameObject.Find("Canvas_3/LoadingPanel/Text").gameObject;
+                GameObject UiText = GameObject.Find("Canvas_3/LoadingPanel/Text");
                 if (UiText.GetComponent<Text>().text.Contains("......")) {
                     UiText.GetComponent<Text>().text = "Please Wait...";
                 }
@@ -155,7 +155,7 @@ public class GetUserInfo : MonoBehaviour {
         // The player object may have left while the request was pending; the reply is then
         // dropped.
         if(GameObject.Find("SaiyanList_cvs/S_" + a_id) != null) {
-            GameObject UserGo_onplanet = GameObject.Find("SaiyanList_cvs/S_" + a_id).gameObject; 
+            GameObject UserGo_onplanet = GameObject.Find("SaiyanList_cvs/S_" + a_id); 
             if (string.IsNullOrEmpty(cu_get.error)) {
                 UserServerData UserData = JsonUtility.FromJson<UserServerData>(cu_get.data);
 

@@ -38,7 +38,7 @@ public class Planet : MonoBehaviour {
         RootServerDir = ConnectionInfo.RootServerDir;
         PlanetPanel = transform.Find("PlanetPanel").gameObject;
         //PlanetsCoverPanel
-        PlanetsCoverPanel =GameObject.FindGameObjectWithTag("PlanetsCoverPanel").gameObject;
+        PlanetsCoverPanel =GameObject.FindGameObjectWithTag("PlanetsCoverPanel");
         PlanetsCoverTextDefault = new Color32(0, 246, 238, 255);
         PlanetsCoverTextDeny = new Color32(255, 53, 39, 255);
         PlanetsCoverTextAllow = new Color32(109, 255, 110, 255);
@@ -79,8 +79,8 @@ public class Planet : MonoBehaviour {
     {
         PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextDefault;
         PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Checking Player and Planet...";
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Cancel";
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(1, 1, 1);
+        PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Cancel";
+        PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(1, 1, 1);
         PlanetsCoverPanel.transform.localScale = new Vector3(1, 1, 1);
 
 
@@ -108,7 +108,7 @@ public class Planet : MonoBehaviour {
                     if (string.IsNullOrEmpty(cu_get_list.IpAdress))
                     {
                         PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Player still There but we couldn't connect to planet !";
-                        PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                        PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                        
                     }
                     else
@@ -129,7 +129,7 @@ public class Planet : MonoBehaviour {
                         }else
                         {
                             PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "invalide Port !";
-                            PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                            PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                         }
                         
                     }
@@ -139,14 +139,14 @@ public class Planet : MonoBehaviour {
                 else
                 {
                     PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Player Leave the Planet .";
-                    PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                    PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                 }
 
             }
             else
             {
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "error !";
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
             }
         }
         else
@@ -171,8 +171,8 @@ public class Planet : MonoBehaviour {
             PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "checking planet..";
         }
         
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Cancel";
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(1, 1, 1);
+        PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Cancel";
+        PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(1, 1, 1);
         PlanetsCoverPanel.transform.localScale = new Vector3(1, 1, 1);
 
         string jsonNickName=string.Empty;
@@ -241,14 +241,14 @@ public class Planet : MonoBehaviour {
         yield return cu_get;
         if (string.IsNullOrEmpty(cu_get.error))
         {
-            PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(1, 1, 1);
+            PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(1, 1, 1);
             if (cu_get.data.Contains("NoPlanet"))
             {
                 //no planet
                 GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(0, 0, 1);
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "No Planet ! Please try again ";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextDeny;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
 
             }
             // A random-planet reply carries the chosen address; it overwrites the stored target
@@ -263,7 +263,7 @@ public class Planet : MonoBehaviour {
                 //random planet
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "connecting to random planet..";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextAllow;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Stop";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Stop";
                 JoinPlayerToPlanet();
             }
             // "Allow" joins with the address already stored by the caller.
@@ -272,7 +272,7 @@ public class Planet : MonoBehaviour {
                 //join the planet
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "connecting to planet..";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextAllow;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Stop";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Stop";
                 JoinPlayerToPlanet();
             }
             if (cu_get.data.Contains("Deny"))
@@ -280,7 +280,7 @@ public class Planet : MonoBehaviour {
                 GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(0, 0, 1);
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Players limit reached,please select another planet.";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextDeny;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                 DenyPlayerToPlanet();
             }
         }

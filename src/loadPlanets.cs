@@ -209,7 +209,7 @@ public class loadPlanets : MonoBehaviour
     {
         if (level == 1)
         {
-            ShowAlertOb = GameObject.Find("Canvas_3/ShowAlert").gameObject;
+            ShowAlertOb = GameObject.Find("Canvas_3/ShowAlert");
             MaxPlanetsLoad = 1000;
             RootServerDir = ConnectionInfo.RootServerDir;
         }

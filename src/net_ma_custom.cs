@@ -73,12 +73,12 @@ public class net_ma_custom : NetworkManager
         IsCanStart = GameObject.Find("Play").GetComponent<Toggle>();
         InputName = GameObject.FindGameObjectWithTag("InputFieldNickName").GetComponent<InputField>();
 
-        Hidden_Panel_debug = GameObject.Find("Canvas_2/Hidden_Panel_debug").gameObject;
+        Hidden_Panel_debug = GameObject.Find("Canvas_2/Hidden_Panel_debug");
         InputIpAdress = GameObject.Find("Canvas_2/Hidden_Panel_debug/InputIpAdress").GetComponent<InputField>();
         InputPort = GameObject.Find("Canvas_2/Hidden_Panel_debug/InputPort").GetComponent<InputField>();
 
         manager = gameObject.GetComponent<NetworkManager>();
-        MsgPanelTargetPos = GameObject.Find("MsgPanelTargetPos").gameObject;
+        MsgPanelTargetPos = GameObject.Find("MsgPanelTargetPos");
         StoreDataForLocalPlayerCs = GameObject.Find("data_provider").GetComponent<StoreDataForLocalPlayer>();
         Sd_script = GameObject.Find("data_provider").GetComponent<StoreDataServerSide>();
         MsgpanelTargetPosffectspeed = 6f;
@@ -506,11 +506,11 @@ public class net_ma_custom : NetworkManager
         {
             return;
         }
-        if (DisconnectedPlayer.gameObject.name.Contains("S_") == false) { return; }
+        if (DisconnectedPlayer.name.Contains("S_") == false) { return; }
 
 
         //ok this player is real uninit  disconnected 
-        string DisconnectedPlayerIdStr = DisconnectedPlayer.gameObject.name.Replace("S_", string.Empty);
+        string DisconnectedPlayerIdStr = DisconnectedPlayer.name.Replace("S_", string.Empty);
         int DisconnectedPlayerId = 0;
         int.TryParse(DisconnectedPlayerIdStr, out DisconnectedPlayerId);
         if (DisconnectedPlayerId > 0)
@@ -724,9 +724,9 @@ public class net_ma_custom : NetworkManager
         for (int i = 0; i < Players.Length; i++)
         {
             Player_ C_Pl_Npool = Players[i].GetComponent<Player_>();
-            if (Players[i].gameObject.GetComponent<NetworkIdentity>() != null)
+            if (Players[i].GetComponent<NetworkIdentity>() != null)
             {
-                if (Players[i].gameObject.GetComponent<NetworkIdentity>().connectionToClient.isConnected)
+                if (Players[i].GetComponent<NetworkIdentity>().connectionToClient.isConnected)
                 {
                     C_Pl_Npool.CallRpc_StopPlayerAndSHowRebootAlert();
 

@@ -132,7 +132,7 @@ public class playerInit : NetworkBehaviour
         DefaultScal= 100f;
         sp_cs = this.gameObject.GetComponent<spawning>();
         Detect_devices_Cs = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Detect_devices>();
-        ground_area_box = GameObject.Find("stage_Canvas/ground_area_box").gameObject;
+        ground_area_box = GameObject.Find("stage_Canvas/ground_area_box");
         // The player object is parented under the object tagged SaiyanList_cvs.
         this.transform.parent = GameObject.FindGameObjectWithTag("SaiyanList_cvs").transform;
 
@@ -155,7 +155,7 @@ public class playerInit : NetworkBehaviour
             net_ma_custom_Cs = GameObject.Find("networkmanager").GetComponent<net_ma_custom>();
 
             GetUserInfo_Cs = GameObject.Find("data_provider").GetComponent<GetUserInfo>();
-        NetSpeeedChrono = GameObject.Find("Canvas/NetSpeeedChrono").gameObject;
+        NetSpeeedChrono = GameObject.Find("Canvas/NetSpeeedChrono");
         netAlert = NetSpeeedChrono.transform.Find("netAlert").gameObject;
         ControllersAnim = GameObject.Find("Canvas/Controllers").GetComponent<Animator>();
         netAlertAnimator = netAlert.GetComponent<Animator>();
@@ -169,7 +169,7 @@ public class playerInit : NetworkBehaviour
         // Remote players that the server already reports as not new lose the "New" label and
         // highlight at once. Only new players wait for RemoveNewPlayerAfterDelay.
         if (isClient && !isLocalPlayer && !IsNewPlayer) {
-            transform.Find("Canvas/Ui/name/New").transform.localScale = new Vector3(0, 0, 0);
+            transform.Find("Canvas/Ui/name/New").localScale = new Vector3(0, 0, 0);
             RemoveNewPlayerHighLight();
         }
         
@@ -216,7 +216,7 @@ public class playerInit : NetworkBehaviour
     {
         RemoveNewPlayerHighLight();
         this.gameObject.layer = 14;
-        transform.Find("Canvas/Ui/name/New").transform.localScale = new Vector3(0, 0, 0);
+        transform.Find("Canvas/Ui/name/New").localScale = new Vector3(0, 0, 0);
         if (this.isServer) {
             this.NetworkIsNewPlayer = false;
             CallRpc_RemoveNewPlayerAfterDelay();
@@ -227,7 +227,7 @@ public class playerInit : NetworkBehaviour
     void Rpc_RemoveNewPlayerAfterDelay()
     {
         this.gameObject.layer = 14;
-        transform.Find("Canvas/Ui/name/New").transform.localScale = new Vector3(0, 0, 0);
+        transform.Find("Canvas/Ui/name/New").localScale = new Vector3(0, 0, 0);
         RemoveNewPlayerHighLight();
     }
     void Call__SendInfoToSpecificClient()
@@ -506,7 +506,7 @@ public class playerInit : NetworkBehaviour
             GetRevengeFromGamePlayId = storedataCs.get_userPlayIdByGloblId(RevengeFromPlayerGlobalId);
             if (GetRevengeFromGamePlayId > 0 && GameObject.Find("S_" + GetRevengeFromGamePlayId) != null)
             {
-                GameObject RevengeFromPlayer = GameObject.Find("S_" + GetRevengeFromGamePlayId).gameObject;
+                GameObject RevengeFromPlayer = GameObject.Find("S_" + GetRevengeFromGamePlayId);
                 // Range(int, int) excludes its upper bound. The distance comes from an entry at
                 // index 2 or above, and it is multiplied by entry 0 or entry 1. The array
                 // therefore needs at least three entries.
@@ -679,9 +679,9 @@ public class playerInit : NetworkBehaviour
         // suffixes.
         gameObject.name = "S_"+P_id;
         // After the first rename, "Canvas/front" and the other old child names no longer exist.
-        transform.transform.Find("Canvas/front").name = "front_" + P_id;
-        transform.transform.Find("Canvas/back").name = "back_" + P_id;
-        transform.transform.Find("Canvas/listning").name = "listning_" + P_id;
+        transform.Find("Canvas/front").name = "front_" + P_id;
+        transform.Find("Canvas/back").name = "back_" + P_id;
+        transform.Find("Canvas/listning").name = "listning_" + P_id;
         if (isLocalPlayer) {
             CallCmd_AskServerStartPingTesting(P_id);
             GameObject.Find("data_provider").GetComponent<StoreDataForLocalPlayer>().LocalPlayerId = P_id;
