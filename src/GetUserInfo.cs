@@ -83,7 +83,7 @@ public class GetUserInfo : MonoBehaviour {
                 if (UiText.GetComponent<Text>().text.Contains("......")) {
                     UiText.GetComponent<Text>().text = "Please Wait...";
                 }
-                UiText.GetComponent<Text>().text = string.Empty + UiText.GetComponent<Text>().text + ".";
+                UiText.GetComponent<Text>().text = UiText.GetComponent<Text>().text + ".";
                 GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(1, 1, 1);
                 StoreDataForLocalPlayerCs.ServerStillprocessingMyDate = true;
                 Invoke("InvokeReloadUserDataForClient", 0.5f);

@@ -172,7 +172,7 @@ public class loadPlanets : MonoBehaviour
             MyPlanet.transform.Find("PlanetPanel/PlayersText").GetComponent<Text>().text = string.Empty + PlanetInfo.Players;
 
             if (PlanetInfo.power < 0) { PlanetInfo.power = 0; }
-            MyPlanet.transform.Find("PlanetPanel/PowerText").GetComponent<Text>().text = string.Empty + StaticFunctions.FormatNumber(PlanetInfo.power);
+            MyPlanet.transform.Find("PlanetPanel/PowerText").GetComponent<Text>().text = StaticFunctions.FormatNumber(PlanetInfo.power);
 
             if (PlanetInfo.balls < 0) { PlanetInfo.balls = 0; }
             MyPlanet.transform.Find("PlanetPanel/BallsText").GetComponent<Text>().text = string.Empty + PlanetInfo.balls;

@@ -220,7 +220,7 @@ public class net_ma_custom : NetworkManager
     void SetNickName()
     {
         NickName = InputName.text;
-        StoreDataForLocalPlayerCs.NickName = string.Empty + NickName;
+        StoreDataForLocalPlayerCs.NickName = NickName;
 
         PlayerPrefs.SetString(UserGamePlay_Id + "_NickName", NickName);
         PlayerPrefs.Save();
@@ -338,7 +338,7 @@ public class net_ma_custom : NetworkManager
             if (cu_get.data.Contains("AllPortbussy"))
             {
                 HoldOnPanel.transform.Find("LoadingPlanetsText").GetComponent<Text>().text = "All Ports bussy";
-                Sd_script.StoreLog(string.Empty + name, "GetPort", "All Ports are bussy for Ip(" + GetIpAdress().Replace("\n", string.Empty).Replace("\r", string.Empty) + ")");
+                Sd_script.StoreLog(name, "GetPort", "All Ports are bussy for Ip(" + GetIpAdress().Replace("\n", string.Empty).Replace("\r", string.Empty) + ")");
                 //QuitApp
                 ForceQuitApp();
                 yield break;
@@ -357,7 +357,7 @@ public class net_ma_custom : NetworkManager
             }
             else
             {
-                Sd_script.StoreLog(string.Empty + name, "GetPort", "Invalide port return from server");
+                Sd_script.StoreLog(name, "GetPort", "Invalide port return from server");
                 HoldOnPanel.transform.Find("LoadingPlanetsText").GetComponent<Text>().text = "Invalide port return from server";
                 //show error msg invalide port return from server
                 ForceQuitApp();
@@ -370,7 +370,7 @@ public class net_ma_custom : NetworkManager
         }
         else
         {
-            Sd_script.StoreLog(string.Empty + name, "GetPort", " Fail connect to server");
+            Sd_script.StoreLog(name, "GetPort", " Fail connect to server");
             HoldOnPanel.transform.Find("LoadingPlanetsText").GetComponent<Text>().text = "Fail connect to server";
             ForceQuitApp();
         }
@@ -463,7 +463,7 @@ public class net_ma_custom : NetworkManager
             if (!int.TryParse(cu_get.data, out PlanetID))
             {
                 PlanetID = -2;
-                Sd_script.StoreLog(string.Empty + name, "AddThisPlantToAvailabePlanets (if IsNullOrEmpty)", " PlanetID not set");
+                Sd_script.StoreLog(name, "AddThisPlantToAvailabePlanets (if IsNullOrEmpty)", " PlanetID not set");
             }
 
 
@@ -471,7 +471,7 @@ public class net_ma_custom : NetworkManager
         else
         {
             PlanetID = -2;
-            Sd_script.StoreLog(string.Empty + name, "AddThisPlantToAvailabePlanets (else IsNullOrEmpty)", " PlanetID not set");
+            Sd_script.StoreLog(name, "AddThisPlantToAvailabePlanets (else IsNullOrEmpty)", " PlanetID not set");
         }
     }
 
