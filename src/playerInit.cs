@@ -444,7 +444,7 @@ public class playerInit : NetworkBehaviour
     #region User info
 
     [Command]
-    void Cmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserGamePlay_Id,string Serial,int RFGlobalId, int RFGamePlayId) 
+    void Cmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserId,string Serial,int RFGlobalId, int RFGamePlayId) 
     {
         
         
@@ -454,7 +454,7 @@ public class playerInit : NetworkBehaviour
             return;
         RevengeFromPlayerGlobalId = RFGlobalId;
         GetRevengeFromGamePlayId = RFGamePlayId;
-        GetUserInfo_Cs.GetUserData(a_id, UserGamePlay_Id,Serial,PlanetID);
+        GetUserInfo_Cs.GetUserData(a_id, UserId,Serial,PlanetID);
         
     }
 
@@ -906,7 +906,7 @@ public class playerInit : NetworkBehaviour
         ((playerInit)obj).Cmd_SendMeMyInfo((int)reader.ReadPackedUInt32());
     }
 
-    public void CallCmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserGamePlay_Id, string Serial, int RFGlobalId, int RFGamePlayId)
+    public void CallCmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserId, string Serial, int RFGlobalId, int RFGamePlayId)
     {
         if (!NetworkClient.active)
         {
@@ -917,7 +917,7 @@ public class playerInit : NetworkBehaviour
         // On a host the command runs directly, without being serialized.
         if (isServer)
         {
-            Cmd_TakeAuthenticationAndLoadMyInfo(a_id, UserGamePlay_Id, Serial, RFGlobalId, RFGamePlayId);
+            Cmd_TakeAuthenticationAndLoadMyInfo(a_id, UserId, Serial, RFGlobalId, RFGamePlayId);
             return;
         }
 
@@ -933,7 +933,7 @@ public class playerInit : NetworkBehaviour
         // The argument order and types must match the reads in
         // InvokeCmdCmd_TakeAuthenticationAndLoadMyInfo.
         networkWriter.WritePackedUInt32((uint)a_id);
-        networkWriter.Write(UserGamePlay_Id);
+        networkWriter.Write(UserId);
         networkWriter.Write(Serial);
         networkWriter.WritePackedUInt32((uint)RFGlobalId);
         networkWriter.WritePackedUInt32((uint)RFGamePlayId);
