@@ -243,9 +243,9 @@ public class playerInit : NetworkBehaviour
    
      private void OnReceiveResponseServertestPing(NetworkMessage ResponseServertestPing_)
      {
-         var SMMsg = ResponseServertestPing_.ReadMessage<ResponseServertestPing>();
+         var Response = ResponseServertestPing_.ReadMessage<ResponseServertestPing>();
          playerInit Sender = ResponseServertestPing_.conn.playerControllers[0].gameObject.GetComponent<playerInit>();
-         if (Sender.MyPlayerId != SMMsg.MyId)
+         if (Sender.MyPlayerId != Response.MyId)
              return;
 
          // The arrival time minus the send time gives the round trip in seconds. For example,
@@ -270,8 +270,8 @@ public class playerInit : NetworkBehaviour
         if (!isLocalPlayer) return;
 
 
-        var SMMsg = new ResponseServertestPing();
-        SMMsg.MyId = this.MyPlayerId;
+        var Response = new ResponseServertestPing();
+        Response.MyId = this.MyPlayerId;
 
         var MsgSerializeInstance = InitMsgFromServer.ReadMessage<MsgPingClientWithItsPingSpeed>();
 
@@ -313,7 +313,7 @@ public class playerInit : NetworkBehaviour
 
        // This replies with this player's id. The server's handler ignores a reply whose id is not
        // the sending connection's player's MyPlayerId.
-       UnityEngine.Networking.NetworkManager.singleton.client.Send(ResponseServertestPingMsg, SMMsg);
+       UnityEngine.Networking.NetworkManager.singleton.client.Send(ResponseServertestPingMsg, Response);
     }
 
 
@@ -325,13 +325,12 @@ public class playerInit : NetworkBehaviour
     public void ToldServerIwillDisconnect()
     {
         
-        var SMMsg = new AskServerDisconnectMe();
-        UnityEngine.Networking.NetworkManager.singleton.client.Send(AskServerDisconMeMsg, SMMsg);
+        UnityEngine.Networking.NetworkManager.singleton.client.Send(AskServerDisconMeMsg, new AskServerDisconnectMe());
     }
 
     private void OnReceiveAskServerDisconMeMsg(NetworkMessage InitMsgFromClient)
     {
-        var SMMsg = InitMsgFromClient.ReadMessage<AskServerDisconnectMe>();
+        var Request = InitMsgFromClient.ReadMessage<AskServerDisconnectMe>();
         net_ma_custom_Cs.ProcessPlayerInfoBeforeHisDisconnect(InitMsgFromClient.conn.playerControllers[0].gameObject.GetComponent<playerInit>().MyPlayerId);
     }
 
@@ -775,8 +774,8 @@ public class playerInit : NetworkBehaviour
 
 
     public void _SendInfoToSpecificClient(NetworkConnection target) {
-        var SMMsg = new MsgPingClientWithItsPingSpeed();
-        SMMsg.PingVal =this.PingVal;
+        var PingMsg = new MsgPingClientWithItsPingSpeed();
+        PingMsg.PingVal =this.PingVal;
         
 
         // Nothing is sent without a live connection id. The hosting player may have no remote
@@ -784,7 +783,7 @@ public class playerInit : NetworkBehaviour
         if (target == null)
             return;
          if (target.connectionId > -1)
-              NetworkServer.SendToClient(target.connectionId, playerInit_MsgType.Mtype, SMMsg);
+              NetworkServer.SendToClient(target.connectionId, playerInit_MsgType.Mtype, PingMsg);
 
     }
    
