@@ -703,10 +703,10 @@ public class net_ma_custom : NetworkManager
 
             if (cu_get.data.Contains("Close"))
             {
-                LogOutCommand Current_ = JsonUtility.FromJson<LogOutCommand>(cu_get.data);
-                if (Current_.Close > 0 && !IsInvoking("ProcessDataAndQuitHostAppliaction"))
+                LogOutCommand Command = JsonUtility.FromJson<LogOutCommand>(cu_get.data);
+                if (Command.Close > 0 && !IsInvoking("ProcessDataAndQuitHostAppliaction"))
                 {
-                    Invoke("ProcessDataAndQuitHostAppliaction", Current_.CloseAfterDelay);
+                    Invoke("ProcessDataAndQuitHostAppliaction", Command.CloseAfterDelay);
 
                 }
 
@@ -723,15 +723,15 @@ public class net_ma_custom : NetworkManager
         GameObject[] Players = GameObject.FindGameObjectsWithTag("Player");
         for (int i = 0; i < Players.Length; i++)
         {
-            Player_ C_Pl_Npool = Players[i].GetComponent<Player_>();
+            Player_ Player_Cs = Players[i].GetComponent<Player_>();
             if (Players[i].GetComponent<NetworkIdentity>() != null)
             {
                 if (Players[i].GetComponent<NetworkIdentity>().connectionToClient.isConnected)
                 {
-                    C_Pl_Npool.CallRpc_StopPlayerAndSHowRebootAlert();
+                    Player_Cs.CallRpc_StopPlayerAndSHowRebootAlert();
 
                     ////update player data
-                    ProcessPlayerInfoBeforeHisDisconnect(C_Pl_Npool.player_id);
+                    ProcessPlayerInfoBeforeHisDisconnect(Player_Cs.player_id);
                 }
 
             }
