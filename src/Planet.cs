@@ -101,11 +101,11 @@ public class Planet : MonoBehaviour {
            
             if (cu_get.data.Contains("UserStillThere"))
             {
-                CheckUserAndPlanetForRevengeInfo cu_get_list = JsonUtility.FromJson<CheckUserAndPlanetForRevengeInfo>(cu_get.data);
-                if (cu_get_list.UserStillThere == "yes")
+                CheckUserAndPlanetForRevengeInfo RevengeInfo = JsonUtility.FromJson<CheckUserAndPlanetForRevengeInfo>(cu_get.data);
+                if (RevengeInfo.UserStillThere == "yes")
                 {
                     // The player may still be listed while the planet address is unknown.
-                    if (string.IsNullOrEmpty(cu_get_list.IpAdress))
+                    if (string.IsNullOrEmpty(RevengeInfo.IpAdress))
                     {
                         PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Player still There but we couldn't connect to planet !";
                         PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
@@ -116,15 +116,15 @@ public class Planet : MonoBehaviour {
                         net_ma_custom net_ma_customCs = GameObject.Find("networkmanager").GetComponent<net_ma_custom>();
                         int Port = 0;
                         // A failed parse leaves Port at 0, which the next check rejects.
-                        int.TryParse(cu_get_list.Port, out Port);
+                        int.TryParse(RevengeInfo.Port, out Port);
 
                         if (Port > 0)
                         {
                             // Stored before the check so JoinPlayerToPlanet uses this planet once
                             // entry is allowed.
-                            SendipAddress = cu_get_list.IpAdress;
+                            SendipAddress = RevengeInfo.IpAdress;
                             Sendnet_port = Port;
-                            CheckplanetAndJoin(cu_get_list.IpAdress, Port,false);
+                            CheckplanetAndJoin(RevengeInfo.IpAdress, Port,false);
                             
                         }else
                         {
@@ -255,10 +255,10 @@ public class Planet : MonoBehaviour {
             // before joining.
             if (cu_get.data.Contains("IpAdress"))
             {
-                RandomPlanetInfo cu_get_list = JsonUtility.FromJson<RandomPlanetInfo>(cu_get.data);
+                RandomPlanetInfo RandomPlanet = JsonUtility.FromJson<RandomPlanetInfo>(cu_get.data);
 
-                SendipAddress = cu_get_list.IpAdress;
-                Sendnet_port = cu_get_list.Port;
+                SendipAddress = RandomPlanet.IpAdress;
+                Sendnet_port = RandomPlanet.Port;
 
                 //random planet
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "connecting to random planet..";
