@@ -1,10 +1,7 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using System;
-using System.Collections.Generic;
 
 
 

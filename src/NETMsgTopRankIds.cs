@@ -1,5 +1,4 @@
 using UnityEngine.Networking;
-using UnityEngine;
 
 /// <summary>
 /// Slot 0 of MsgTopRankIds carries the total player count; slots 1..n carry the ranked entries,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using System.Runtime.InteropServices;
