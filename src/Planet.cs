@@ -175,9 +175,9 @@ public class Planet : MonoBehaviour {
         PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(1, 1, 1);
         PlanetsCoverPanel.transform.localScale = new Vector3(1, 1, 1);
 
-        string jsonNickName=string.Empty;
-        string jsonWinMsg= string.Empty;
-        string jsonLoseMsg= string.Empty;
+        string NickNameQuery=string.Empty;
+        string WinMsgQuery= string.Empty;
+        string LoseMsgQuery= string.Empty;
 
         // Reads InputField.text; the Text child shows only the part that fits the field.
         string NickNameText = InputFieldNickName.text;
@@ -185,19 +185,19 @@ public class Planet : MonoBehaviour {
         string LoseMsgText = InputFieldLoseMsg.text;
         bool IsMsgUpdate = false;
 
-         string jsonIsMsgUpdate= string.Empty;
-        string jsonUserMsgData =string.Empty;
+         string IsMsgUpdateQuery= string.Empty;
+        string UserMsgDataQuery =string.Empty;
         // Only fields that differ from the saved values are sent.
         if (PlayerPrefs.GetString("NickName") != NickNameText){
-            jsonNickName = "&NickName=" + WWW.EscapeURL(NickNameText ?? string.Empty);
+            NickNameQuery = "&NickName=" + WWW.EscapeURL(NickNameText ?? string.Empty);
             IsMsgUpdate = true;
         }
         if (PlayerPrefs.GetString("WinMsg") != WinMsgText) {
-            jsonWinMsg = "&WinMsg=" + WWW.EscapeURL(WinMsgText ?? string.Empty);
+            WinMsgQuery = "&WinMsg=" + WWW.EscapeURL(WinMsgText ?? string.Empty);
             IsMsgUpdate = true;
         }
         if (PlayerPrefs.GetString("LoseMsg") != LoseMsgText){
-            jsonLoseMsg = "&LoseMsg=" + WWW.EscapeURL(LoseMsgText ?? string.Empty);
+            LoseMsgQuery = "&LoseMsg=" + WWW.EscapeURL(LoseMsgText ?? string.Empty);
             IsMsgUpdate = true;
         }
 
@@ -210,18 +210,18 @@ public class Planet : MonoBehaviour {
             PlayerPrefs.SetString("LoseMsg", LoseMsgText);
             PlayerPrefs.SetString("WinMsg", WinMsgText);
             //save to database
-            jsonIsMsgUpdate = "&IsMsgUpdate=" + IsMsgUpdate;
+            IsMsgUpdateQuery = "&IsMsgUpdate=" + IsMsgUpdate;
             // User id and serial are sent only with an update.
-            jsonUserMsgData = "&UserId=" + StoreDataForLocalPlayerCs.global_id + "&UserSerial=" + StoreDataForLocalPlayerCs.DeviceIdSerial;
+            UserMsgDataQuery = "&UserId=" + StoreDataForLocalPlayerCs.global_id + "&UserSerial=" + StoreDataForLocalPlayerCs.DeviceIdSerial;
         }
         else
         {
-            jsonIsMsgUpdate = "&IsMsgUpdate=" + false; 
+            IsMsgUpdateQuery = "&IsMsgUpdate=" + false; 
         }
 
         // EscapeURL may turn spaces into "+"; the Replace handles any spaces left. Ip goes into
         // the URL unescaped.
-        var url = RootServerDir+"JoinBattle.php?Ip="+Ip+"&Port="+Port+  jsonIsMsgUpdate+ jsonNickName.Replace(" ", "+") + jsonWinMsg.Replace(" ","+")+ jsonLoseMsg.Replace(" ", "+")+ jsonUserMsgData;
+        var url = RootServerDir+"JoinBattle.php?Ip="+Ip+"&Port="+Port+  IsMsgUpdateQuery+ NickNameQuery.Replace(" ", "+") + WinMsgQuery.Replace(" ","+")+ LoseMsgQuery.Replace(" ", "+")+ UserMsgDataQuery;
         if (Random)
         {
             url += "&RandomPlanet=true";
