@@ -155,7 +155,7 @@ public class loadPlanets : MonoBehaviour
             PlanetInfo = JsonUtility.FromJson<LoadedPlanetInfo>(LoadedPlanet[i]);
 
 
-            GameObject MyPlanet = (GameObject)Instantiate(Planet_pref, new Vector3(1, 1, 1), Quaternion.identity);
+            GameObject MyPlanet = Instantiate(Planet_pref, new Vector3(1, 1, 1), Quaternion.identity);
             MyPlanet.transform.parent = GameObject.FindGameObjectWithTag("AvailblePlanetsUi").transform;
             MyPlanet.transform.localPosition = new Vector3(0, 0, 1);
             MyPlanet.transform.localScale = new Vector3(1, 1, 1);

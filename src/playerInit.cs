@@ -394,7 +394,7 @@ public class playerInit : NetworkBehaviour
         if (!isplayerNameSuccessSet && isClient && gameObject.name.Contains("S_") && MyPlayerId > 0)
         {
             isplayerNameSuccessSet = true;
-            GameObject PlayerMapRef = Instantiate(Playermap_pref, gameObject.transform.position, gameObject.transform.rotation) as GameObject;
+            GameObject PlayerMapRef = Instantiate(Playermap_pref, gameObject.transform.position, gameObject.transform.rotation);
             PlayerMapRef.name = "PM_" + MyPlayerId;
         }
 
