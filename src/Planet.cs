@@ -38,7 +38,7 @@ public class Planet : MonoBehaviour {
         RootServerDir = ConnectionInfo.RootServerDir;
         PlanetPanel = transform.Find("PlanetPanel").gameObject;
         //PlanetsCoverPanel
-        PlanetsCoverPanel =GameObject.FindGameObjectWithTag("PlanetsCoverPanel").gameObject;
+        PlanetsCoverPanel =GameObject.FindGameObjectWithTag("PlanetsCoverPanel");
         PlanetsCoverTextDefault = new Color32(0, 246, 238, 255);
         PlanetsCoverTextDeny = new Color32(255, 53, 39, 255);
         PlanetsCoverTextAllow = new Color32(109, 255, 110, 255);
@@ -79,8 +79,8 @@ public class Planet : MonoBehaviour {
     {
         PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextDefault;
         PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Checking Player and Planet...";
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Cancel";
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(1, 1, 1);
+        PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Cancel";
+        PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(1, 1, 1);
         PlanetsCoverPanel.transform.localScale = new Vector3(1, 1, 1);
 
 
@@ -101,14 +101,14 @@ public class Planet : MonoBehaviour {
            
             if (cu_get.data.Contains("UserStillThere"))
             {
-                CheckUserAndPlanetForRevengeInfo cu_get_list = JsonUtility.FromJson<CheckUserAndPlanetForRevengeInfo>(cu_get.data);
-                if (cu_get_list.UserStillThere == "yes")
+                CheckUserAndPlanetForRevengeInfo RevengeInfo = JsonUtility.FromJson<CheckUserAndPlanetForRevengeInfo>(cu_get.data);
+                if (RevengeInfo.UserStillThere == "yes")
                 {
                     // The player may still be listed while the planet address is unknown.
-                    if (string.IsNullOrEmpty(cu_get_list.IpAdress))
+                    if (string.IsNullOrEmpty(RevengeInfo.IpAdress))
                     {
                         PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Player still There but we couldn't connect to planet !";
-                        PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                        PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                        
                     }
                     else
@@ -116,20 +116,20 @@ public class Planet : MonoBehaviour {
                         net_ma_custom net_ma_customCs = GameObject.Find("networkmanager").GetComponent<net_ma_custom>();
                         int Port = 0;
                         // A failed parse leaves Port at 0, which the next check rejects.
-                        int.TryParse(cu_get_list.Port, out Port);
+                        int.TryParse(RevengeInfo.Port, out Port);
 
                         if (Port > 0)
                         {
                             // Stored before the check so JoinPlayerToPlanet uses this planet once
                             // entry is allowed.
-                            SendipAddress = cu_get_list.IpAdress;
+                            SendipAddress = RevengeInfo.IpAdress;
                             Sendnet_port = Port;
-                            CheckplanetAndJoin(cu_get_list.IpAdress, Port,false);
+                            CheckplanetAndJoin(RevengeInfo.IpAdress, Port,false);
                             
                         }else
                         {
                             PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "invalide Port !";
-                            PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                            PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                         }
                         
                     }
@@ -139,14 +139,14 @@ public class Planet : MonoBehaviour {
                 else
                 {
                     PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Player Leave the Planet .";
-                    PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                    PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                 }
 
             }
             else
             {
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "error !";
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
             }
         }
         else
@@ -171,13 +171,13 @@ public class Planet : MonoBehaviour {
             PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "checking planet..";
         }
         
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Cancel";
-        PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(1, 1, 1);
+        PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Cancel";
+        PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(1, 1, 1);
         PlanetsCoverPanel.transform.localScale = new Vector3(1, 1, 1);
 
-        string jsonNickName=string.Empty;
-        string jsonWinMsg= string.Empty;
-        string jsonLoseMsg= string.Empty;
+        string NickNameQuery=string.Empty;
+        string WinMsgQuery= string.Empty;
+        string LoseMsgQuery= string.Empty;
 
         // Reads InputField.text; the Text child shows only the part that fits the field.
         string NickNameText = InputFieldNickName.text;
@@ -185,19 +185,19 @@ public class Planet : MonoBehaviour {
         string LoseMsgText = InputFieldLoseMsg.text;
         bool IsMsgUpdate = false;
 
-         string jsonIsMsgUpdate= string.Empty;
-        string jsonUserMsgData =string.Empty;
+         string IsMsgUpdateQuery= string.Empty;
+        string UserMsgDataQuery =string.Empty;
         // Only fields that differ from the saved values are sent.
         if (PlayerPrefs.GetString("NickName") != NickNameText){
-            jsonNickName = "&NickName=" + WWW.EscapeURL(NickNameText ?? string.Empty);
+            NickNameQuery = "&NickName=" + WWW.EscapeURL(NickNameText ?? string.Empty);
             IsMsgUpdate = true;
         }
         if (PlayerPrefs.GetString("WinMsg") != WinMsgText) {
-            jsonWinMsg = "&WinMsg=" + WWW.EscapeURL(WinMsgText ?? string.Empty);
+            WinMsgQuery = "&WinMsg=" + WWW.EscapeURL(WinMsgText ?? string.Empty);
             IsMsgUpdate = true;
         }
         if (PlayerPrefs.GetString("LoseMsg") != LoseMsgText){
-            jsonLoseMsg = "&LoseMsg=" + WWW.EscapeURL(LoseMsgText ?? string.Empty);
+            LoseMsgQuery = "&LoseMsg=" + WWW.EscapeURL(LoseMsgText ?? string.Empty);
             IsMsgUpdate = true;
         }
 
@@ -210,18 +210,18 @@ public class Planet : MonoBehaviour {
             PlayerPrefs.SetString("LoseMsg", LoseMsgText);
             PlayerPrefs.SetString("WinMsg", WinMsgText);
             //save to database
-            jsonIsMsgUpdate = "&IsMsgUpdate=" + IsMsgUpdate;
+            IsMsgUpdateQuery = "&IsMsgUpdate=" + IsMsgUpdate;
             // User id and serial are sent only with an update.
-            jsonUserMsgData = "&UserId=" + StoreDataForLocalPlayerCs.global_id + "&UserSerial=" + StoreDataForLocalPlayerCs.DeviceIdSerial;
+            UserMsgDataQuery = "&UserId=" + StoreDataForLocalPlayerCs.global_id + "&UserSerial=" + StoreDataForLocalPlayerCs.DeviceIdSerial;
         }
         else
         {
-            jsonIsMsgUpdate = "&IsMsgUpdate=" + false; 
+            IsMsgUpdateQuery = "&IsMsgUpdate=" + false; 
         }
 
         // EscapeURL may turn spaces into "+"; the Replace handles any spaces left. Ip goes into
         // the URL unescaped.
-        var url = RootServerDir+"JoinBattle.php?Ip="+Ip+"&Port="+Port+  jsonIsMsgUpdate+ jsonNickName.Replace(" ", "+") + jsonWinMsg.Replace(" ","+")+ jsonLoseMsg.Replace(" ", "+")+ jsonUserMsgData;
+        var url = RootServerDir+"JoinBattle.php?Ip="+Ip+"&Port="+Port+  IsMsgUpdateQuery+ NickNameQuery.Replace(" ", "+") + WinMsgQuery.Replace(" ","+")+ LoseMsgQuery.Replace(" ", "+")+ UserMsgDataQuery;
         if (Random)
         {
             url += "&RandomPlanet=true";
@@ -241,29 +241,29 @@ public class Planet : MonoBehaviour {
         yield return cu_get;
         if (string.IsNullOrEmpty(cu_get.error))
         {
-            PlanetsCoverPanel.transform.Find("CancelBtn").transform.localScale = new Vector3(1, 1, 1);
+            PlanetsCoverPanel.transform.Find("CancelBtn").localScale = new Vector3(1, 1, 1);
             if (cu_get.data.Contains("NoPlanet"))
             {
                 //no planet
                 GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(0, 0, 1);
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "No Planet ! Please try again ";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextDeny;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
 
             }
             // A random-planet reply carries the chosen address; it overwrites the stored target
             // before joining.
             if (cu_get.data.Contains("IpAdress"))
             {
-                RandomPlanetInfo cu_get_list = JsonUtility.FromJson<RandomPlanetInfo>(cu_get.data);
+                RandomPlanetInfo RandomPlanet = JsonUtility.FromJson<RandomPlanetInfo>(cu_get.data);
 
-                SendipAddress = cu_get_list.IpAdress;
-                Sendnet_port = cu_get_list.Port;
+                SendipAddress = RandomPlanet.IpAdress;
+                Sendnet_port = RandomPlanet.Port;
 
                 //random planet
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "connecting to random planet..";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextAllow;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Stop";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Stop";
                 JoinPlayerToPlanet();
             }
             // "Allow" joins with the address already stored by the caller.
@@ -272,7 +272,7 @@ public class Planet : MonoBehaviour {
                 //join the planet
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "connecting to planet..";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextAllow;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Stop";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Stop";
                 JoinPlayerToPlanet();
             }
             if (cu_get.data.Contains("Deny"))
@@ -280,7 +280,7 @@ public class Planet : MonoBehaviour {
                 GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(0, 0, 1);
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().text = "Players limit reached,please select another planet.";
                 PlanetsCoverPanel.transform.Find("Text").GetComponent<Text>().color = PlanetsCoverTextDeny;
-                PlanetsCoverPanel.transform.Find("CancelBtn").transform.Find("Text").GetComponent<Text>().text = "Ok";
+                PlanetsCoverPanel.transform.Find("CancelBtn").Find("Text").GetComponent<Text>().text = "Ok";
                 DenyPlayerToPlanet();
             }
         }

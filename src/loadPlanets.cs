@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class LoadedPlanetInfo
@@ -157,7 +155,7 @@ public class loadPlanets : MonoBehaviour
             PlanetInfo = JsonUtility.FromJson<LoadedPlanetInfo>(LoadedPlanet[i]);
 
 
-            GameObject MyPlanet = (GameObject)Instantiate(Planet_pref, new Vector3(1, 1, 1), Quaternion.identity);
+            GameObject MyPlanet = Instantiate(Planet_pref, new Vector3(1, 1, 1), Quaternion.identity);
             MyPlanet.transform.parent = GameObject.FindGameObjectWithTag("AvailblePlanetsUi").transform;
             MyPlanet.transform.localPosition = new Vector3(0, 0, 1);
             MyPlanet.transform.localScale = new Vector3(1, 1, 1);
@@ -172,7 +170,7 @@ public class loadPlanets : MonoBehaviour
             MyPlanet.transform.Find("PlanetPanel/PlayersText").GetComponent<Text>().text = string.Empty + PlanetInfo.Players;
 
             if (PlanetInfo.power < 0) { PlanetInfo.power = 0; }
-            MyPlanet.transform.Find("PlanetPanel/PowerText").GetComponent<Text>().text = string.Empty + StaticFunctions.FormatNumber(PlanetInfo.power);
+            MyPlanet.transform.Find("PlanetPanel/PowerText").GetComponent<Text>().text = StaticFunctions.FormatNumber(PlanetInfo.power);
 
             if (PlanetInfo.balls < 0) { PlanetInfo.balls = 0; }
             MyPlanet.transform.Find("PlanetPanel/BallsText").GetComponent<Text>().text = string.Empty + PlanetInfo.balls;
@@ -209,7 +207,7 @@ public class loadPlanets : MonoBehaviour
     {
         if (level == 1)
         {
-            ShowAlertOb = GameObject.Find("Canvas_3/ShowAlert").gameObject;
+            ShowAlertOb = GameObject.Find("Canvas_3/ShowAlert");
             MaxPlanetsLoad = 1000;
             RootServerDir = ConnectionInfo.RootServerDir;
         }

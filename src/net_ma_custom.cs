@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using UnityEngine.Networking.Match;
 using UnityEngine.SceneManagement;
 
 
@@ -73,12 +71,12 @@ public class net_ma_custom : NetworkManager
         IsCanStart = GameObject.Find("Play").GetComponent<Toggle>();
         InputName = GameObject.FindGameObjectWithTag("InputFieldNickName").GetComponent<InputField>();
 
-        Hidden_Panel_debug = GameObject.Find("Canvas_2/Hidden_Panel_debug").gameObject;
+        Hidden_Panel_debug = GameObject.Find("Canvas_2/Hidden_Panel_debug");
         InputIpAdress = GameObject.Find("Canvas_2/Hidden_Panel_debug/InputIpAdress").GetComponent<InputField>();
         InputPort = GameObject.Find("Canvas_2/Hidden_Panel_debug/InputPort").GetComponent<InputField>();
 
         manager = gameObject.GetComponent<NetworkManager>();
-        MsgPanelTargetPos = GameObject.Find("MsgPanelTargetPos").gameObject;
+        MsgPanelTargetPos = GameObject.Find("MsgPanelTargetPos");
         StoreDataForLocalPlayerCs = GameObject.Find("data_provider").GetComponent<StoreDataForLocalPlayer>();
         Sd_script = GameObject.Find("data_provider").GetComponent<StoreDataServerSide>();
         MsgpanelTargetPosffectspeed = 6f;
@@ -220,7 +218,7 @@ public class net_ma_custom : NetworkManager
     void SetNickName()
     {
         NickName = InputName.text;
-        StoreDataForLocalPlayerCs.NickName = string.Empty + NickName;
+        StoreDataForLocalPlayerCs.NickName = NickName;
 
         PlayerPrefs.SetString(UserGamePlay_Id + "_NickName", NickName);
         PlayerPrefs.Save();
@@ -338,7 +336,7 @@ public class net_ma_custom : NetworkManager
             if (cu_get.data.Contains("AllPortbussy"))
             {
                 HoldOnPanel.transform.Find("LoadingPlanetsText").GetComponent<Text>().text = "All Ports bussy";
-                Sd_script.StoreLog(string.Empty + name, "GetPort", "All Ports are bussy for Ip(" + GetIpAdress().Replace("\n", string.Empty).Replace("\r", string.Empty) + ")");
+                Sd_script.StoreLog(name, "GetPort", "All Ports are bussy for Ip(" + GetIpAdress().Replace("\n", string.Empty).Replace("\r", string.Empty) + ")");
                 //QuitApp
                 ForceQuitApp();
                 yield break;
@@ -357,7 +355,7 @@ public class net_ma_custom : NetworkManager
             }
             else
             {
-                Sd_script.StoreLog(string.Empty + name, "GetPort", "Invalide port return from server");
+                Sd_script.StoreLog(name, "GetPort", "Invalide port return from server");
                 HoldOnPanel.transform.Find("LoadingPlanetsText").GetComponent<Text>().text = "Invalide port return from server";
                 //show error msg invalide port return from server
                 ForceQuitApp();
@@ -370,7 +368,7 @@ public class net_ma_custom : NetworkManager
         }
         else
         {
-            Sd_script.StoreLog(string.Empty + name, "GetPort", " Fail connect to server");
+            Sd_script.StoreLog(name, "GetPort", " Fail connect to server");
             HoldOnPanel.transform.Find("LoadingPlanetsText").GetComponent<Text>().text = "Fail connect to server";
             ForceQuitApp();
         }
@@ -463,7 +461,7 @@ public class net_ma_custom : NetworkManager
             if (!int.TryParse(cu_get.data, out PlanetID))
             {
                 PlanetID = -2;
-                Sd_script.StoreLog(string.Empty + name, "AddThisPlantToAvailabePlanets (if IsNullOrEmpty)", " PlanetID not set");
+                Sd_script.StoreLog(name, "AddThisPlantToAvailabePlanets (if IsNullOrEmpty)", " PlanetID not set");
             }
 
 
@@ -471,7 +469,7 @@ public class net_ma_custom : NetworkManager
         else
         {
             PlanetID = -2;
-            Sd_script.StoreLog(string.Empty + name, "AddThisPlantToAvailabePlanets (else IsNullOrEmpty)", " PlanetID not set");
+            Sd_script.StoreLog(name, "AddThisPlantToAvailabePlanets (else IsNullOrEmpty)", " PlanetID not set");
         }
     }
 
@@ -506,11 +504,11 @@ public class net_ma_custom : NetworkManager
         {
             return;
         }
-        if (DisconnectedPlayer.gameObject.name.Contains("S_") == false) { return; }
+        if (DisconnectedPlayer.name.Contains("S_") == false) { return; }
 
 
         //ok this player is real uninit  disconnected 
-        string DisconnectedPlayerIdStr = DisconnectedPlayer.gameObject.name.Replace("S_", string.Empty);
+        string DisconnectedPlayerIdStr = DisconnectedPlayer.name.Replace("S_", string.Empty);
         int DisconnectedPlayerId = 0;
         int.TryParse(DisconnectedPlayerIdStr, out DisconnectedPlayerId);
         if (DisconnectedPlayerId > 0)
@@ -703,10 +701,10 @@ public class net_ma_custom : NetworkManager
 
             if (cu_get.data.Contains("Close"))
             {
-                LogOutCommand Current_ = JsonUtility.FromJson<LogOutCommand>(cu_get.data);
-                if (Current_.Close > 0 && !IsInvoking("ProcessDataAndQuitHostAppliaction"))
+                LogOutCommand Command = JsonUtility.FromJson<LogOutCommand>(cu_get.data);
+                if (Command.Close > 0 && !IsInvoking("ProcessDataAndQuitHostAppliaction"))
                 {
-                    Invoke("ProcessDataAndQuitHostAppliaction", Current_.CloseAfterDelay);
+                    Invoke("ProcessDataAndQuitHostAppliaction", Command.CloseAfterDelay);
 
                 }
 
@@ -723,15 +721,15 @@ public class net_ma_custom : NetworkManager
         GameObject[] Players = GameObject.FindGameObjectsWithTag("Player");
         for (int i = 0; i < Players.Length; i++)
         {
-            Player_ C_Pl_Npool = Players[i].GetComponent<Player_>();
-            if (Players[i].gameObject.GetComponent<NetworkIdentity>() != null)
+            Player_ Player_Cs = Players[i].GetComponent<Player_>();
+            if (Players[i].GetComponent<NetworkIdentity>() != null)
             {
-                if (Players[i].gameObject.GetComponent<NetworkIdentity>().connectionToClient.isConnected)
+                if (Players[i].GetComponent<NetworkIdentity>().connectionToClient.isConnected)
                 {
-                    C_Pl_Npool.CallRpc_StopPlayerAndSHowRebootAlert();
+                    Player_Cs.CallRpc_StopPlayerAndSHowRebootAlert();
 
                     ////update player data
-                    ProcessPlayerInfoBeforeHisDisconnect(C_Pl_Npool.player_id);
+                    ProcessPlayerInfoBeforeHisDisconnect(Player_Cs.player_id);
                 }
 
             }

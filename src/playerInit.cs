@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using System.Runtime.InteropServices;
@@ -132,7 +131,7 @@ public class playerInit : NetworkBehaviour
         DefaultScal= 100f;
         sp_cs = this.gameObject.GetComponent<spawning>();
         Detect_devices_Cs = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Detect_devices>();
-        ground_area_box = GameObject.Find("stage_Canvas/ground_area_box").gameObject;
+        ground_area_box = GameObject.Find("stage_Canvas/ground_area_box");
         // The player object is parented under the object tagged SaiyanList_cvs.
         this.transform.parent = GameObject.FindGameObjectWithTag("SaiyanList_cvs").transform;
 
@@ -155,7 +154,7 @@ public class playerInit : NetworkBehaviour
             net_ma_custom_Cs = GameObject.Find("networkmanager").GetComponent<net_ma_custom>();
 
             GetUserInfo_Cs = GameObject.Find("data_provider").GetComponent<GetUserInfo>();
-        NetSpeeedChrono = GameObject.Find("Canvas/NetSpeeedChrono").gameObject;
+        NetSpeeedChrono = GameObject.Find("Canvas/NetSpeeedChrono");
         netAlert = NetSpeeedChrono.transform.Find("netAlert").gameObject;
         ControllersAnim = GameObject.Find("Canvas/Controllers").GetComponent<Animator>();
         netAlertAnimator = netAlert.GetComponent<Animator>();
@@ -169,7 +168,7 @@ public class playerInit : NetworkBehaviour
         // Remote players that the server already reports as not new lose the "New" label and
         // highlight at once. Only new players wait for RemoveNewPlayerAfterDelay.
         if (isClient && !isLocalPlayer && !IsNewPlayer) {
-            transform.Find("Canvas/Ui/name/New").transform.localScale = new Vector3(0, 0, 0);
+            transform.Find("Canvas/Ui/name/New").localScale = new Vector3(0, 0, 0);
             RemoveNewPlayerHighLight();
         }
         
@@ -216,7 +215,7 @@ public class playerInit : NetworkBehaviour
     {
         RemoveNewPlayerHighLight();
         this.gameObject.layer = 14;
-        transform.Find("Canvas/Ui/name/New").transform.localScale = new Vector3(0, 0, 0);
+        transform.Find("Canvas/Ui/name/New").localScale = new Vector3(0, 0, 0);
         if (this.isServer) {
             this.NetworkIsNewPlayer = false;
             CallRpc_RemoveNewPlayerAfterDelay();
@@ -227,7 +226,7 @@ public class playerInit : NetworkBehaviour
     void Rpc_RemoveNewPlayerAfterDelay()
     {
         this.gameObject.layer = 14;
-        transform.Find("Canvas/Ui/name/New").transform.localScale = new Vector3(0, 0, 0);
+        transform.Find("Canvas/Ui/name/New").localScale = new Vector3(0, 0, 0);
         RemoveNewPlayerHighLight();
     }
     void Call__SendInfoToSpecificClient()
@@ -243,9 +242,9 @@ public class playerInit : NetworkBehaviour
    
      private void OnReceiveResponseServertestPing(NetworkMessage ResponseServertestPing_)
      {
-         var SMMsg = ResponseServertestPing_.ReadMessage<ResponseServertestPing>();
+         var Response = ResponseServertestPing_.ReadMessage<ResponseServertestPing>();
          playerInit Sender = ResponseServertestPing_.conn.playerControllers[0].gameObject.GetComponent<playerInit>();
-         if (Sender.MyPlayerId != SMMsg.MyId)
+         if (Sender.MyPlayerId != Response.MyId)
              return;
 
          // The arrival time minus the send time gives the round trip in seconds. For example,
@@ -270,8 +269,8 @@ public class playerInit : NetworkBehaviour
         if (!isLocalPlayer) return;
 
 
-        var SMMsg = new ResponseServertestPing();
-        SMMsg.MyId = this.MyPlayerId;
+        var Response = new ResponseServertestPing();
+        Response.MyId = this.MyPlayerId;
 
         var MsgSerializeInstance = InitMsgFromServer.ReadMessage<MsgPingClientWithItsPingSpeed>();
 
@@ -313,7 +312,7 @@ public class playerInit : NetworkBehaviour
 
        // This replies with this player's id. The server's handler ignores a reply whose id is not
        // the sending connection's player's MyPlayerId.
-       UnityEngine.Networking.NetworkManager.singleton.client.Send(ResponseServertestPingMsg, SMMsg);
+       UnityEngine.Networking.NetworkManager.singleton.client.Send(ResponseServertestPingMsg, Response);
     }
 
 
@@ -325,13 +324,12 @@ public class playerInit : NetworkBehaviour
     public void ToldServerIwillDisconnect()
     {
         
-        var SMMsg = new AskServerDisconnectMe();
-        UnityEngine.Networking.NetworkManager.singleton.client.Send(AskServerDisconMeMsg, SMMsg);
+        UnityEngine.Networking.NetworkManager.singleton.client.Send(AskServerDisconMeMsg, new AskServerDisconnectMe());
     }
 
     private void OnReceiveAskServerDisconMeMsg(NetworkMessage InitMsgFromClient)
     {
-        var SMMsg = InitMsgFromClient.ReadMessage<AskServerDisconnectMe>();
+        var Request = InitMsgFromClient.ReadMessage<AskServerDisconnectMe>();
         net_ma_custom_Cs.ProcessPlayerInfoBeforeHisDisconnect(InitMsgFromClient.conn.playerControllers[0].gameObject.GetComponent<playerInit>().MyPlayerId);
     }
 
@@ -396,7 +394,7 @@ public class playerInit : NetworkBehaviour
         if (!isplayerNameSuccessSet && isClient && gameObject.name.Contains("S_") && MyPlayerId > 0)
         {
             isplayerNameSuccessSet = true;
-            GameObject PlayerMapRef = Instantiate(Playermap_pref, gameObject.transform.position, gameObject.transform.rotation) as GameObject;
+            GameObject PlayerMapRef = Instantiate(Playermap_pref, gameObject.transform.position, gameObject.transform.rotation);
             PlayerMapRef.name = "PM_" + MyPlayerId;
         }
 
@@ -444,7 +442,7 @@ public class playerInit : NetworkBehaviour
     #region User info
 
     [Command]
-    void Cmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserGamePlay_Id,string Serial,int RFGlobalId, int RFGamePlayId) 
+    void Cmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserId,string Serial,int RFGlobalId, int RFGamePlayId) 
     {
         
         
@@ -454,7 +452,7 @@ public class playerInit : NetworkBehaviour
             return;
         RevengeFromPlayerGlobalId = RFGlobalId;
         GetRevengeFromGamePlayId = RFGamePlayId;
-        GetUserInfo_Cs.GetUserData(a_id, UserGamePlay_Id,Serial,PlanetID);
+        GetUserInfo_Cs.GetUserData(a_id, UserId,Serial,PlanetID);
         
     }
 
@@ -506,7 +504,7 @@ public class playerInit : NetworkBehaviour
             GetRevengeFromGamePlayId = storedataCs.get_userPlayIdByGloblId(RevengeFromPlayerGlobalId);
             if (GetRevengeFromGamePlayId > 0 && GameObject.Find("S_" + GetRevengeFromGamePlayId) != null)
             {
-                GameObject RevengeFromPlayer = GameObject.Find("S_" + GetRevengeFromGamePlayId).gameObject;
+                GameObject RevengeFromPlayer = GameObject.Find("S_" + GetRevengeFromGamePlayId);
                 // Range(int, int) excludes its upper bound. The distance comes from an entry at
                 // index 2 or above, and it is multiplied by entry 0 or entry 1. The array
                 // therefore needs at least three entries.
@@ -679,9 +677,9 @@ public class playerInit : NetworkBehaviour
         // suffixes.
         gameObject.name = "S_"+P_id;
         // After the first rename, "Canvas/front" and the other old child names no longer exist.
-        transform.transform.Find("Canvas/front").name = "front_" + P_id;
-        transform.transform.Find("Canvas/back").name = "back_" + P_id;
-        transform.transform.Find("Canvas/listning").name = "listning_" + P_id;
+        transform.Find("Canvas/front").name = "front_" + P_id;
+        transform.Find("Canvas/back").name = "back_" + P_id;
+        transform.Find("Canvas/listning").name = "listning_" + P_id;
         if (isLocalPlayer) {
             CallCmd_AskServerStartPingTesting(P_id);
             GameObject.Find("data_provider").GetComponent<StoreDataForLocalPlayer>().LocalPlayerId = P_id;
@@ -775,8 +773,8 @@ public class playerInit : NetworkBehaviour
 
 
     public void _SendInfoToSpecificClient(NetworkConnection target) {
-        var SMMsg = new MsgPingClientWithItsPingSpeed();
-        SMMsg.PingVal =this.PingVal;
+        var PingMsg = new MsgPingClientWithItsPingSpeed();
+        PingMsg.PingVal =this.PingVal;
         
 
         // Nothing is sent without a live connection id. The hosting player may have no remote
@@ -784,7 +782,7 @@ public class playerInit : NetworkBehaviour
         if (target == null)
             return;
          if (target.connectionId > -1)
-              NetworkServer.SendToClient(target.connectionId, playerInit_MsgType.Mtype, SMMsg);
+              NetworkServer.SendToClient(target.connectionId, playerInit_MsgType.Mtype, PingMsg);
 
     }
    
@@ -906,7 +904,7 @@ public class playerInit : NetworkBehaviour
         ((playerInit)obj).Cmd_SendMeMyInfo((int)reader.ReadPackedUInt32());
     }
 
-    public void CallCmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserGamePlay_Id, string Serial, int RFGlobalId, int RFGamePlayId)
+    public void CallCmd_TakeAuthenticationAndLoadMyInfo(int a_id, string UserId, string Serial, int RFGlobalId, int RFGamePlayId)
     {
         if (!NetworkClient.active)
         {
@@ -917,7 +915,7 @@ public class playerInit : NetworkBehaviour
         // On a host the command runs directly, without being serialized.
         if (isServer)
         {
-            Cmd_TakeAuthenticationAndLoadMyInfo(a_id, UserGamePlay_Id, Serial, RFGlobalId, RFGamePlayId);
+            Cmd_TakeAuthenticationAndLoadMyInfo(a_id, UserId, Serial, RFGlobalId, RFGamePlayId);
             return;
         }
 
@@ -933,7 +931,7 @@ public class playerInit : NetworkBehaviour
         // The argument order and types must match the reads in
         // InvokeCmdCmd_TakeAuthenticationAndLoadMyInfo.
         networkWriter.WritePackedUInt32((uint)a_id);
-        networkWriter.Write(UserGamePlay_Id);
+        networkWriter.Write(UserId);
         networkWriter.Write(Serial);
         networkWriter.WritePackedUInt32((uint)RFGlobalId);
         networkWriter.WritePackedUInt32((uint)RFGamePlayId);
@@ -1191,16 +1189,16 @@ public class playerInit : NetworkBehaviour
             PlanetID = (int)reader.ReadPackedUInt32();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             MyPlayerId = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 2) != 0)
+        if ((dirtyBits & 2) != 0)
         {
             IsNewPlayer = reader.ReadBoolean();
         }
-        if ((num & 4) != 0)
+        if ((dirtyBits & 4) != 0)
         {
             PlanetID = (int)reader.ReadPackedUInt32();
         }
