@@ -22,7 +22,7 @@ public class AdmobRewardVideo : MonoBehaviour
     {
         if (level == 1 || level == 4)
         {
-            LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+            LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
 
 #if UNITY_ANDROID
             AdmobRewardUnitIdAndroid = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
@@ -98,7 +98,7 @@ public class AdmobRewardVideo : MonoBehaviour
         GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(1, 1, 1);
         LoadingPanel.transform.localScale = new Vector3(1, 1, 1);
         LoadingPanel.transform.Find("Text").GetComponent<Text>().text = "Loading Video..";
-        LoadingPanel.transform.Find("btn").transform.Find("Text").GetComponent<Text>().text = "Cancel";
+        LoadingPanel.transform.Find("btn").Find("Text").GetComponent<Text>().text = "Cancel";
 
         if (!rewardBasedVideo.IsLoaded())
         {
@@ -116,7 +116,7 @@ public class AdmobRewardVideo : MonoBehaviour
             return;
 
 
-        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
 
         LoadingPanel.transform.Find("VideoInfoPanel/videoInfo").GetComponent<Text>().text = " \n  Loading short video...";
 
@@ -163,19 +163,19 @@ public class AdmobRewardVideo : MonoBehaviour
     {
         CancelInvoke("TryShowingVideo");
 
-        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
 
         LoadingPanel.transform.Find("VideoInfoPanel/videoInfo").GetComponent<Text>().text = " \n video Failed";
 
-        LoadingPanel.transform.Find("btn").transform.Find("Text").GetComponent<Text>().text = "ok";
+        LoadingPanel.transform.Find("btn").Find("Text").GetComponent<Text>().text = "ok";
 
-        LoadingPanel.transform.Find("btn").transform.localScale = new Vector3(1, 1, 1);
+        LoadingPanel.transform.Find("btn").localScale = new Vector3(1, 1, 1);
 
     } // called if Fail Loaded video
     public void HandleRewardBasedVideoLoaded(object sender, System.EventArgs args)
     {
 
-        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
         LoadingPanel.transform.Find("VideoInfoPanel/videoInfo").GetComponent<Text>().text += " \n video Loaded.";
     } // called if video is loaded 
     public void HandleRewardBasedVideoOpened(object sender, System.EventArgs args)
@@ -192,7 +192,7 @@ public class AdmobRewardVideo : MonoBehaviour
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
 
-        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
         string type = args.Type;
         double amount = args.Amount;
 
@@ -212,7 +212,7 @@ public class AdmobRewardVideo : MonoBehaviour
     {
         UserCompleteVideo = false;
 
-        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
         LoadingPanel.transform.Find("VideoInfoPanel/videoInfo").GetComponent<Text>().text += " \n  im AskServerAdEnergyToThisUser..";
         LoadingPanel.transform.localScale = new Vector3(1, 1, 1);
         LoadingPanel.transform.Find("Text").GetComponent<Text>().text = "rewarding..";
@@ -272,8 +272,8 @@ public class AdmobRewardVideo : MonoBehaviour
 
     void OnfailRwadedUser(string error)
     {
-        LoadingPanel.transform.Find("btn").transform.Find("Text").GetComponent<Text>().text = "Try Later";
-        LoadingPanel.transform.Find("btn").transform.localScale = new Vector3(1, 1, 1);
+        LoadingPanel.transform.Find("btn").Find("Text").GetComponent<Text>().text = "Try Later";
+        LoadingPanel.transform.Find("btn").localScale = new Vector3(1, 1, 1);
         LoadingPanel.transform.Find("Text").GetComponent<Text>().text = "rewards process fail !  { " + error + " }";
 
 
@@ -283,8 +283,8 @@ public class AdmobRewardVideo : MonoBehaviour
 
         LoadingPanel.transform.localScale = new Vector3(1, 1, 1);
 
-        LoadingPanel.transform.Find("btn").transform.Find("Text").GetComponent<Text>().text = "ok";
-        LoadingPanel.transform.Find("btn").transform.localScale = new Vector3(1, 1, 1);
+        LoadingPanel.transform.Find("btn").Find("Text").GetComponent<Text>().text = "ok";
+        LoadingPanel.transform.Find("btn").localScale = new Vector3(1, 1, 1);
 
         if (NEnrgy > 0)
         {
@@ -306,7 +306,7 @@ public class AdmobRewardVideo : MonoBehaviour
                     GameObject.FindGameObjectWithTag("WatchVideoRewadedBtn").GetComponent<Text>().text = "Done";
 
                 if (RewadedBy == "linkfb")
-                    GameObject.FindGameObjectWithTag("RewadedLinkFbUi").transform.Find("UnavailablePanel").transform.localScale = new Vector3(1, 1, 1);
+                    GameObject.FindGameObjectWithTag("RewadedLinkFbUi").transform.Find("UnavailablePanel").localScale = new Vector3(1, 1, 1);
 
             }
 
@@ -319,7 +319,7 @@ public class AdmobRewardVideo : MonoBehaviour
 
     void LimitReachedAlert()
     {
-        LoadingPanel.transform.Find("btn").transform.Find("Text").GetComponent<Text>().text = "";
+        LoadingPanel.transform.Find("btn").Find("Text").GetComponent<Text>().text = "";
         LoadingPanel.transform.localScale = new Vector3(0, 0, 0);
         string error = "Reward limit reached ! ";
         string contant = "you reached your limit reward, try another reward option ";
@@ -336,12 +336,12 @@ public class AdmobRewardVideo : MonoBehaviour
     public void OkayBtn()
     {
         LoadingPanel.transform.Find("VideoInfoPanel/videoInfo").GetComponent<Text>().text += " \n  im OkayBtn...";
-        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel").gameObject;
+        LoadingPanel = GameObject.Find("Canvas_3/LoadingVideoPanel");
         LoadingPanel.transform.Find("VideoInfoPanel/videoInfo").GetComponent<Text>().text = string.Empty;
         GameObject.Find("Canvas_3/LoadingPanel").transform.localScale = new Vector3(0, 0, 0);
 
-        LoadingPanel.transform.Find("btn").transform.Find("Text").GetComponent<Text>().text = string.Empty;
-        LoadingPanel.transform.Find("btn").transform.localScale = new Vector3(0, 0, 0);
+        LoadingPanel.transform.Find("btn").Find("Text").GetComponent<Text>().text = string.Empty;
+        LoadingPanel.transform.Find("btn").localScale = new Vector3(0, 0, 0);
         LoadingPanel.transform.localScale = new Vector3(0, 0, 0);
 
 

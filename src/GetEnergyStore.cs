@@ -27,7 +27,7 @@ public class GetEnergyStore : MonoBehaviour {
         double.TryParse(StoreDataForLocalPlayerCs.fb_id, out ParseAccount_Id);
         if (ParseAccount_Id > 0)
         {
-            GameObject.FindGameObjectWithTag("RewadedLinkFbUi").transform.Find("UnavailablePanel").transform.localScale = new Vector3(1, 1, 1);
+            GameObject.FindGameObjectWithTag("RewadedLinkFbUi").transform.Find("UnavailablePanel").localScale = new Vector3(1, 1, 1);
             
         }
     }
@@ -38,7 +38,7 @@ public class GetEnergyStore : MonoBehaviour {
         // cap, the video reward button is covered.
         if (int.Parse(StoreDataForLocalPlayerCs.Energy) >= StopRewardingEnergyAfter)
         {
-            GameObject.FindGameObjectWithTag("WatchShortVideoRewardedBtn").transform.Find("UnavailablePanel").transform.localScale = new Vector3(1, 1, 1);
+            GameObject.FindGameObjectWithTag("WatchShortVideoRewardedBtn").transform.Find("UnavailablePanel").localScale = new Vector3(1, 1, 1);
         }
 	}
         public void CloseGetEnergyScene() {
